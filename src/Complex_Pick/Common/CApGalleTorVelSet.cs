@@ -1,0 +1,54 @@
+using Tecnomatix.Engineering;
+
+using TxEuOlpUtil;
+
+namespace TxEuGalleTor.Common
+{
+    public class CApGalleTorVelSet
+    {
+        double m_overSpeed = -999999.270471,
+               m_maxSpeed = -999999.270471;
+
+        public CApGalleTorVelSet(double overSpeed, double maxSpeed)
+        {
+            m_overSpeed = overSpeed;
+            m_maxSpeed = maxSpeed;
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null || GetType() != obj.GetType())
+                return false;
+
+            CApGalleTorVelSet velSet = (CApGalleTorVelSet)obj;
+
+            return velSet.m_overSpeed == m_overSpeed && velSet.m_maxSpeed == m_maxSpeed;
+        }
+
+        public override string ToString()
+        {
+            string text = null;
+
+            if (m_overSpeed != -999999.270471 && m_maxSpeed != -999999.270471)
+                text = string.Format("VelSet {0},{1}", COlpUtilMisc.DoubleToString(m_overSpeed),
+                    COlpUtilMisc.DoubleToString(m_maxSpeed));
+
+            return text;
+        }
+
+        public override int GetHashCode()
+        {
+            return ToString().GetHashCode();
+        }
+
+        public double OverSpeed
+        {
+            get { return m_overSpeed; }
+        }
+
+        public double MaxSpeed
+        {
+            get { return m_maxSpeed; }
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using Tecnomatix.Engineering;
+
+using TxEuOlpUtil;
+
+namespace TxEuGalleTor.Common
+{
+    public class CApGalleTorZone
+    {
+        string m_data;
+
+        double m_tcpAccuracy = -999999.270471;
+
+        public CApGalleTorZone(string data)
+        {
+            m_data = data;
+        }
+
+        public CApGalleTorZone(string data, double tcpAcc)
+        {
+            m_data = data;
+            m_tcpAccuracy = tcpAcc;
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == null || GetType() != obj.GetType())
+                return false;
+
+            CApGalleTorZone zone = (CApGalleTorZone)obj;
+
+            return zone.m_data == m_data && zone.m_tcpAccuracy == m_tcpAccuracy;
+        }
+
+        public override string ToString()
+        {
+            string text = null;
+
+            if (m_tcpAccuracy == -999999.270471)
+                text = m_data;
+            else if (m_tcpAccuracy != -999999.270471)
+                text = string.Format("{0}\\T:={1}", m_data, COlpUtilMisc.DoubleToString(m_tcpAccuracy));
+
+            return text;
+        }
+
+        public override int GetHashCode()
+        {
+            return ToString().GetHashCode();
+        }
+
+        public string Data
+        {
+            get { return m_data; }
+        }
+
+        public double TcpAccuracy
+        {
+            get { return m_tcpAccuracy; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace TxEuGalleTor.Common
+{
+    public enum EnumGalleTorDownloadProgramType
+    {
+        MOD,
+        PRG,
+        MERGE,
+    }
+}

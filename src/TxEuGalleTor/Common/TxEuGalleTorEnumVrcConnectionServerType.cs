@@ -1,0 +1,15 @@
+using TxEuOlpUtil;
+
+namespace TxEuGalleTor.Common
+{
+    enum EnumGalleTorVrcConnectionServerType
+    {
+        [COlpUtilDescription("RobotStudio Realtime")]
+        STANDALONE_REAL_TIME = 1,
+        [COlpUtilDescription("VRC Manager")]
+        DIRECT_CONNECTION = 2,
+        [COlpUtilDescription("VRC Manager Realtime")]
+        DIRECT_CONNECTION_REAL_TIME = 3,
+    }
+
+}

@@ -1,0 +1,9 @@
+using TxEuGalleTor.Common;
+
+namespace TxEuGalleTor.Sim
+{
+    public interface IApGalleTorSim
+    {
+        CApGalleTorRobot Robot { get; }
+    }
+}
