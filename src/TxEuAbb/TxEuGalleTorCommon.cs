@@ -53,6 +53,7 @@ namespace TxEuGalleTor.Common
         private const String C_ATTR_CORR      = "S4_CORR";        
         private const String C_ATTR_GUN_DATA_NAME   = "S4_GUN";
         private const String C_ATTR_SPOT_DATA_NAME  = "S4_SPOT";
+        private const String C_ATTR_LOAD_DATA_NAME  = "S4_LOAD";
         private const String C_ATTR_WELD_PROGRAM_NUMBER = "S4_WELD_PROGRAM_NUMBER";
         private const String C_ATTR_BEAD_NUMBER     = "S4_BEAD_NUMBER";
         private const String C_ATTR_TRIGG_NUMBER    = "S4_TRIGG_NUMBER";
@@ -250,6 +251,18 @@ namespace TxEuGalleTor.Common
         }
 
 
+
+        public String LoadDataName
+        {
+            get
+            {
+                return this.GetStringParameter(C_ATTR_LOAD_DATA_NAME);
+            }
+            set
+            {
+                this.SetStringParameter(C_ATTR_LOAD_DATA_NAME, value);
+            }
+        }
 
         // ............. SPEED . . . . . . . . . . . . . . . . . . . . . . . . . . . .
 
@@ -1149,7 +1162,7 @@ namespace TxEuGalleTor.Common
                                     switch (this.ContinuousProcessLocType)
                                     {
                                         case EnumOlpUtilContinuousProcessLocType.SeamProcessOn:
-                                            if (this.Robot.ControllerVersion < EnumProgramLanguageVersion.ControllerVersion_500)
+                                            if (this.Robot.ControllerVersion < EnumGalleTorControllerVersion.RW50)
                                             {
                                                 return "ArcL\\On";
                                             }
@@ -1158,7 +1171,7 @@ namespace TxEuGalleTor.Common
                                                 return "ArcLStart";
                                             }
                                         case EnumOlpUtilContinuousProcessLocType.SeamProcessOff:
-                                            if (this.Robot.ControllerVersion < EnumProgramLanguageVersion.ControllerVersion_500)
+                                            if (this.Robot.ControllerVersion < EnumGalleTorControllerVersion.RW50)
                                             {
                                                 return "ArcL\\Off";
                                             }
@@ -1177,7 +1190,7 @@ namespace TxEuGalleTor.Common
                                     switch (this.ContinuousProcessLocType)
                                     {
                                         case EnumOlpUtilContinuousProcessLocType.SeamProcessOn:
-                                            if (this.Robot.ControllerVersion < EnumProgramLanguageVersion.ControllerVersion_500)
+                                            if (this.Robot.ControllerVersion < EnumGalleTorControllerVersion.RW50)
                                             {
                                                 return "ArcC\\On";
                                             }
@@ -1187,7 +1200,7 @@ namespace TxEuGalleTor.Common
                                             }
 
                                         case EnumOlpUtilContinuousProcessLocType.SeamProcessOff:
-                                            if (this.Robot.ControllerVersion < EnumProgramLanguageVersion.ControllerVersion_500)
+                                            if (this.Robot.ControllerVersion < EnumGalleTorControllerVersion.RW50)
                                             {
                                                 return "ArcC\\Off";
                                             }

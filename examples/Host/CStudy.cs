@@ -1,0 +1,130 @@
+// The host's part: a study of Process Simulate read from (and written to) a plain text file.
+//
+//   # comment
+//   robot R1 folder=R1 rcs=R1/abb.irc5 joints=6       robot, its folder (.cfg, .sys) and its RCS module folder
+//   param ABB_CONTROLLER_VERSION "7.0 RW7"            a parameter (setting) of the last robot
+//   frame F1 x y z rx ry rz                           a frame (mm, degrees)
+//   program P1 robot=R1                               a robotic program
+//   operation Op1 via program=P1 [parent=Op0]         kinds: via weld continuous seam scheduler pickandplace
+//   location L1 via x y z rx ry rz [motion=joint|linear|circular] [config=c1,c4,c6,cx] [KEY=value ...]
+//   command "text"                                    an OLP command on the last location (or operation)
+//
+// Paths are relative to the study file.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Tecnomatix.Engineering;
+
+namespace Host
+{
+	public class CStudy
+	{
+		public readonly Dictionary<string, TxRobot> Robots = new Dictionary<string, TxRobot>(StringComparer.OrdinalIgnoreCase);
+		public readonly Dictionary<string, TxFrame> Frames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
+		public readonly Dictionary<string, TxRoboticProgram> Programs = new Dictionary<string, TxRoboticProgram>(StringComparer.OrdinalIgnoreCase);
+		public readonly Dictionary<string, TxRoboticOperation> Operations = new Dictionary<string, TxRoboticOperation>(StringComparer.OrdinalIgnoreCase);
+		public string Folder { get; private set; }
+
+		private static readonly CultureInfo C = CultureInfo.InvariantCulture;
+
+		public static CStudy Load(string path)
+		{
+			CStudy study = new CStudy { Folder = Path.GetDirectoryName(Path.GetFullPath(path)) };
+			TxRobot robot = null;
+			TxRoboticOperation op = null;
+			TxRoboticLocationOperation loc = null;
+			int lineNo = 0;
+			foreach (string raw in File.ReadAllLines(path))
+			{
+				lineNo++;
+				List<string> t = Tokenize(raw);
+				if (t.Count == 0) continue;
+				Dictionary<string, string> kv = t.Where(s => s.Contains("=")).ToDictionary(s => s.Substring(0, s.IndexOf('=')), s => s.Substring(s.IndexOf('=') + 1), StringComparer.OrdinalIgnoreCase);
+				List<string> pos = t.Where(s => !s.Contains("=")).ToList();
+				switch (pos[0].ToLowerInvariant())
+				{
+					case "robot":
+						robot = new TxRobot(pos[1]);
+						int joints = kv.ContainsKey("joints") ? int.Parse(kv["joints"], C) : 6;
+						for (int i = 1; i <= joints; i++) robot.AddJoint("j" + i, TxJoint.TxJointType.rotational);
+						if (kv.ContainsKey("folder")) robot.RobotPathName = study.PathOf(kv["folder"]);
+						if (kv.ContainsKey("rcs")) robot.RrsModulePathName = study.PathOf(kv["rcs"]);
+						study.Robots[robot.Name] = robot;
+						break;
+					case "param":
+						robot.SetParameter(pos[1], pos[2]);
+						break;
+					case "frame":
+						study.Frames[pos[1]] = new TxFrame(pos[1], ToTransformation(pos, 2));
+						break;
+					case "program":
+						TxRoboticProgram prog = new TxRoboticProgram(pos[1]);
+						if (kv.ContainsKey("robot")) prog.Robot = study.Robots[kv["robot"]];
+						study.Programs[prog.Name] = prog;
+						break;
+					case "operation":
+						op = new TxRoboticOperation(pos[1], ParseKind<TxRoboticOperationKind>(pos[2]));
+						if (kv.ContainsKey("parent")) study.Operations[kv["parent"]].Add(op);
+						else if (kv.ContainsKey("program")) study.Programs[kv["program"]].Add(op);
+						op.Robot = (op.Collection as TxRoboticProgram)?.Robot ?? (op.Collection as TxRoboticOperation)?.Robot;
+						study.Operations[op.Name] = op;
+						loc = null;
+						break;
+					case "location":
+						loc = op.Add(new TxRoboticLocationOperation(pos[1], ParseKind<TxRoboticLocationKind>(pos[2])));
+						loc.AbsoluteLocation = ToTransformation(pos, 3);
+						foreach (KeyValuePair<string, string> p in kv)
+						{
+							if (p.Key == "motion") loc.SetParameter("RRS_MOTION_TYPE", (int)ParseKind<TxRRSMotionType>(p.Value));
+							else if (p.Key == "config") loc.RobotConfigurationData = new TxRobotConfigurationData(p.Value);
+							else loc.SetParameter(p.Key, p.Value);
+						}
+						break;
+					case "command":
+						TxRoboticCommand cmd = new TxRoboticCommand(pos[1]);
+						if (loc != null) { cmd.Owner = loc; loc.Commands.Add(cmd); }
+						else { cmd.Owner = op; op.Commands.Add(cmd); }
+						break;
+					default:
+						throw new FormatException(string.Format("{0}({1}): unknown object '{2}'", path, lineNo, pos[0]));
+				}
+			}
+			return study;
+		}
+
+		private string PathOf(string relative) { return Path.GetFullPath(Path.Combine(Folder, relative)); }
+
+		private static T ParseKind<T>(string s) { return (T)Enum.Parse(typeof(T), s, true); }
+
+		private static TxTransformation ToTransformation(List<string> t, int start)
+		{
+			double[] v = t.Skip(start).Take(6).Select(s => double.Parse(s, C)).ToArray();
+			double k = Math.PI / 180.0;
+			return new TxTransformation(new TxVector(v[0], v[1], v[2]), new TxVector(v[3] * k, v[4] * k, v[5] * k), TxTransformation.TxRotationType.RPY_XYZ);
+		}
+
+		/// <summary>Splits a line on blanks; double quotes group words; '#' outside quotes starts a comment.</summary>
+		public static List<string> Tokenize(string line)
+		{
+			List<string> res = new List<string>();
+			StringBuilder cur = null;
+			bool quoted = false;
+			foreach (char c in line)
+			{
+				if (c == '"') { quoted = !quoted; if (cur == null) cur = new StringBuilder(); continue; }
+				if (!quoted && c == '#') break;
+				if (!quoted && char.IsWhiteSpace(c))
+				{
+					if (cur != null) { res.Add(cur.ToString()); cur = null; }
+					continue;
+				}
+				(cur ?? (cur = new StringBuilder())).Append(c);
+			}
+			if (cur != null) res.Add(cur.ToString());
+			return res;
+		}
+	}
+}

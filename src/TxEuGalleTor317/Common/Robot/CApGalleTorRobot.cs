@@ -1,0 +1,851 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+
+using Tecnomatix.Engineering;
+using TxEuOlpUtil;
+
+namespace TxEuGalleTor.Common
+{
+	/// <summary>
+	/// CApGalleTorRobot - the ABB robot as the GalleTor package sees it: its settings (stored as parameters on
+	/// the robot of the study), the RAPID data it knows (the data files of its folder, the explicitly uploaded data
+	/// files and its local data definitions), its frames and its kinematic conversions.
+	/// </summary>
+	public class CApGalleTorRobot : COlpUtilRobotSystem
+	{
+		#region Constants
+		// robot parameters
+		private const string C_PARAM_CONTROLLER_VERSION = "ABB_CONTROLLER_VERSION";
+		private const string C_PARAM_PROGRAM_TYPE = "ABB_PROGRAM_TYPE";
+		private const string C_PARAM_DOWNLOAD_MAIN_BLOCK = "ABB_DOWNLOAD_MAIN_BLOCK";
+		private const string C_PARAM_DEF_STORAGE_VIA = "ABB_DEF_STORAGE_TYPE_VIA_LOC";
+		private const string C_PARAM_DEF_STORAGE_PROCESS = "ABB_DEF_STORAGE_TYPE_PROCESS_LOC";
+		private const string C_PARAM_SIM_COMMANDS_DOWNLOAD_TYPE = "ABB_SIM_COMMANDS_DOWNLOAD_TYPE";
+		private const string C_PARAM_SIM_PAYLOAD_IN_WRIST = "ABB_SIM_PAYLOAD_IN_WRIST_COORDS";
+		private const string C_PARAM_GUN_COMPENSATION = "ABB_GUN_COMPENSATION";
+		private const string C_PARAM_OFFSET_Z = "ABB_GUN_COMPENSATION_OFFSET_Z";
+		private const string C_PARAM_SPOTWARE_TYPE = "ABB_SPOTWARE_TYPE";
+		private const string C_PARAM_LOCAL_DATA_DEFINITIONS = "ABB_LOCAL_DATA_DEFINITIONS";
+		private const string C_PARAM_EXPLICIT_DATA_FILES = "ABB_EXPLICITELY_UPLOADED_DATA_FILES";
+		private const string C_PARAM_USE_COMMENT_AS_LOC_NAME = "ABB_USE_COMMENT_AS_LOCATION_NAME";
+		private const string C_PARAM_SELECTIVE_UPLOAD = "ABB_SELECTIVE_UPLOAD";
+		private const string C_PARAM_UPDATE_LOCAL_FMT = "ABB_UPDATE_LOCAL_{0}_DATA";
+		private const string C_PARAM_RCS_VERSION = "RcsVersion";
+
+		private const int C_INT_MAX_RAPID_NAME_LENGTH = 32;
+		private const string C_STR_MECH_UNIT_BASE_FRAME_FMT = "{0}_BASE";
+		private const string C_STR_MECH_UNIT_OBJECT_FRAME_FMT = "{0}_OBJECT";
+		private const string C_STR_MADA_BASE_FRAME = "MADA_BASE";
+
+		private static readonly Regex C_REGEX_MODULE_NAME = new Regex(@"^\s*MODULE\s+(\w+)", RegexOptions.IgnoreCase);
+		private static readonly Regex C_REGEX_ROUTINE_START = new Regex(@"^\s*(LOCAL\s+)?(PROC|FUNC|TRAP)\b", RegexOptions.IgnoreCase);
+		private static readonly Regex C_REGEX_ROUTINE_END = new Regex(@"^\s*END(PROC|FUNC|TRAP)\b", RegexOptions.IgnoreCase);
+		private static readonly Regex C_REGEX_DATA_DECLARATION_START =
+			new Regex(@"^\s*((LOCAL|TASK)\s+)?(CONST|PERS|VAR)\s+(\w+)\s+(\w+)", RegexOptions.IgnoreCase);
+		private static readonly Regex C_REGEX_INVALID_NAME_CHARS = new Regex(@"[^A-Za-z0-9_]");
+		#endregion
+
+		#region Members
+		private readonly List<CApGalleTorData> m_libData = new List<CApGalleTorData>();
+		private readonly List<CApGalleTorData> m_localData = new List<CApGalleTorData>();
+		private bool m_bDataRead;
+		private readonly Dictionary<string, TxFrame> m_toolFrames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
+		private readonly Dictionary<string, TxFrame> m_objectFrames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
+		private readonly Dictionary<string, TxFrame> m_userFrames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
+		private readonly Dictionary<string, TxFrame> m_systemFrames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
+		private CApGalleTorMechanicalUnitHandler m_mechanicalUnitHandler;
+		#endregion
+
+		#region Constructor
+		public CApGalleTorRobot(TxRobot robot, COlpUtilApplicationLayer app)
+			: base(robot, app)
+		{
+		}
+		#endregion
+
+		#region Settings
+		/// <summary>The controller version the programs are written for.</summary>
+		public EnumGalleTorControllerVersion ControllerVersion
+		{
+			get { return GetEnumParameter(C_PARAM_CONTROLLER_VERSION, EnumGalleTorControllerVersion.RW60); }
+			set { SetStringParameter(C_PARAM_CONTROLLER_VERSION, COlpUtilMisc.GetDescription(value)); }
+		}
+
+		public EnumGalleTorDownloadProgramType ProgramType
+		{
+			get { return GetEnumParameter(C_PARAM_PROGRAM_TYPE, EnumGalleTorDownloadProgramType.MOD); }
+			set { SetStringParameter(C_PARAM_PROGRAM_TYPE, value.ToString()); }
+		}
+
+		public bool DownloadMainBlock
+		{
+			get { return GetIntParameter(C_PARAM_DOWNLOAD_MAIN_BLOCK) == 1; }
+			set { SetIntParameter(C_PARAM_DOWNLOAD_MAIN_BLOCK, value ? 1 : 0); }
+		}
+
+		public EnumGalleTorDataDeclarationRange DefStorageTypeForViaLoc
+		{
+			get { return GetEnumParameter(C_PARAM_DEF_STORAGE_VIA, EnumGalleTorDataDeclarationRange.UNDEFINED); }
+			set { SetStringParameter(C_PARAM_DEF_STORAGE_VIA, COlpUtilMisc.GetDescription(value)); }
+		}
+
+		public EnumGalleTorDataDeclarationRange DefStorageTypeForProcessLoc
+		{
+			get { return GetEnumParameter(C_PARAM_DEF_STORAGE_PROCESS, EnumGalleTorDataDeclarationRange.UNDEFINED); }
+			set { SetStringParameter(C_PARAM_DEF_STORAGE_PROCESS, COlpUtilMisc.GetDescription(value)); }
+		}
+
+		public EnumOlpUtilSimCommandsDownloadType SimCommandsDownloadType
+		{
+			get { return GetEnumParameter(C_PARAM_SIM_COMMANDS_DOWNLOAD_TYPE, EnumOlpUtilSimCommandsDownloadType.AS_COMMENTS); }
+			set { SetStringParameter(C_PARAM_SIM_COMMANDS_DOWNLOAD_TYPE, value.ToString()); }
+		}
+
+		public EnumOlpUtilBool SimOptionPayloadInWristCoords
+		{
+			get { return GetEnumParameter(C_PARAM_SIM_PAYLOAD_IN_WRIST, EnumOlpUtilBool.FALSE); }
+			set { SetStringParameter(C_PARAM_SIM_PAYLOAD_IN_WRIST, value.ToString()); }
+		}
+
+		public EnumOlpUtilOnOff GunCompensation
+		{
+			get { return GetEnumParameter(C_PARAM_GUN_COMPENSATION, EnumOlpUtilOnOff.OFF); }
+			set { SetStringParameter(C_PARAM_GUN_COMPENSATION, value.ToString()); }
+		}
+
+		public double OffsetZ
+		{
+			get
+			{
+				double d = GetDoubleParameter(C_PARAM_OFFSET_Z);
+				return d == COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE ? 0.0 : d;
+			}
+			set { SetDoubleParameter(C_PARAM_OFFSET_Z, value); }
+		}
+
+		public EnumGalleTorSpotWareType SpotWareType
+		{
+			get { return GetEnumParameter(C_PARAM_SPOTWARE_TYPE, EnumGalleTorSpotWareType.STANDARD); }
+			set { SetStringParameter(C_PARAM_SPOTWARE_TYPE, COlpUtilMisc.GetDescription(value)); }
+		}
+
+		public EnumOlpUtilBool UseCommentAsLocationName
+		{
+			get { return GetEnumParameter(C_PARAM_USE_COMMENT_AS_LOC_NAME, EnumOlpUtilBool.FALSE); }
+			set { SetStringParameter(C_PARAM_USE_COMMENT_AS_LOC_NAME, value.ToString()); }
+		}
+
+		public EnumOlpUtilBool UpOptionSelectiveUpload
+		{
+			get { return GetEnumParameter(C_PARAM_SELECTIVE_UPLOAD, EnumOlpUtilBool.FALSE); }
+			set { SetStringParameter(C_PARAM_SELECTIVE_UPLOAD, value.ToString()); }
+		}
+
+		public bool UpdateLocalMotionData { get { return GetUpdateLocal("MOTION"); } set { SetUpdateLocal("MOTION", value); } }
+		public bool UpdateLocalToolData { get { return GetUpdateLocal("TOOL"); } set { SetUpdateLocal("TOOL", value); } }
+		public bool UpdateLocalWobjData { get { return GetUpdateLocal("WOBJ"); } set { SetUpdateLocal("WOBJ", value); } }
+		public bool UpdateLocalProcessData { get { return GetUpdateLocal("PROCESS"); } set { SetUpdateLocal("PROCESS", value); } }
+		public bool UpdateLocalCustomData { get { return GetUpdateLocal("CUSTOM"); } set { SetUpdateLocal("CUSTOM", value); } }
+		public bool UpdateLocalLoadData { get { return GetUpdateLocal("LOAD"); } set { SetUpdateLocal("LOAD", value); } }
+
+		/// <summary>The RAPID text of the robot's local data definitions.</summary>
+		public string LocalDataDefinitions
+		{
+			get { return GetStringParameter(C_PARAM_LOCAL_DATA_DEFINITIONS); }
+			set { SetStringParameter(C_PARAM_LOCAL_DATA_DEFINITIONS, value); }
+		}
+
+		/// <summary>The data files the user uploaded explicitly, besides those of the robot's folder.</summary>
+		public StringCollection ExplicitelyUploadedDataDefinitionFiles
+		{
+			get
+			{
+				string s = GetStringParameter(C_PARAM_EXPLICIT_DATA_FILES);
+				StringCollection files = new StringCollection();
+				if (!string.IsNullOrEmpty(s)) files.AddRange(s.Split('|'));
+				return files;
+			}
+			set
+			{
+				string[] files = new string[value == null ? 0 : value.Count];
+				if (value != null) value.CopyTo(files, 0);
+				SetStringParameter(C_PARAM_EXPLICIT_DATA_FILES, files.Length == 0 ? null : string.Join("|", files));
+			}
+		}
+
+		public string SeamDataTypeName { get { return CGalleTorConst.C_STR_SEAMDATA; } }
+		public string WeldDataTypeName { get { return CGalleTorConst.C_STR_WELDDATA; } }
+		public string WeaveDataTypeName { get { return CGalleTorConst.C_STR_WEAVEDATA; } }
+		#endregion
+
+		#region Controller
+		/// <summary>The version of the robot's controller (RCS) module, as the module states it.</summary>
+		public string RcsVersionString
+		{
+			get
+			{
+				try
+				{
+					return RrsServicesProvider.GetRCSData(TxRRSStorageType.TxRRS_CELL, C_PARAM_RCS_VERSION).Contents.Trim();
+				}
+				catch (TxRRSException)
+				{
+					return null;
+				}
+			}
+		}
+
+		/// <summary>The controller version of the RCS module; false if it is unknown.</summary>
+		public bool GetRcsVersion(out EnumGalleTorControllerVersion version)
+		{
+			version = EnumGalleTorControllerVersion.RW60;
+			string sVersion = RcsVersionString;
+			if (string.IsNullOrEmpty(sVersion)) return false;
+			foreach (EnumGalleTorControllerVersion v in Enum.GetValues(typeof(EnumGalleTorControllerVersion)))
+			{
+				string sDesc = COlpUtilMisc.GetDescription(v);
+				if (sDesc == sVersion || sDesc.Split(' ')[0] == sVersion.Split(' ')[0])
+				{
+					version = v;
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>The mechanical units of the controller, mapped to the study's devices.</summary>
+		public CApGalleTorMechanicalUnitHandler MechanicalUnitHandler
+		{
+			get
+			{
+				if (m_mechanicalUnitHandler == null)
+				{
+					m_mechanicalUnitHandler = new CApGalleTorMechanicalUnitHandler(this);
+				}
+				return m_mechanicalUnitHandler;
+			}
+		}
+		#endregion
+
+		#region Data registry
+		/// <summary>Reads (once) the data of the robot's data files and its local data definitions.</summary>
+		private void EnsureDataRead()
+		{
+			if (!m_bDataRead)
+			{
+				m_bDataRead = true;
+				ReadAllLibDataFiles();
+				ReadLocalDataDefinitions();
+			}
+		}
+
+		/// <summary>
+		/// Reads the data declared in the robot's data files: the system modules (.sys) of the robot's folder and the
+		/// files uploaded explicitly.
+		/// </summary>
+		public void ReadAllLibDataFiles()
+		{
+			m_bDataRead = true;
+			m_libData.Clear();
+			ArrayList all = new ArrayList();
+			string sFolder = Robot.RobotPathName;
+			if (sFolder != null && Directory.Exists(sFolder))
+			{
+				string[] files = Directory.GetFiles(sFolder, "*.sys");
+				Array.Sort(files, StringComparer.OrdinalIgnoreCase);
+				foreach (string file in files)
+				{
+					ReadDataDefinitions(file, ref all, true, true);
+				}
+			}
+			foreach (string file in ExplicitelyUploadedDataDefinitionFiles)
+			{
+				ReadDataDefinitions(file, ref all, true, true);
+			}
+			foreach (CApGalleTorData data in all)
+			{
+				m_libData.Add(data);
+			}
+		}
+
+		/// <summary>Reads the robot's local data definitions (data without module).</summary>
+		public void ReadLocalDataDefinitions()
+		{
+			m_bDataRead = true;
+			m_localData.Clear();
+			ArrayList all = new ArrayList();
+			ParseDataDefinitions(LocalDataDefinitions, string.Empty, ref all, true, true);
+			foreach (CApGalleTorData data in all)
+			{
+				m_localData.Add(data);
+			}
+		}
+
+		/// <summary>Reads the data files and the local data definitions again.</summary>
+		public void ReloadDataDefinitions()
+		{
+			ReadAllLibDataFiles();
+			ReadLocalDataDefinitions();
+		}
+
+		/// <summary>
+		/// Reads the RAPID data declarations of a file and adds each, built as the class of its type, to the list.
+		/// </summary>
+		/// <param name="file">the RAPID module</param>
+		/// <param name="dataList">the list the data is added to</param>
+		/// <param name="filterDupsByName">a data whose name is already in the list is not added</param>
+		/// <param name="dontParseLocalSym">the data declared inside routines is not read</param>
+		public void ReadDataDefinitions(string file, ref ArrayList dataList, bool filterDupsByName, bool dontParseLocalSym)
+		{
+			if (dataList == null) dataList = new ArrayList();
+			if (file == null || !File.Exists(file))
+			{
+				App.ReportError("CANNOT_OPEN_FILE_FOR_READING", file);
+				return;
+			}
+			string sContents = File.ReadAllText(file);
+			Match match = C_REGEX_MODULE_NAME.Match(sContents);
+			string sModule = match.Success ? match.Groups[1].Value : Path.GetFileNameWithoutExtension(file);
+			ParseDataDefinitions(sContents, sModule, ref dataList, filterDupsByName, dontParseLocalSym);
+		}
+
+		/// <summary>Parses the data declarations of a RAPID text.</summary>
+		private void ParseDataDefinitions(string sContents, string sModule, ref ArrayList dataList, bool filterDupsByName, bool dontParseLocalSym)
+		{
+			if (string.IsNullOrEmpty(sContents)) return;
+			bool bInRoutine = false;
+			StringBuilder declaration = null;
+			foreach (string sRawLine in sContents.Replace("\r", "").Split('\n'))
+			{
+				string sLine = sRawLine.Trim();
+				if (declaration != null)
+				{
+					declaration.Append(sLine);
+					if (IsDeclarationComplete(declaration.ToString()))
+					{
+						AddData(declaration.ToString(), sModule, dataList, filterDupsByName);
+						declaration = null;
+					}
+					continue;
+				}
+				if (C_REGEX_ROUTINE_START.IsMatch(sLine)) { bInRoutine = true; continue; }
+				if (C_REGEX_ROUTINE_END.IsMatch(sLine)) { bInRoutine = false; continue; }
+				if (bInRoutine && dontParseLocalSym) continue;
+				if (!C_REGEX_DATA_DECLARATION_START.IsMatch(sLine)) continue;
+				if (IsDeclarationComplete(sLine))
+				{
+					AddData(sLine, sModule, dataList, filterDupsByName);
+				}
+				else
+				{
+					declaration = new StringBuilder(sLine);
+				}
+			}
+		}
+
+		/// <summary>A declaration is complete at its ';' outside quotes.</summary>
+		private static bool IsDeclarationComplete(string sDeclaration)
+		{
+			bool bInQuotes = false;
+			foreach (char c in sDeclaration)
+			{
+				if (c == '"') bInQuotes = !bInQuotes;
+				else if (c == ';' && !bInQuotes) return true;
+			}
+			return false;
+		}
+
+		private void AddData(string sDeclaration, string sModule, ArrayList dataList, bool filterDupsByName)
+		{
+			CApGalleTorData data;
+			try
+			{
+				data = CreateData(sDeclaration, sModule);
+			}
+			catch (COlpUtilWrongStringFormatException)
+			{
+				App.ReportError("UP_INVALID_DATA_DEFINITION", sDeclaration);
+				return;
+			}
+			if (data == null) return;
+			if (filterDupsByName)
+			{
+				foreach (CApGalleTorData other in dataList)
+				{
+					if (string.Equals(other.Name, data.Name, StringComparison.OrdinalIgnoreCase)) return;
+				}
+			}
+			dataList.Add(data);
+		}
+
+		/// <summary>Builds a RAPID data declaration as the class of its type; null for a type the package does not handle.</summary>
+		public CApGalleTorData CreateData(string sDeclaration, string sModule)
+		{
+			Match match = C_REGEX_DATA_DECLARATION_START.Match(sDeclaration);
+			if (!match.Success) return null;
+			string sType = match.Groups[4].Value.ToLowerInvariant();
+			bool bArray = Regex.IsMatch(sDeclaration, @"^[^:]*\w+\s*\{");
+			if (bArray)
+			{
+				switch (sType)
+				{
+					case CGalleTorConst.C_STR_STRINGDATA: return new CApGalleTorStringDataArray(sDeclaration, sModule, App);
+					case CGalleTorConst.C_STR_LISTITEMDATA: return new CApGalleTorListitemDataArray(sDeclaration, sModule, App);
+					case CGalleTorConst.C_STR_BRUSHDATA: return new CApGalleTorBrushDataArray(sDeclaration, sModule, App);
+					default: return null;
+				}
+			}
+			switch (sType)
+			{
+				case CGalleTorConst.C_STR_SPEEDDATA: return new CApGalleTorSpeedData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_ZONEDATA: return new CApGalleTorZoneData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_TOOLDATA: return new CApGalleTorToolData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_WOBJDATA: return new CApGalleTorWobjData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_LOADDATA: return new CApGalleTorLoadData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_TRIGGDATA: return new CApGalleTorTriggData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_JOINTTARGET: return new CApGalleTorJointTargetData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_ROBTARGET: return new CApGalleTorRobTargetData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_NUMDATA: return new CApGalleTorNumData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_STRINGDATA: return new CApGalleTorStringData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_LISTITEMDATA: return new CApGalleTorListitemData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_SPOTDATA: return new CApGalleTorSpotData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_GUNDATA:
+					if (SpotWareType == EnumGalleTorSpotWareType.STANDARD)
+						return new CApGalleTorGunData(sDeclaration, sModule, App);
+					return new CApGalleTorSoftEqGunData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_BEADDATA: return new CApGalleTorBeadData(sDeclaration, sModule, App);
+				case CGalleTorConst.C_STR_BRUSHDATA: return new CApGalleTorBrushData(sDeclaration, sModule, App);
+			}
+			if (sType == SeamDataTypeName) return new CApGalleTorSeamData(sDeclaration, sModule, App);
+			if (sType == WeldDataTypeName) return new CApGalleTorWeldData(sDeclaration, sModule, App);
+			if (sType == WeaveDataTypeName) return new CApGalleTorWeaveData(sDeclaration, sModule, App);
+			if (GetCustomDataTypeByName(sType) != null) return new CApGalleTorCustomData(sDeclaration, sModule, false, App);
+			return null;
+		}
+
+		/// <summary>Adds a data to the local data definitions, replacing a local data of that name.</summary>
+		public void AddLocalData(CApGalleTorData data)
+		{
+			EnsureDataRead();
+			if (data == null) return;
+			RemoveLocalData(data.Name);
+			CApGalleTorData local = CreateData(data.ToString(), string.Empty) ?? data;
+			m_localData.Add(local);
+			WriteLocalDataDefinitions();
+		}
+
+		/// <summary>Adds data read from a file to the local data; returns the errors (data already defined).</summary>
+		public StringCollection AddAdditionalLocalData(ArrayList dataList)
+		{
+			StringCollection errors = new StringCollection();
+			foreach (CApGalleTorData data in dataList)
+			{
+				if (GetDataByName(data.Name) != null)
+				{
+					errors.Add(string.Format("{0} {1} is already defined", data.DataType, data.Name));
+					continue;
+				}
+				AddLocalData(data);
+			}
+			return errors;
+		}
+
+		/// <summary>Removes a local data; true if there was one of that name.</summary>
+		public bool RemoveLocalDataByName(string sName)
+		{
+			EnsureDataRead();
+			bool bRemoved = RemoveLocalData(CApGalleTorData.StripOffModuleName(sName));
+			if (bRemoved) WriteLocalDataDefinitions();
+			return bRemoved;
+		}
+
+		private bool RemoveLocalData(string sName)
+		{
+			return m_localData.RemoveAll(d => string.Equals(d.Name, sName, StringComparison.OrdinalIgnoreCase)) > 0;
+		}
+
+		private void WriteLocalDataDefinitions()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (CApGalleTorData data in m_localData)
+			{
+				sb.AppendLine(data.ToString());
+			}
+			LocalDataDefinitions = sb.ToString();
+		}
+
+		/// <summary>A data of the robot by its (possibly decorated) name: local data first, then the data files'.</summary>
+		public CApGalleTorData GetDataByName(string sName)
+		{
+			if (string.IsNullOrEmpty(sName)) return null;
+			EnsureDataRead();
+			string sPlainName = CApGalleTorData.StripOffModuleName(sName);
+			foreach (List<CApGalleTorData> list in new[] { m_localData, m_libData })
+			{
+				foreach (CApGalleTorData data in list)
+				{
+					if (string.Equals(data.Name, sPlainName, StringComparison.OrdinalIgnoreCase)) return data;
+				}
+			}
+			return null;
+		}
+
+		private T GetDataByName<T>(string sName) where T : CApGalleTorData
+		{
+			return GetDataByName(sName) as T;
+		}
+
+		public CApGalleTorSpeedData GetSpeedDataByName(string sName) { return GetDataByName<CApGalleTorSpeedData>(sName); }
+		public CApGalleTorZoneData GetZoneDataByName(string sName) { return GetDataByName<CApGalleTorZoneData>(sName); }
+		public CApGalleTorToolData GetToolDataByName(string sName) { return GetDataByName<CApGalleTorToolData>(sName); }
+		public CApGalleTorWobjData GetWobjDataByName(string sName) { return GetDataByName<CApGalleTorWobjData>(sName); }
+		public CApGalleTorLoadData GetLoadDataByName(string sName) { return GetDataByName<CApGalleTorLoadData>(sName); }
+		public CApGalleTorTriggData GetTriggDataByName(string sName) { return GetDataByName<CApGalleTorTriggData>(sName); }
+		public CApGalleTorSpotData GetSpotDataByName(string sName) { return GetDataByName<CApGalleTorSpotData>(sName); }
+		public CApGalleTorGunData GetGunDataByName(string sName) { return GetDataByName<CApGalleTorGunData>(sName); }
+		public CApGalleTorBeadData GetBeadDataByName(string sName) { return GetDataByName<CApGalleTorBeadData>(sName); }
+		public CApGalleTorSeamData GetSeamDataByName(string sName) { return GetDataByName<CApGalleTorSeamData>(sName); }
+		public CApGalleTorWeldData GetWeldDataByName(string sName) { return GetDataByName<CApGalleTorWeldData>(sName); }
+		public CApGalleTorWeaveData GetWeaveDataByName(string sName) { return GetDataByName<CApGalleTorWeaveData>(sName); }
+		public CApGalleTorRobTargetData GetRobTargetDataByName(string sName) { return GetDataByName<CApGalleTorRobTargetData>(sName); }
+		public CApGalleTorJointTargetData GetJointTargetDataByName(string sName) { return GetDataByName<CApGalleTorJointTargetData>(sName); }
+		public CApGalleTorBrushDataArray GetBrushDataArrayByName(string sName) { return GetDataByName<CApGalleTorBrushDataArray>(sName); }
+		public CApGalleTorStringDataArray GetStringDataArrayByName(string sName) { return GetDataByName<CApGalleTorStringDataArray>(sName); }
+		public CApGalleTorListitemDataArray GetListitemDataArrayByName(string sName) { return GetDataByName<CApGalleTorListitemDataArray>(sName); }
+
+		private ArrayList GetAllAvailableData<T>() where T : CApGalleTorData
+		{
+			EnsureDataRead();
+			ArrayList res = new ArrayList();
+			foreach (List<CApGalleTorData> list in new[] { m_localData, m_libData })
+			{
+				foreach (CApGalleTorData data in list)
+				{
+					if (data is T) res.Add(data);
+				}
+			}
+			return res;
+		}
+
+		private StringCollection GetAllAvailableDataNames<T>() where T : CApGalleTorData
+		{
+			StringCollection res = new StringCollection();
+			foreach (CApGalleTorData data in GetAllAvailableData<T>())
+			{
+				res.Add(data.DecoratedName);
+			}
+			return res;
+		}
+
+		public ArrayList GetAllAvailableSpeedData() { return GetAllAvailableData<CApGalleTorSpeedData>(); }
+		public ArrayList GetAllAvailableZoneData() { return GetAllAvailableData<CApGalleTorZoneData>(); }
+		public ArrayList GetAllAvailableToolData() { return GetAllAvailableData<CApGalleTorToolData>(); }
+		public ArrayList GetAllAvailableWobjData() { return GetAllAvailableData<CApGalleTorWobjData>(); }
+		public ArrayList GetAllAvailableLoadData() { return GetAllAvailableData<CApGalleTorLoadData>(); }
+		public ArrayList GetAllAvailableGunData() { return GetAllAvailableData<CApGalleTorGunData>(); }
+		public ArrayList GetAllAvailableSpotData() { return GetAllAvailableData<CApGalleTorSpotData>(); }
+		public StringCollection GetAllAvailableSpeedDataNames() { return GetAllAvailableDataNames<CApGalleTorSpeedData>(); }
+		public StringCollection GetAllAvailableZoneDataNames() { return GetAllAvailableDataNames<CApGalleTorZoneData>(); }
+		public StringCollection GetAllAvailableToolDataNames() { return GetAllAvailableDataNames<CApGalleTorToolData>(); }
+		public StringCollection GetAllAvailableWobjDataNames() { return GetAllAvailableDataNames<CApGalleTorWobjData>(); }
+		public StringCollection GetAllAvailableLoadDataNames() { return GetAllAvailableDataNames<CApGalleTorLoadData>(); }
+		public StringCollection GetAllAvailableGunDataNames() { return GetAllAvailableDataNames<CApGalleTorGunData>(); }
+		public StringCollection GetAllAvailableSpotDataNames() { return GetAllAvailableDataNames<CApGalleTorSpotData>(); }
+		public StringCollection GetAllAvailableTriggDataNames() { return GetAllAvailableDataNames<CApGalleTorTriggData>(); }
+		public StringCollection GetAllAvailableBeadDataNames() { return GetAllAvailableDataNames<CApGalleTorBeadData>(); }
+		public StringCollection GetAllAvailableSeamDataNames() { return GetAllAvailableDataNames<CApGalleTorSeamData>(); }
+		public StringCollection GetAllAvailableWeldDataNames() { return GetAllAvailableDataNames<CApGalleTorWeldData>(); }
+		public StringCollection GetAllAvailableWeaveDataNames() { return GetAllAvailableDataNames<CApGalleTorWeaveData>(); }
+
+		/// <summary>The custom data type of that name (none is configured for this robot).</summary>
+		public CApGalleTorCustomDataType GetCustomDataTypeByName(string sName)
+		{
+			return null;
+		}
+		#endregion
+
+		#region Frames
+		/// <summary>The tool data whose frame the location uses.</summary>
+		public CApGalleTorToolData GetToolDataByWorkToolOrFrame(COlpUtilWorkToolOrFrame workToolOrFrame)
+		{
+			if (workToolOrFrame == null) return null;
+			foreach (KeyValuePair<string, TxFrame> entry in m_toolFrames)
+			{
+				if (entry.Value == workToolOrFrame.Frame) return GetToolDataByName(entry.Key);
+			}
+			return null;
+		}
+
+		/// <summary>The wobj data whose object frame the location uses.</summary>
+		public CApGalleTorWobjData GetWobjDataByObjectFrame(TxFrame frame)
+		{
+			if (frame == null) return null;
+			foreach (KeyValuePair<string, TxFrame> entry in m_objectFrames)
+			{
+				if (entry.Value == frame) return GetWobjDataByName(entry.Key);
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The frame of a tool data: on the flange for a robot-held tool, else (stationary tool) in the world frame.
+		/// </summary>
+		public COlpUtilWorkToolOrFrame GetCreateToolFrame(CApGalleTorToolData toolData)
+		{
+			if (toolData == null) return null;
+			TxFrame frame;
+			if (!m_toolFrames.TryGetValue(toolData.Name, out frame))
+			{
+				frame = new TxFrame(toolData.Name);
+				m_toolFrames[toolData.Name] = frame;
+			}
+			ITxLocatableObject reference = toolData.RobotHold ? Robot.Flange : RrsWorldFrame;
+			frame.Detach();
+			frame.AbsoluteLocation = reference.AbsoluteLocation * toolData.Tcp;
+			if (toolData.RobotHold) frame.AttachTo(reference);
+			return new COlpUtilWorkToolOrFrame(this, frame);
+		}
+
+		/// <summary>The user frame of a wobj data: in the world frame, or on the flange for a robot-held wobj.</summary>
+		public TxFrame GetCreateUserFrame(CApGalleTorWobjData wobjData)
+		{
+			if (wobjData == null) return null;
+			TxFrame frame;
+			if (!m_userFrames.TryGetValue(wobjData.Name, out frame))
+			{
+				frame = new TxFrame(wobjData.Name + "_uframe");
+				m_userFrames[wobjData.Name] = frame;
+			}
+			ITxLocatableObject reference = wobjData.RobotHold ? Robot.Flange : RrsWorldFrame;
+			frame.Detach();
+			frame.AbsoluteLocation = reference.AbsoluteLocation * wobjData.UFrame;
+			frame.AttachTo(reference);
+			return frame;
+		}
+
+		/// <summary>The object frame of a wobj data: its object frame in its user frame.</summary>
+		public TxFrame GetCreateObjectFrame(CApGalleTorWobjData wobjData)
+		{
+			if (wobjData == null) return null;
+			TxFrame userFrame = GetCreateUserFrame(wobjData);
+			TxFrame frame;
+			if (!m_objectFrames.TryGetValue(wobjData.Name, out frame))
+			{
+				frame = new TxFrame(wobjData.Name);
+				m_objectFrames[wobjData.Name] = frame;
+			}
+			frame.Detach();
+			frame.AbsoluteLocation = userFrame.AbsoluteLocation * wobjData.OFrame;
+			frame.AttachTo(userFrame);
+			return frame;
+		}
+
+		/// <summary>The base frame of a mechanical unit (created when missing).</summary>
+		public TxFrame GetMechanicalUnitBaseFrame(string sMechUnitName)
+		{
+			return GetCreateSystemFrame(string.Format(C_STR_MECH_UNIT_BASE_FRAME_FMT, sMechUnitName.ToUpperInvariant()));
+		}
+
+		/// <summary>The object (moving) frame of a mechanical unit (created when missing).</summary>
+		public TxFrame GetMechanicalUnitObjectFrame(string sMechUnitName)
+		{
+			return GetCreateSystemFrame(string.Format(C_STR_MECH_UNIT_OBJECT_FRAME_FMT, sMechUnitName.ToUpperInvariant()));
+		}
+
+		/// <summary>The frame where the controller expects the robot's base, if one was created.</summary>
+		public TxFrame GetMadaBaseFrame()
+		{
+			TxFrame frame;
+			return m_systemFrames.TryGetValue(C_STR_MADA_BASE_FRAME, out frame) && frame.IsValid() ? frame : null;
+		}
+
+		public TxFrame CreateMadaBaseFrame()
+		{
+			m_systemFrames.Remove(C_STR_MADA_BASE_FRAME);
+			return GetCreateSystemFrame(C_STR_MADA_BASE_FRAME);
+		}
+
+		/// <summary>Attaches a system frame to the robot, so that it follows it.</summary>
+		public void AttachFrame(TxFrame frame)
+		{
+			frame.AttachTo(Robot);
+		}
+
+		/// <summary>Makes a mechanical unit's object frame the moving frame of its conveyor.</summary>
+		public void SetSystemFrameAsConveyorMovingFrame(TxFrame frame, COlpUtilConveyor conveyor)
+		{
+			if (conveyor == null) return;
+			conveyor.TxConveyor.MovingFrame = frame;
+			frame.AttachTo(conveyor.TxConveyor);
+		}
+
+		private TxFrame GetCreateSystemFrame(string sName)
+		{
+			TxFrame frame;
+			if (!m_systemFrames.TryGetValue(sName, out frame) || !frame.IsValid())
+			{
+				frame = new TxFrame(sName);
+				m_systemFrames[sName] = frame;
+			}
+			return frame;
+		}
+		#endregion
+
+		#region Locations
+		/// <summary>Locations handed to the package are CApGalleTorLocation objects.</summary>
+		public override void WrapLocation(ref COlpUtilLocation loc)
+		{
+			if (loc != null && !(loc is CApGalleTorLocation))
+			{
+				loc = new CApGalleTorLocation(loc);
+			}
+		}
+
+		/// <summary>
+		/// Makes a location name a RAPID name: letters, digits and '_', starting with a letter, 32 characters at
+		/// most. Reports the change unless bSilent.
+		/// </summary>
+		public void CheckLocationName(ref string sName, bool bSilent)
+		{
+			if (sName == null) return;
+			string sRapidName = C_REGEX_INVALID_NAME_CHARS.Replace(sName, "_");
+			if (sRapidName.Length == 0 || !char.IsLetter(sRapidName[0]))
+			{
+				sRapidName = string.Format(CGalleTorConst.C_STR_DEFAULT_LOC_NAME_PREFIX_FMT, sRapidName);
+			}
+			if (sRapidName.Length > C_INT_MAX_RAPID_NAME_LENGTH)
+			{
+				sRapidName = sRapidName.Substring(0, C_INT_MAX_RAPID_NAME_LENGTH);
+			}
+			if (sRapidName != sName && !bSilent)
+			{
+				App.ReportWarning("ABB_LOCATION_NAME_MODIFIED", sName, sRapidName);
+			}
+			sName = sRapidName;
+		}
+
+		/// <summary>The ABB configuration string (cf1,cf4,cf6,cfx) of a location's configuration data.</summary>
+		public string ConfigDataToConfigString(CApGalleTorLocation loc, TxRobotConfigurationData confData, string sDefault)
+		{
+			if (confData == null || string.IsNullOrEmpty(confData.Text)) return sDefault;
+			return confData.Text;
+		}
+
+		/// <summary>The configuration data of an ABB configuration string.</summary>
+		public TxRobotConfigurationData ConfigStringToConfigData(CApGalleTorLocation loc, string sConfig, string sOriginal,
+			out bool bLocationNotReachable, out bool bConfigurationDataModified)
+		{
+			bLocationNotReachable = false;
+			bConfigurationDataModified = false;
+			return ManualConfigStringToConfigData(sConfig);
+		}
+
+		/// <summary>The configuration data of four integers cf1,cf4,cf6,cfx; null if the string is not such.</summary>
+		public TxRobotConfigurationData ManualConfigStringToConfigData(string sConfig)
+		{
+			if (sConfig == null) return null;
+			string[] parts = sConfig.Trim('[', ']', ' ').Split(',');
+			if (parts.Length != 4) return null;
+			foreach (string part in parts)
+			{
+				int i;
+				if (!int.TryParse(part.Trim(), out i)) return null;
+			}
+			return new TxRobotConfigurationData(string.Join(",", Array.ConvertAll(parts, p => p.Trim())));
+		}
+
+		/// <summary>Robots with a hollow wrist (paint robots) use the configuration -1,-1,-1,-1 too.</summary>
+		public bool HasHollowWrist
+		{
+			get { return false; }
+		}
+		#endregion
+
+		#region Joints and poses
+		public double[] ConvertJointCoordinatesFromRadToDeg(double[] values)
+		{
+			return ConvertJointCoordinates(values, true);
+		}
+
+		public double[] ConvertJointCoordinatesFromDegToRad(double[] values)
+		{
+			return ConvertJointCoordinates(values, false);
+		}
+
+		/// <summary>Rotational joints of the robot and of its external axes are converted; prismatic ones are not.</summary>
+		private double[] ConvertJointCoordinates(double[] values, bool bToDeg)
+		{
+			List<TxJoint> joints = new List<TxJoint>();
+			foreach (TxJoint j in Robot.DrivingJoints) joints.Add(j);
+			foreach (TxJoint j in ExternalAxes) joints.Add(j);
+			double[] res = new double[values.Length];
+			for (int i = 0; i < values.Length; i++)
+			{
+				bool bRotational = i >= joints.Count || joints[i].Type == TxJoint.TxJointType.rotational;
+				res[i] = !bRotational ? values[i] : bToDeg ? COlpUtilMath.RadToDeg(values[i]) : COlpUtilMath.DegToRad(values[i]);
+			}
+			return res;
+		}
+
+		/// <summary>The joint values of a pose of the robot.</summary>
+		public TxPoseData GetPoseData(TxPose pose)
+		{
+			return pose == null ? null : pose.PoseData;
+		}
+
+		public TxPose GetPoseByName(string sName)
+		{
+			return Robot.GetPoseByName(sName);
+		}
+
+		/// <summary>The pose of that name, created with these joint values (radians, mm) when missing.</summary>
+		public TxPose GetCreatePose(string sName, double[] values)
+		{
+			TxPose pose = GetPoseByName(sName);
+			if (pose == null)
+			{
+				pose = Robot.AddPose(sName, values);
+			}
+			else
+			{
+				pose.PoseData = new TxPoseData(new ArrayList(values));
+			}
+			return pose;
+		}
+
+		/// <summary>Puts every external axis at zero.</summary>
+		public void SetExternalsToZero()
+		{
+			foreach (TxJoint joint in ExternalAxes)
+			{
+				joint.CurrentValue = 0.0;
+			}
+		}
+		#endregion
+
+		#region Private helpers
+		private T GetEnumParameter<T>(string sName, T defaultValue)
+		{
+			string s = GetStringParameter(sName);
+			if (s == null) return defaultValue;
+			object o = COlpUtilMisc.GetEnumFromDescription(typeof(T), s);
+			return o == null ? defaultValue : (T)o;
+		}
+
+		private bool GetUpdateLocal(string sKind)
+		{
+			return GetIntParameter(string.Format(C_PARAM_UPDATE_LOCAL_FMT, sKind)) == 1;
+		}
+
+		private void SetUpdateLocal(string sKind, bool value)
+		{
+			SetIntParameter(string.Format(C_PARAM_UPDATE_LOCAL_FMT, sKind), value ? 1 : 0);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,275 @@
+// Stand-in for the host's OLP framework (TxEuOlpUtil): locations and robotic operations as the framework wraps
+// the host's objects. A location's motion parameters (motion type, zone, speeds, frames, process ...) are kept as
+// parameters (attributes) on the host location.
+using System;
+using System.Collections.Generic;
+using Tecnomatix.Engineering;
+
+namespace TxEuOlpUtil
+{
+	/// <summary>What a location, an operation or a multi-selection of locations shares: motion parameters and commands.</summary>
+	public interface IOlpUtilMotionParametrizableObjectWithCommands
+	{
+		string Comment { get; set; }
+	}
+
+	/// <summary>A robotic location of the host, with its motion and process parameters.</summary>
+	public class COlpUtilLocation : IOlpUtilMotionParametrizableObjectWithCommands
+	{
+		#region Parameter names on the host location
+		private const string C_ATTR_MOTION_TYPE = "RRS_MOTION_TYPE";
+		private const string C_ATTR_ZONE_NAME = "RRS_ZONE_NAME";
+		private const string C_ATTR_OBJECT_FRAME = "RRS_OBJECT_FRAME";
+		private const string C_ATTR_TOOL_FRAME = "RRS_TOOL_FRAME";
+		private const string C_ATTR_MOUNTED_WORKPIECE_FRAME = "RRS_MOUNTED_WORKPIECE_FRAME";
+		private const string C_ATTR_CARTESIAN_SPEED = "RRS_CARTESIAN_POSITION_SPEED";
+		private const string C_ATTR_MOTION_TIME = "RRS_MOTION_TIME";
+		private const string C_ATTR_OVERRIDE_SPEED = "RRS_OVERRIDE_SPEED";
+		private const string C_ATTR_OVERRIDE_ACCELERATION = "RRS_OVERRIDE_ACCELERATION";
+		private const string C_ATTR_PROCESS = "OLP_PROCESS";
+		private const string C_ATTR_CONTINUOUS_LOC_TYPE = "OLP_CONTINUOUS_PROCESS_LOC_TYPE";
+		private const string C_ATTR_EXTERNALS = "OLP_EXTERNALS";
+		private const string C_ATTR_POSE_TARGET_NAME = "OLP_POSE_TARGET_NAME";
+		private const string C_ATTR_POSE_TARGET_DATA = "OLP_POSE_TARGET_DATA";
+		private const string C_ATTR_COMMENT = "OLP_COMMENT";
+		private const string C_ATTR_CUSTOMIZED = "OLP_CUSTOMIZED";
+		private const string C_ATTR_SPEED_DATA = "OLP_SPEED_DATA";
+		private const string C_ATTR_SPOT_DATA = "OLP_SPOT_DATA";
+		private const string C_ATTR_BEAD_DATA = "OLP_BEAD_DATA";
+		private const string C_ATTR_TRIGG_DATA = "OLP_TRIGG_DATA";
+		#endregion
+
+		protected COlpUtilApplicationLayer m_app;
+		private readonly ITxRoboticLocationOperation m_loc;
+		private COlpUtilRoboticOperation m_parentOp;
+
+		public COlpUtilLocation(COlpUtilLocation loc) : this(loc.m_loc, loc.m_app, loc.m_parentOp) { }
+
+		public COlpUtilLocation(ITxRoboticLocationOperation loc, COlpUtilApplicationLayer app, COlpUtilRoboticOperation parentOp)
+		{
+			m_loc = loc;
+			m_app = app;
+			m_parentOp = parentOp;
+		}
+
+		#region Host object
+		public ITxRoboticLocationOperation TxLocation { get { return m_loc; } }
+		private TxObject Obj { get { return (TxObject)m_loc; } }
+		public string Name { get { return m_loc.Name; } set { m_loc.Name = value; } }
+		public COlpUtilRobotSystem GetRobot() { return m_app.RobotSystem; }
+		public COlpUtilRoboticOperation ParentOperation
+		{
+			get
+			{
+				if (m_parentOp == null && m_loc.ParentRoboticOperation != null)
+					m_parentOp = new COlpUtilRoboticOperation(m_loc.ParentRoboticOperation, m_app);
+				return m_parentOp;
+			}
+		}
+		/// <summary>The operation the location belongs to, above seam sub-operations.</summary>
+		public COlpUtilRoboticOperation ParentNonSeamOperation
+		{
+			get
+			{
+				TxRoboticOperation op = m_loc.ParentRoboticOperation;
+				while (op != null && op.Kind == TxRoboticOperationKind.Seam && op.Collection is TxRoboticOperation)
+					op = (TxRoboticOperation)op.Collection;
+				return op == null ? null : new COlpUtilRoboticOperation(op, m_app);
+			}
+		}
+		public override bool Equals(object obj)
+		{
+			COlpUtilLocation o = obj as COlpUtilLocation;
+			return o != null && o.m_loc == m_loc;
+		}
+		public override int GetHashCode() { return m_loc.GetHashCode(); }
+		public override string ToString() { return Name; }
+		#endregion
+
+		#region Parameters
+		public string GetStringParameter(string name) { return Obj.GetParameter(name) as string; }
+		public void SetStringParameter(string name, string value) { Obj.SetParameter(name, value); }
+		public int GetIntParameter(string name)
+		{
+			object o = Obj.GetParameter(name);
+			return o == null ? COlpUtilMisc.C_INT_UNINITIALIZED : Convert.ToInt32(o);
+		}
+		public void SetIntParameter(string name, int value) { Obj.SetParameter(name, value); }
+		public double GetDoubleParameter(string name)
+		{
+			object o = Obj.GetParameter(name);
+			return o == null ? COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE : Convert.ToDouble(o);
+		}
+		public void SetDoubleParameter(string name, double value)
+		{
+			if (value == COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE) Obj.RemoveParameter(name);
+			else Obj.SetParameter(name, value);
+		}
+		public bool GetBoolParameter(string name) { object o = Obj.GetParameter(name); return o is bool && (bool)o; }
+		public void SetBoolParameter(string name, bool value) { Obj.SetParameter(name, value); }
+		public EnumOlpUtilBool GetEnumOlpUtilBoolParameter(string name)
+		{
+			object o = Obj.GetParameter(name);
+			return o == null ? EnumOlpUtilBool.UNDEFINED : (EnumOlpUtilBool)Convert.ToInt32(o);
+		}
+		public void SetEnumOlpUtilBoolParameter(string name, EnumOlpUtilBool value)
+		{
+			if (value == EnumOlpUtilBool.UNDEFINED) Obj.RemoveParameter(name);
+			else Obj.SetParameter(name, (int)value);
+		}
+		#endregion
+
+		#region Kind and process
+		public bool IsVia { get { return m_loc.LocationKind == TxRoboticLocationKind.Via; } }
+		public bool IsWeld { get { return m_loc.LocationKind == TxRoboticLocationKind.Weld; } }
+		public bool IsSeam { get { return m_loc.LocationKind == TxRoboticLocationKind.Seam; } }
+		public bool IsHandling
+		{
+			get { return Process == EnumOlpUtilProcess.PositionerHandling || Process == EnumOlpUtilProcess.HANDLING; }
+		}
+		public EnumOlpUtilProcess Process
+		{
+			get
+			{
+				object o = Obj.GetParameter(C_ATTR_PROCESS);
+				if (o != null) return (EnumOlpUtilProcess)Convert.ToInt32(o);
+				if (IsWeld) return EnumOlpUtilProcess.SpotWeld;
+				if (IsSeam) return EnumOlpUtilProcess.Seam;
+				return EnumOlpUtilProcess.Undefined;
+			}
+			set { Obj.SetParameter(C_ATTR_PROCESS, (int)value); }
+		}
+		public virtual EnumOlpUtilContinuousProcessLocType ContinuousProcessLocType
+		{
+			get
+			{
+				object o = Obj.GetParameter(C_ATTR_CONTINUOUS_LOC_TYPE);
+				return o == null ? EnumOlpUtilContinuousProcessLocType.Undefined : (EnumOlpUtilContinuousProcessLocType)Convert.ToInt32(o);
+			}
+			set { Obj.SetParameter(C_ATTR_CONTINUOUS_LOC_TYPE, (int)value); }
+		}
+		public virtual string Comment { get { return GetStringParameter(C_ATTR_COMMENT); } set { SetStringParameter(C_ATTR_COMMENT, value); } }
+		/// <summary>A location created by a customized (controller-specific) motion command.</summary>
+		public bool IsCustomized { get { return GetBoolParameter(C_ATTR_CUSTOMIZED); } set { SetBoolParameter(C_ATTR_CUSTOMIZED, value); } }
+		#endregion
+
+		#region Process data names (the controller package gives them their meaning)
+		public virtual string SpeedDataName { get { return GetStringParameter(C_ATTR_SPEED_DATA); } set { SetStringParameter(C_ATTR_SPEED_DATA, value); } }
+		public virtual string SpotDataName { get { return GetStringParameter(C_ATTR_SPOT_DATA); } set { SetStringParameter(C_ATTR_SPOT_DATA, value); } }
+		public virtual string BeadDataName { get { return GetStringParameter(C_ATTR_BEAD_DATA); } set { SetStringParameter(C_ATTR_BEAD_DATA, value); } }
+		public virtual string TriggDataName { get { return GetStringParameter(C_ATTR_TRIGG_DATA); } set { SetStringParameter(C_ATTR_TRIGG_DATA, value); } }
+		#endregion
+
+		#region RRS motion parameters
+		public TxRRSMotionType RrsMotionType
+		{
+			get
+			{
+				object o = Obj.GetParameter(C_ATTR_MOTION_TYPE);
+				return o == null ? TxRRSMotionType.Joint : (TxRRSMotionType)Convert.ToInt32(o);
+			}
+			set { Obj.SetParameter(C_ATTR_MOTION_TYPE, (int)value); }
+		}
+		public string RrsZoneName { get { return GetStringParameter(C_ATTR_ZONE_NAME); } set { SetStringParameter(C_ATTR_ZONE_NAME, value); } }
+		public double RrsCartesianPositionSpeed { get { return GetDoubleParameter(C_ATTR_CARTESIAN_SPEED); } set { SetDoubleParameter(C_ATTR_CARTESIAN_SPEED, value); } }
+		public double RrsMotionTime { get { return GetDoubleParameter(C_ATTR_MOTION_TIME); } set { SetDoubleParameter(C_ATTR_MOTION_TIME, value); } }
+		public double RrsOverrideSpeed { get { return GetDoubleParameter(C_ATTR_OVERRIDE_SPEED); } set { SetDoubleParameter(C_ATTR_OVERRIDE_SPEED, value); } }
+		public double RrsOverrideAcceleration { get { return GetDoubleParameter(C_ATTR_OVERRIDE_ACCELERATION); } set { SetDoubleParameter(C_ATTR_OVERRIDE_ACCELERATION, value); } }
+		#endregion
+
+		#region Frames
+		public TxFrame RrsObjectFrame { get { return Obj.GetParameter(C_ATTR_OBJECT_FRAME) as TxFrame; } set { Obj.SetParameter(C_ATTR_OBJECT_FRAME, value); } }
+		public TxFrame RrsToolFrame { get { return Obj.GetParameter(C_ATTR_TOOL_FRAME) as TxFrame; } set { Obj.SetParameter(C_ATTR_TOOL_FRAME, value); } }
+		public COlpUtilWorkToolOrFrame WorkToolOrRrsToolFrame
+		{
+			get { return RrsToolFrame == null ? null : new COlpUtilWorkToolOrFrame(GetRobot(), RrsToolFrame); }
+			set { RrsToolFrame = value == null ? null : value.Frame; }
+		}
+		public COlpUtilWorkToolOrFrame WorkToolOrMountedWorkpieceFrame
+		{
+			get
+			{
+				TxFrame f = Obj.GetParameter(C_ATTR_MOUNTED_WORKPIECE_FRAME) as TxFrame;
+				return f == null ? null : new COlpUtilWorkToolOrFrame(GetRobot(), f);
+			}
+			set { Obj.SetParameter(C_ATTR_MOUNTED_WORKPIECE_FRAME, value == null ? null : value.Frame); }
+		}
+		/// <summary>Remote TCP: the robot holds the part and the tool stands in the cell.</summary>
+		public bool IsRtcp { get { return WorkToolOrMountedWorkpieceFrame != null; } }
+		/// <summary>The frame the location's coordinates are expressed in (the controller package chooses it).</summary>
+		protected virtual COlpUtilWorkToolOrFrame ReframeForCoords { get { return new COlpUtilWorkToolOrFrame(GetRobot(), GetRobot().Baseframe); } }
+		protected virtual TxFrame RrsFrameSpecificToMountedGun { get { return null; } }
+		/// <summary>The line the simulation shows for the location.</summary>
+		protected virtual string ControllerSpecificSimProgramView { get { return Name; } }
+		public string SimProgramView { get { return ControllerSpecificSimProgramView; } }
+		#endregion
+
+		#region Position
+		public TxTransformation AbsoluteLocation { get { return m_loc.AbsoluteLocation; } set { m_loc.AbsoluteLocation = value; } }
+		/// <summary>The location relative to its reference frame.</summary>
+		public TxTransformation RelativeCoordinates
+		{
+			get
+			{
+				COlpUtilWorkToolOrFrame reframe = ReframeForCoords;
+				return reframe == null ? AbsoluteLocation : COlpUtilMath.GetRelativeTransformation(reframe.AbsoluteLocation, AbsoluteLocation);
+			}
+			set
+			{
+				COlpUtilWorkToolOrFrame reframe = ReframeForCoords;
+				AbsoluteLocation = reframe == null ? value : reframe.AbsoluteLocation * value;
+			}
+		}
+		public ITxLocatableObject AttachmentParent { get { return m_loc.AttachmentParent; } }
+		public void AttachTo(ITxLocatableObject parent) { m_loc.AttachTo(parent); }
+		/// <summary>External axis values of the location (null: none).</summary>
+		public double[] Externals { get { return Obj.GetParameter(C_ATTR_EXTERNALS) as double[]; } set { Obj.SetParameter(C_ATTR_EXTERNALS, value); } }
+		public string PoseTargetName { get { return GetStringParameter(C_ATTR_POSE_TARGET_NAME); } set { SetStringParameter(C_ATTR_POSE_TARGET_NAME, value); } }
+		public TxPoseData PoseTargetData { get { return Obj.GetParameter(C_ATTR_POSE_TARGET_DATA) as TxPoseData; } set { Obj.SetParameter(C_ATTR_POSE_TARGET_DATA, value); } }
+		#endregion
+	}
+
+	/// <summary>A robotic operation of the host as the framework sees it.</summary>
+	public class COlpUtilRoboticOperation : IOlpUtilMotionParametrizableObjectWithCommands
+	{
+		protected COlpUtilApplicationLayer m_app;
+		private readonly TxRoboticOperation m_op;
+
+		public COlpUtilRoboticOperation(TxRoboticOperation op, COlpUtilApplicationLayer app) { m_op = op; m_app = app; }
+		public COlpUtilRoboticOperation(COlpUtilRoboticOperation op) : this(op.m_op, op.m_app) { }
+
+		public TxRoboticOperation TxOperation { get { return m_op; } }
+		public string Name { get { return m_op.Name; } set { m_op.Name = value; } }
+		public COlpUtilRobotSystem GetRobot() { return m_app.RobotSystem; }
+		public virtual string Comment
+		{
+			get { return m_op.GetParameter("OLP_COMMENT") as string; }
+			set { m_op.SetParameter("OLP_COMMENT", value); }
+		}
+
+		/// <summary>The operation's locations, each as the controller package's location class.</summary>
+		public List<COlpUtilLocation> Locations
+		{
+			get
+			{
+				List<COlpUtilLocation> res = new List<COlpUtilLocation>();
+				foreach (ITxObject o in m_op.Children)
+				{
+					ITxRoboticLocationOperation l = o as ITxRoboticLocationOperation;
+					if (l == null) continue;
+					COlpUtilLocation loc = new COlpUtilLocation(l, m_app, this);
+					if (m_app.RobotSystem != null) m_app.RobotSystem.WrapLocation(ref loc);
+					res.Add(loc);
+				}
+				return res;
+			}
+		}
+
+		public COlpUtilLocation GetPreviousLocation(COlpUtilLocation loc)
+		{
+			List<COlpUtilLocation> locs = Locations;
+			int i = locs.IndexOf(loc);
+			return i > 0 ? locs[i - 1] : null;
+		}
+	}
+}

@@ -1,0 +1,217 @@
+// Stand-in for the host's OLP framework (TxEuOlpUtil): the robot system (the framework's view of a host robot,
+// its settings stored as parameters on the robot) and the wrappers of devices, conveyors and frames.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Reflection;
+using Tecnomatix.Engineering;
+
+namespace TxEuOlpUtil
+{
+	/// <summary>The framework's view of a host robot; a package derives its own robot class from it.</summary>
+	public class COlpUtilRobotSystem
+	{
+		protected readonly TxRobot m_txRobot;
+		protected readonly COlpUtilApplicationLayer m_app;
+		private TxPoseData m_storedPose;
+		private TxRobotExternalAxisData[] m_storedExternals;
+		private TxRRSServicesProvider m_rrs;
+
+		public COlpUtilRobotSystem(TxRobot robot, COlpUtilApplicationLayer app)
+		{
+			m_txRobot = robot;
+			m_app = app;
+		}
+
+		/// <summary>
+		/// Creates the robot system of the application: the package's own class derived from COlpUtilRobotSystem
+		/// (found in the application's assembly), or the framework's.
+		/// </summary>
+		public static COlpUtilRobotSystem Create(TxRobot robot, COlpUtilApplicationLayer app)
+		{
+			if (robot == null) return null;
+			Type own = app.GetType().Assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && typeof(COlpUtilRobotSystem).IsAssignableFrom(t)
+				&& t.GetConstructor(new[] { typeof(TxRobot), typeof(COlpUtilApplicationLayer) }) != null);
+			if (own == null) return new COlpUtilRobotSystem(robot, app);
+			return (COlpUtilRobotSystem)Activator.CreateInstance(own, robot, app);
+		}
+
+		/// <summary>Replaces a framework location by the package's own location class (none in the framework).</summary>
+		public virtual void WrapLocation(ref COlpUtilLocation loc) { }
+
+		#region Robot
+		public TxRobot Robot { get { return m_txRobot; } }
+		public COlpUtilApplicationLayer App { get { return m_app; } }
+		public string Name { get { return m_txRobot.Name; } }
+		public int NumAxes { get { return m_txRobot.DrivingJoints.Count; } }
+		public int NumExtAxes { get { return m_txRobot.ExternalAxes.Count; } }
+		public string RrsModulePathName { get { return m_txRobot.RrsModulePathName; } }
+		public TxFrame Baseframe { get { return m_txRobot.Baseframe; } }
+		public TxFrame Toolframe { get { return m_txRobot.Toolframe; } }
+		public TxFrame TCPF { get { return m_txRobot.TCPF; } }
+		public ITxObject Flange { get { return m_txRobot.Flange; } }
+		public TxTransformation AbsoluteLocation { get { return m_txRobot.AbsoluteLocation; } set { m_txRobot.AbsoluteLocation = value; } }
+		public ITxDevice ServoGun { get { return m_txRobot.ServoGun; } }
+		public TxDevice Rail { get { return m_txRobot.Rail; } }
+		public TxJoint RailJoint { get { return m_txRobot.RailJoint; } }
+		public bool IsOnRail { get { return m_txRobot.Rail != null; } }
+		public TxDevice SwingArm { get { return m_txRobot.SwingArm; } }
+		public COlpUtilCompoundEquipment ParentCompoundEquipment
+		{
+			get { return m_txRobot.Collection is TxCompoundEquipment ? new COlpUtilCompoundEquipment((TxCompoundEquipment)m_txRobot.Collection, m_app) : null; }
+		}
+
+		/// <summary>The joints of other devices that the robot's controller drives.</summary>
+		public TxObjectList ExternalAxes
+		{
+			get { return new TxObjectList(m_txRobot.ExternalAxes.Select(a => (ITxObject)a.Joint)); }
+		}
+		/// <summary>The external axes with their current values.</summary>
+		public TxRobotExternalAxisData[] ExternalAxesData
+		{
+			get { return m_txRobot.ExternalAxes.Select(a => new TxRobotExternalAxisData(a.Joint) { Value = a.Joint.CurrentValue }).ToArray(); }
+			set
+			{
+				if (value == null) return;
+				foreach (TxRobotExternalAxisData d in value) if (d.Joint != null) d.Joint.CurrentValue = d.Value;
+			}
+		}
+		public COlpUtilConveyor[] Conveyors
+		{
+			get { return m_txRobot.Conveyors.Select((c, i) => new COlpUtilConveyor(c, i + 1, m_app)).ToArray(); }
+		}
+		public int NumConveyors { get { return m_txRobot.Conveyors.Count; } }
+
+		public TxPoseData CurrentPose { get { return m_txRobot.CurrentPose; } set { m_txRobot.CurrentPose = value; } }
+
+		public void StorePosition(bool robot, bool externals, bool devices)
+		{
+			m_storedPose = m_txRobot.CurrentPose;
+			m_storedExternals = ExternalAxesData;
+		}
+		public void RestorePosition()
+		{
+			if (m_storedPose != null) m_txRobot.CurrentPose = m_storedPose;
+			ExternalAxesData = m_storedExternals;
+		}
+		#endregion
+
+		#region RRS
+		/// <summary>The robot's RCS module, loaded when first asked for.</summary>
+		public TxRRSServicesProvider RrsServicesProvider
+		{
+			get { return m_rrs ?? (m_rrs = m_txRobot.RrsServicesProvider); }
+		}
+		public string RrsWorldFrameId { get { return "WORLD"; } }
+		public string RrsBaseFrameId { get { return "BASE"; } }
+		public string RrsToolFrameId { get { return "TOOL"; } }
+		public string RrsUserFrameId { get { return "USER"; } }
+		public string RrsObjectFrameId { get { return "OBJECT"; } }
+		/// <summary>The frame standing for the RCS world frame (the robot's base when the study has no World frame).</summary>
+		public TxFrame RrsWorldFrame { get { return m_txRobot.WorldFrame ?? m_txRobot.Baseframe; } }
+		public string GetRrsExceptionMessage(Exception e) { return e == null ? "" : e.Message; }
+		public void SaveRcsData() { RrsServicesProvider.SaveRcsData(); }
+		public void RestartRcs() { RrsServicesProvider.Restart(); }
+		#endregion
+
+		#region Parameters stored on the robot
+		public object GetObjParameter(string name) { return m_txRobot.GetParameter(name); }
+		public void SetObjParameter(string name, object value) { m_txRobot.SetParameter(name, value); }
+		public string GetStringParameter(string name) { return m_txRobot.GetParameter(name) as string; }
+		public void SetStringParameter(string name, string value) { m_txRobot.SetParameter(name, value); }
+		public int GetIntParameter(string name)
+		{
+			object o = m_txRobot.GetParameter(name);
+			return o == null ? COlpUtilMisc.C_INT_UNINITIALIZED : Convert.ToInt32(o);
+		}
+		public void SetIntParameter(string name, int value) { m_txRobot.SetParameter(name, value); }
+		public double GetDoubleParameter(string name)
+		{
+			object o = m_txRobot.GetParameter(name);
+			return o == null ? COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE : Convert.ToDouble(o);
+		}
+		public void SetDoubleParameter(string name, double value) { m_txRobot.SetParameter(name, value); }
+		#endregion
+	}
+
+	/// <summary>A host object the framework works with (a device or a conveyor).</summary>
+	public class COlpUtilTxObject
+	{
+		protected COlpUtilApplicationLayer m_app;
+		protected COlpUtilTxObject(ITxObject obj, COlpUtilApplicationLayer app) { TxObject = obj; m_app = app; }
+		public ITxObject TxObject { get; private set; }
+		public string Name { get { return TxObject.Name; } }
+		public override bool Equals(object obj)
+		{
+			COlpUtilTxObject o = obj as COlpUtilTxObject;
+			return o != null && o.TxObject == TxObject;
+		}
+		public override int GetHashCode() { return TxObject == null ? 0 : TxObject.GetHashCode(); }
+	}
+
+	public class COlpUtilDevice : COlpUtilTxObject
+	{
+		public COlpUtilDevice(ITxDevice device, COlpUtilApplicationLayer app) : base(device, app) { }
+		public ITxDevice TxDevice { get { return (ITxDevice)TxObject; } }
+		public TxPoseData CurrentPose { get { return TxDevice.CurrentPose; } set { TxDevice.CurrentPose = value; } }
+	}
+
+	/// <summary>A conveyor the robot tracks, with its number among the robot's conveyors.</summary>
+	public class COlpUtilConveyor : COlpUtilTxObject
+	{
+		public COlpUtilConveyor(TxConveyor conveyor, int number, COlpUtilApplicationLayer app) : base(conveyor, app) { RobotConveyorNumber = number; }
+		protected COlpUtilConveyor(COlpUtilConveyor conveyor) : base(conveyor.TxObject, conveyor.m_app) { RobotConveyorNumber = conveyor.RobotConveyorNumber; }
+		public int RobotConveyorNumber { get; private set; }
+		public TxConveyor TxConveyor { get { return (TxConveyor)TxObject; } }
+		public EnumOlpUtilConveyorType Type { get { return TxConveyor.IsLinear ? EnumOlpUtilConveyorType.LINEAR : EnumOlpUtilConveyorType.CIRCULAR; } }
+		/// <summary>Direction of the conveyor's motion, in absolute coordinates.</summary>
+		public TxVector Direction { get { return TxConveyor.Direction; } }
+		protected virtual TxFrame ConveyorBaseFrame { get { return TxConveyor.BaseFrame; } }
+		protected virtual TxFrame ConveyorMovingFrame { get { return TxConveyor.MovingFrame; } }
+		public TxFrame BaseFrame { get { return ConveyorBaseFrame; } }
+		public TxFrame MovingFrame { get { return ConveyorMovingFrame; } }
+	}
+
+	/// <summary>A compound equipment (robot and rail grouped).</summary>
+	public class COlpUtilCompoundEquipment : COlpUtilTxObject
+	{
+		public COlpUtilCompoundEquipment(TxCompoundEquipment ce, COlpUtilApplicationLayer app) : base(ce, app) { }
+		public bool Contains(ITxObject obj) { return ((TxCompoundEquipment)TxObject).Children.Contains(obj); }
+		public TxTransformation AbsoluteLocation
+		{
+			get { return ((TxCompoundEquipment)TxObject).AbsoluteLocation; }
+			set { ((TxCompoundEquipment)TxObject).AbsoluteLocation = value; }
+		}
+	}
+
+	/// <summary>A frame or a work tool used as the tool or reference of a location.</summary>
+	public class COlpUtilWorkToolOrFrame
+	{
+		public COlpUtilWorkToolOrFrame(COlpUtilRobotSystem robot, TxFrame frame) { Robot = robot; Frame = frame; }
+		public COlpUtilRobotSystem Robot { get; private set; }
+		public TxFrame Frame { get; private set; }
+		public TxTransformation AbsoluteLocation { get { return Frame == null ? new TxTransformation() : Frame.AbsoluteLocation; } }
+		public override bool Equals(object obj)
+		{
+			COlpUtilWorkToolOrFrame o = obj as COlpUtilWorkToolOrFrame;
+			return o != null && o.Frame == Frame;
+		}
+		public override int GetHashCode() { return Frame == null ? 0 : Frame.GetHashCode(); }
+	}
+
+	/// <summary>A joint's type and value.</summary>
+	public class COlpUtilJointTypeAndValue
+	{
+		public COlpUtilJointTypeAndValue(TxJoint.TxJointType type, double value) { Type = type; Value = value; }
+		public TxJoint.TxJointType Type { get; private set; }
+		public double Value { get; private set; }
+	}
+
+	/// <summary>Framework constants of mechanical units.</summary>
+	public class COlpUtilMechanicalUnit
+	{
+		public const int C_UNDEFINED_INT_VALUE = -99999;
+	}
+}
