@@ -3,10 +3,14 @@
 //   # comment
 //   robot R1 folder=R1 rcs=R1/abb.irc5 joints=6       robot, its folder (.cfg, .sys) and its RCS module folder
 //   param ABB_CONTROLLER_VERSION "7.0 RW7"            a parameter (setting) of the last robot
+//   localdata "PERS speeddata v1:=[10,500,5000,1000];"  a local data definition of the last robot
 //   frame F1 x y z rx ry rz                           a frame (mm, degrees)
 //   program P1 robot=R1                               a robotic program
 //   operation Op1 via program=P1 [parent=Op0]         kinds: via weld continuous seam scheduler pickandplace
-//   location L1 via x y z rx ry rz [motion=joint|linear|circular] [config=c1,c4,c6,cx] [KEY=value ...]
+//   location L1 via x y z rx ry rz [motion=joint|linear|circular] [config=c1,c4,c6,cx] [tool=t] [wobj=w]
+//            [KEY=value ...]                           attributes, e.g. S4_SPEED_NAME=v100 RRS_ZONE_NAME=z10;
+//                                                     tool and wobj are set as the OLP editor sets them;
+//                                                     process=SpotWeld|ArcWeld|Dispensing|... the location's process
 //   command "text"                                    an OLP command on the last location (or operation)
 //
 // Paths are relative to the study file.
@@ -16,7 +20,9 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Tecnomatix.Engineering;
+using TxEuOlpUtil;
 
 namespace Host
 {
@@ -27,6 +33,8 @@ namespace Host
 		public readonly Dictionary<string, TxRoboticProgram> Programs = new Dictionary<string, TxRoboticProgram>(StringComparer.OrdinalIgnoreCase);
 		public readonly Dictionary<string, TxRoboticOperation> Operations = new Dictionary<string, TxRoboticOperation>(StringComparer.OrdinalIgnoreCase);
 		public string Folder { get; private set; }
+		/// <summary>Tool and wobj settings of locations, applied through the package once a job has the robot.</summary>
+		public readonly List<KeyValuePair<TxRoboticLocationOperation, KeyValuePair<string, string>>> Edits = new List<KeyValuePair<TxRoboticLocationOperation, KeyValuePair<string, string>>>();
 
 		private static readonly CultureInfo C = CultureInfo.InvariantCulture;
 
@@ -42,8 +50,8 @@ namespace Host
 				lineNo++;
 				List<string> t = Tokenize(raw);
 				if (t.Count == 0) continue;
-				Dictionary<string, string> kv = t.Where(s => s.Contains("=")).ToDictionary(s => s.Substring(0, s.IndexOf('=')), s => s.Substring(s.IndexOf('=') + 1), StringComparer.OrdinalIgnoreCase);
-				List<string> pos = t.Where(s => !s.Contains("=")).ToList();
+				Dictionary<string, string> kv = t.Where(IsKeyValue).ToDictionary(s => s.Substring(0, s.IndexOf('=')), s => s.Substring(s.IndexOf('=') + 1), StringComparer.OrdinalIgnoreCase);
+				List<string> pos = t.Where(s => !IsKeyValue(s)).ToList();
 				switch (pos[0].ToLowerInvariant())
 				{
 					case "robot":
@@ -56,6 +64,9 @@ namespace Host
 						break;
 					case "param":
 						robot.SetParameter(pos[1], pos[2]);
+						break;
+					case "localdata":
+						robot.SetParameter("ABB_LOCAL_DATA_DEFINITIONS", robot.GetParameter("ABB_LOCAL_DATA_DEFINITIONS") + pos[1] + Environment.NewLine);
 						break;
 					case "frame":
 						study.Frames[pos[1]] = new TxFrame(pos[1], ToTransformation(pos, 2));
@@ -79,7 +90,9 @@ namespace Host
 						foreach (KeyValuePair<string, string> p in kv)
 						{
 							if (p.Key == "motion") loc.SetParameter("RRS_MOTION_TYPE", (int)ParseKind<TxRRSMotionType>(p.Value));
+							else if (p.Key == "process") loc.SetParameter("OLP_PROCESS", (int)ParseKind<EnumOlpUtilProcess>(p.Value));
 							else if (p.Key == "config") loc.RobotConfigurationData = new TxRobotConfigurationData(p.Value);
+							else if (p.Key == "tool" || p.Key == "wobj") study.Edits.Add(new KeyValuePair<TxRoboticLocationOperation, KeyValuePair<string, string>>(loc, p));
 							else loc.SetParameter(p.Key, p.Value);
 						}
 						break;
@@ -94,6 +107,8 @@ namespace Host
 			}
 			return study;
 		}
+
+		private static bool IsKeyValue(string token) { return Regex.IsMatch(token, @"^[A-Za-z_]\w*="); }
 
 		private string PathOf(string relative) { return Path.GetFullPath(Path.Combine(Folder, relative)); }
 

@@ -4,8 +4,11 @@
 using System;
 using System.Linq;
 using Tecnomatix.Engineering;
+using TxEuGalleTor.Common;
 using TxEuGalleTor.ControllerServices;
+using TxEuGalleTor.Download;
 using TxEuOlpUtil;
+using TxEuOlpUtil.Download;
 
 namespace Host
 {
@@ -15,7 +18,9 @@ namespace Host
 verbs:
   versions <study> [robot]       the controller versions the package supports
   manipulators <study> [robot]   the manipulator types of the robot's controller
-  validate <study> [robot]       checks the robot's controller version against its RCS module";
+  validate <study> [robot]       checks the robot's controller version against its RCS module
+  download <study> <program> <output folder> [program to merge into]
+                                 downloads a robotic program to RAPID (the robot's ABB_PROGRAM_TYPE: MOD, PRG, MERGE)";
 
 		public static int Main(string[] args)
 		{
@@ -26,6 +31,12 @@ verbs:
 			}
 			COlpUtilApplicationLayer.MessageReported += m => Console.WriteLine("  [" + m + "]");
 			CStudy study = CStudy.Load(args[1]);
+			switch (args[0].ToLowerInvariant())
+			{
+				case "download":
+					if (args.Length < 4) break;
+					return RunDownload(study, args[2], args[3], args.Length > 4 ? args[4] : null);
+			}
 			TxRobot robot = args.Length > 2 ? study.Robots[args[2]] : study.Robots.Values.FirstOrDefault();
 			switch (args[0].ToLowerInvariant())
 			{
@@ -45,6 +56,59 @@ verbs:
 			CApGalleTorControllerServices services = new CApGalleTorAbbControllerServices();
 			services.Init(robot);
 			return services;
+		}
+
+		/// <summary>Sets the study's tool and wobj of locations as the OLP editor does, through the package.</summary>
+		public static void ApplyLocationEdits(CStudy study, COlpUtilApplicationLayer app)
+		{
+			foreach (var edit in study.Edits)
+			{
+				if (app.RobotSystem == null || app.RobotSystem.Robot != edit.Key.ParentRoboticOperation.Robot) continue;
+				CApGalleTorLocation loc = new CApGalleTorLocation(edit.Key, app);
+				if (edit.Value.Key == "tool") loc.ToolDataName = edit.Value.Value;
+				else loc.WobjDataName = edit.Value.Value;
+			}
+		}
+
+		/// <summary>
+		/// Creates the package's download for a program as the host does. A merge asks the user for the program to
+		/// merge into: the host answers as the user would, with mergeFile (null: the user cancels).
+		/// </summary>
+		public static CApGalleTorDownload CreateDownload(CStudy study, string programName, string mergeFile)
+		{
+			CApGalleTorDownload download = new CApGalleTorAbbDownload();
+			CUiOlpUtilOpenFileDialog.UserChoice = dlg => mergeFile;
+			Action<UiOlpUtilProgramTemplateMerger> user = dlg =>
+			{
+				if (mergeFile == null) { dlg.Close(); return; }
+				dlg.Browse();
+				dlg.Confirm();
+			};
+			UiOlpUtilProgramTemplateMerger.DialogShown += user;
+			try
+			{
+				download.Init(new TxObjectList { study.Programs[programName] });
+			}
+			finally
+			{
+				UiOlpUtilProgramTemplateMerger.DialogShown -= user;
+				CUiOlpUtilOpenFileDialog.UserChoice = null;
+			}
+			ApplyLocationEdits(study, download);
+			return download;
+		}
+
+		private static int RunDownload(CStudy study, string programName, string outputFolder, string mergeFile)
+		{
+			CApGalleTorDownload download = CreateDownload(study, programName, mergeFile);
+			CheckLicense(download);
+			System.IO.Directory.CreateDirectory(outputFolder);
+			foreach (string file in download.DownloadPrograms(outputFolder))
+			{
+				Console.WriteLine("written: " + file);
+				Console.WriteLine(System.IO.File.ReadAllText(file));
+			}
+			return 0;
 		}
 
 		/// <summary>Shows the licence check's answer; the job runs behind it, as the tests do.</summary>

@@ -1164,7 +1164,7 @@ namespace TxEuGalleTor.Download
       }
 
       if ((m_currLoc.PathAccLim != null) &&
-           (Robot.ControllerVersion >= EnumAbbControllerVersion.VERSION_600))
+           (Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW60))
       {
         locationMotionProperties.Add(m_currLoc.PathAccLim.ToString() + C_STR_END_CMD);
       }
@@ -1175,13 +1175,13 @@ namespace TxEuGalleTor.Download
       }
 
       if ((m_currLoc.WorldAccLim != null) &&
-          (Robot.ControllerVersion >= EnumAbbControllerVersion.VERSION_600))
+          (Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW60))
       {
         locationMotionProperties.Add(m_currLoc.WorldAccLim.ToString() + C_STR_END_CMD);
       }
 
       if ((m_currLoc.MotionProcessModeSet != EnumGalleTorMotionProcessMode.UNDEFINED) &&
-          (Robot.ControllerVersion >= EnumAbbControllerVersion.VERSION_600))
+          (Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW60))
       {
         string sMotionProcessModeSet = string.Format("{0} {1}", "MotionProcessModeSet", m_currLoc.MotionProcessModeSet.GetDescription());
         locationMotionProperties.Add(sMotionProcessModeSet + C_STR_END_CMD);
@@ -1376,8 +1376,8 @@ namespace TxEuGalleTor.Download
               sMotionLine += string.Format(@",{0}", zone);
             }
 
-            if ((Robot.ControllerVersion >= EnumAbbControllerVersion.VERSION_500) ||
-                 (Robot.ControllerVersion >= EnumAbbControllerVersion.VERSION_400 && m_currLoc.IsActiveGunAServoGun))
+            if ((Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW50) ||
+                 (Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW40 && m_currLoc.IsActiveGunAServoGun))
             {
               if (gun != "")
               {
@@ -1644,7 +1644,7 @@ namespace TxEuGalleTor.Download
     protected virtual string GetOptionalLoadData()
     {
       string sOptionalLoad = string.Empty;
-      if ((Robot.ControllerVersion >= EnumAbbControllerVersion.VERSION_515) &&
+      if ((Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW515) &&
           (m_currLoc.LoadData != null) &&
           (m_currLoc.LoadDataName != null))
       {
@@ -1657,7 +1657,7 @@ namespace TxEuGalleTor.Download
     protected virtual string GetOptionalTriggData()
     {
       string sOptionalTrigg = string.Empty;
-      if ((Robot.ControllerVersion >= EnumAbbControllerVersion.VERSION_500) &&
+      if ((Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW50) &&
           (m_currLoc.TriggData != null) &&
           (m_currLoc.TriggDataName != null))
       {
@@ -1753,7 +1753,7 @@ namespace TxEuGalleTor.Download
 
             if ((m_currLoc.WeaveData == null) || (m_currLoc.WeaveDataName == null))
             {
-              if (App.Robot.ControllerVersion <= EnumAbbControllerVersion.VERSION_400)
+              if (App.Robot.ControllerVersion <= EnumGalleTorControllerVersion.RW40)
               {
                 m_app.ReportWarning("ABB_WEAVEDATA_NOT_SET");
               }
@@ -1768,7 +1768,7 @@ namespace TxEuGalleTor.Download
               isMissing = false;
             }
 
-            if (App.Robot.ControllerVersion <= EnumAbbControllerVersion.VERSION_400)
+            if (App.Robot.ControllerVersion <= EnumGalleTorControllerVersion.RW40)
             {
               ret = string.Format(@"{0},{1},{2}", sSeamDataName, sWeldDataName, sWeaveDataName);
             }

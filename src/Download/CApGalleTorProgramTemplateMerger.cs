@@ -190,12 +190,12 @@ namespace TxEuGalleTor.Download
 					string sToto = Regex.Replace(sLine, "(.+:=)(.+)", "$1");
 					iStart = sContents.IndexOf(sToto);
 					sActDataType = data.DataType;
-					iStop = iStart + sLine.Length;
+					iStop = sContents.IndexOf(";", iStart) + 1;
 				} 
 				else 
 				{
 					string sToto = Regex.Replace(sLine, "(.+:=)(.+)", "$1");
-					iStop = sContents.IndexOf(sToto) + sLine.Length;
+					iStop = sContents.IndexOf(";", sContents.IndexOf(sToto)) + 1;
 				}
 			}
 			if(iStop > 0)

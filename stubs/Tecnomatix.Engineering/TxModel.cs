@@ -241,3 +241,40 @@ namespace Tecnomatix.Engineering
 		public List<ITxObject> Children { get; } = new List<ITxObject>();
 	}
 }
+
+namespace Tecnomatix.Engineering
+{
+	/// <summary>A welding gun (a device with poses such as OPEN, SEMIOPEN, CLOSE).</summary>
+	public interface ITxGun : ITxDevice { }
+
+	/// <summary>A gripper.</summary>
+	public interface ITxGripper : ITxDevice { }
+
+	public class TxGun : TxDevice, ITxGun
+	{
+		public TxGun(string name) : base(name) { }
+	}
+
+	public class TxGripper : TxDevice, ITxGripper
+	{
+		public TxGripper(string name) : base(name) { }
+	}
+
+	/// <summary>A parameter of a customized location or command.</summary>
+	public class TxRoboticParam
+	{
+		public string Type { get; set; }
+	}
+
+	public class TxRoboticStringParam : TxRoboticParam
+	{
+		public string Value { get; set; }
+	}
+
+	/// <summary>A string element of a customized (composite) command.</summary>
+	public class TxRoboticCompositeCommandStringElement
+	{
+		public string Type { get; set; }
+		public string Value { get; set; }
+	}
+}

@@ -56,9 +56,9 @@ namespace TxEuOlpUtil
 	{
 		[COlpUtilDescription("")] Undefined = 0, COUNT = 0, NO_PROCESS = 0,
 		[COlpUtilDescription("SpotWeld")] SpotWeld = 1, SPOT_WELD = 1, Spot = 1, SPOT_WELDING = 1, RESISTANCE_WELD = 1, WeldSpotPneu = 1,
-		[COlpUtilDescription("Seam")] Seam = 2, SEAM = 2, WELD_SEAM = 2,
-		[COlpUtilDescription("ArcWeld")] ArcWeld = 3, ARC_WELD = 3, Arc = 3, ARC = 3, ARC_WELDING = 3,
-		[COlpUtilDescription("Dispensing")] Dispensing = 4, DISP = 4, DISPENSE = 4, BEAD = 4, DISPENSE_ICON = 4, ElectricDispenser = 4,
+		[COlpUtilDescription("Seam")] Seam = 2, ARC_WELD = 2, WELD_SEAM = 2,
+		[COlpUtilDescription("ArcWeld")] ArcWeld = 3, SEAM = 3, Arc = 3, ARC = 3, ARC_WELDING = 3,
+		[COlpUtilDescription("Dispensing")] Dispensing = 4, DISP = 4, DISPENSE = 4, BEAD = 4, ElectricDispenser = 4,
 		[COlpUtilDescription("Paint")] Paint = 5, PAINT = 5,
 		[COlpUtilDescription("LaserWeld")] LaserWeld = 6, LASER_WELDING = 6, LASER_WELD_CUT = 6,
 		[COlpUtilDescription("Hemming")] Hemming = 7,
@@ -72,7 +72,7 @@ namespace TxEuOlpUtil
 		[COlpUtilDescription("Rivet")] Rivet = 16, RIVETING = 16,
 		[COlpUtilDescription("FlowD")] FlowD = 17,
 		[COlpUtilDescription("Measure")] Measure = 18, VERIFY_POINT = 18,
-		ARC_SENSORS = 19, FIRST_TOUCH = 20, FUSION_WELD = 21, PLASMA_CUT = 22, PROJECTION_WELD = 23, SERVO_RESISTANCE_WELD = 24,
+		DISPENSE_ICON = 25, ARC_SENSORS = 19, FIRST_TOUCH = 20, FUSION_WELD = 21, PLASMA_CUT = 22, PROJECTION_WELD = 23, SERVO_RESISTANCE_WELD = 24,
 	}
 
 	public enum EnumOlpUtilSwGunState

@@ -1,11 +1,6 @@
 // Stand-in for the host's OLP framework (TxEuOlpUtil): jobs not yet brought in.
 namespace TxEuOlpUtil
 {
-	public abstract class COlpUtilDownload : COlpUtilApplicationLayer
-	{
-		protected COlpUtilDownload(EnumOlpUtilSimulationEngine engine) : base(engine) { }
-		public bool InsertSimulationMarkups { get; set; }
-	}
 	public abstract class COlpUtilRrsSim : COlpUtilApplicationLayer
 	{
 		protected COlpUtilRrsSim(EnumOlpUtilSimulationEngine engine) : base(engine) { }

@@ -139,18 +139,73 @@ namespace TxEuOlpUtil
 			}
 			set { Obj.SetParameter(C_ATTR_PROCESS, (int)value); }
 		}
+		/// <summary>
+		/// The location's part in its seam: set on the location, else the first location of a seam switches the
+		/// process on and the last switches it off.
+		/// </summary>
 		public virtual EnumOlpUtilContinuousProcessLocType ContinuousProcessLocType
 		{
 			get
 			{
 				object o = Obj.GetParameter(C_ATTR_CONTINUOUS_LOC_TYPE);
-				return o == null ? EnumOlpUtilContinuousProcessLocType.Undefined : (EnumOlpUtilContinuousProcessLocType)Convert.ToInt32(o);
+				if (o != null) return (EnumOlpUtilContinuousProcessLocType)Convert.ToInt32(o);
+				TxRoboticOperation seam = m_loc.ParentRoboticOperation;
+				if (!IsSeam || seam == null) return EnumOlpUtilContinuousProcessLocType.Undefined;
+				List<ITxObject> locs = seam.Children.FindAll(c => c is ITxRoboticLocationOperation);
+				if (locs.IndexOf(m_loc) == 0) return EnumOlpUtilContinuousProcessLocType.SeamProcessOn;
+				if (locs.IndexOf(m_loc) == locs.Count - 1) return EnumOlpUtilContinuousProcessLocType.SeamProcessOff;
+				return EnumOlpUtilContinuousProcessLocType.Undefined;
 			}
 			set { Obj.SetParameter(C_ATTR_CONTINUOUS_LOC_TYPE, (int)value); }
 		}
 		public virtual string Comment { get { return GetStringParameter(C_ATTR_COMMENT); } set { SetStringParameter(C_ATTR_COMMENT, value); } }
 		/// <summary>A location created by a customized (controller-specific) motion command.</summary>
 		public bool IsCustomized { get { return GetBoolParameter(C_ATTR_CUSTOMIZED); } set { SetBoolParameter(C_ATTR_CUSTOMIZED, value); } }
+		#endregion
+
+		#region Gun, pick and place, customized
+		private const string C_ATTR_SW_GUN_STATE = "OLP_SW_GUN_STATE";
+		private const string C_ATTR_SW_GUN_WAIT = "OLP_SW_GUN_WAIT";
+		private const string C_ATTR_GUN_NUMBER = "OLP_GUN_NUMBER";
+		private const string C_ATTR_ORIENTATION_INTERPOLATION = "RRS_ORIENTATION_INTERPOLATION_MODE";
+		private const string C_ATTR_CUSTOMIZED_PROCESS_TYPE = "OLP_CUSTOMIZED_PROCESS_TYPE";
+		/// <summary>The state a pneumatic gun goes to at a via location (gun backup).</summary>
+		public EnumOlpUtilSwGunState SwGunState
+		{
+			get { object o = Obj.GetParameter(C_ATTR_SW_GUN_STATE); return o == null ? EnumOlpUtilSwGunState.UNDEFINED : (EnumOlpUtilSwGunState)Convert.ToInt32(o); }
+			set { Obj.SetParameter(C_ATTR_SW_GUN_STATE, (int)value); }
+		}
+		public EnumOlpUtilBool SwGunWait { get { return GetEnumOlpUtilBoolParameter(C_ATTR_SW_GUN_WAIT); } set { SetEnumOlpUtilBoolParameter(C_ATTR_SW_GUN_WAIT, value); } }
+		public int GunNumber { get { return GetIntParameter(C_ATTR_GUN_NUMBER); } set { SetIntParameter(C_ATTR_GUN_NUMBER, value); } }
+		/// <summary>The gun mounted on the robot is a servo gun.</summary>
+		public bool IsActiveGunAServoGun { get { return GetRobot() != null && GetRobot().ServoGun != null; } }
+		public EnumOlpUtilRrsOrientationInterpolationMode RrsOrientationInterpolationMode
+		{
+			get { object o = Obj.GetParameter(C_ATTR_ORIENTATION_INTERPOLATION); return o == null ? EnumOlpUtilRrsOrientationInterpolationMode.UNDEFINED : (EnumOlpUtilRrsOrientationInterpolationMode)Convert.ToInt32(o); }
+			set { Obj.SetParameter(C_ATTR_ORIENTATION_INTERPOLATION, (int)value); }
+		}
+		public bool IsPick { get { return Process == EnumOlpUtilProcess.PICK; } }
+		public bool IsPlace { get { return Process == EnumOlpUtilProcess.PLACE || Process == EnumOlpUtilProcess.PLACE_NO_RELEASE; } }
+		/// <summary>The first location of a seam.</summary>
+		public bool IsSeamStart
+		{
+			get
+			{
+				if (!IsSeam || ParentOperation == null) return false;
+				COlpUtilLocation prev = ParentOperation.GetPreviousLocation(this);
+				return prev == null || !prev.IsSeam;
+			}
+		}
+		/// <summary>The process type of a location created by a customized motion command (null: none).</summary>
+		public string CustomizedProcessType { get { return GetStringParameter(C_ATTR_CUSTOMIZED_PROCESS_TYPE); } set { SetStringParameter(C_ATTR_CUSTOMIZED_PROCESS_TYPE, value); } }
+		public List<TxRoboticParam> Parameters { get { return new List<TxRoboticParam>(); } }
+		public List<COlpUtilRoboticTrigger> RoboticTriggers { get { return new List<COlpUtilRoboticTrigger>(); } }
+		/// <summary>The OLP commands on the location.</summary>
+		public List<COlpUtilRoboticCommand> RoboticCommands
+		{
+			get { return m_loc.Commands.ConvertAll(c => new COlpUtilRoboticCommand(c, m_app)); }
+		}
+		public bool HasCommands { get { return m_loc.Commands.Count > 0; } }
 		#endregion
 
 		#region Process data names (the controller package gives them their meaning)
@@ -229,14 +284,44 @@ namespace TxEuOlpUtil
 		#endregion
 	}
 
-	/// <summary>A robotic operation of the host as the framework sees it.</summary>
-	public class COlpUtilRoboticOperation : IOlpUtilMotionParametrizableObjectWithCommands
+	/// <summary>An operation of the robot's program with its OLP commands.</summary>
+	public class COlpUtilRobotSystemRoboticOperation
 	{
 		protected COlpUtilApplicationLayer m_app;
-		private readonly TxRoboticOperation m_op;
+		protected readonly TxRoboticOperation m_op;
 
-		public COlpUtilRoboticOperation(TxRoboticOperation op, COlpUtilApplicationLayer app) { m_op = op; m_app = app; }
-		public COlpUtilRoboticOperation(COlpUtilRoboticOperation op) : this(op.m_op, op.m_app) { }
+		public COlpUtilRobotSystemRoboticOperation(TxRoboticOperation op, COlpUtilApplicationLayer app) { m_op = op; m_app = app; }
+
+		/// <summary>The OLP commands of the operation itself.</summary>
+		public List<COlpUtilRoboticCommand> RoboticCommands
+		{
+			get { return m_op.Commands.ConvertAll(c => new COlpUtilRoboticCommand(c, m_app)); }
+		}
+	}
+
+	/// <summary>A robotic operation of the host as the framework sees it.</summary>
+	public class COlpUtilRoboticOperation : COlpUtilRobotSystemRoboticOperation, IOlpUtilMotionParametrizableObjectWithCommands
+	{
+		public COlpUtilRoboticOperation(TxRoboticOperation op, COlpUtilApplicationLayer app) : base(op, app) { }
+		public COlpUtilRoboticOperation(COlpUtilRoboticOperation op) : base(op.m_op, op.m_app) { }
+
+		/// <summary>The parameters of a customized operation (none on this host).</summary>
+		public List<TxRoboticParam> Parameters { get { return new List<TxRoboticParam>(); } }
+		public bool IsScheduler() { return m_op.Kind == TxRoboticOperationKind.Scheduler; }
+		public string DownSimulationStartMarkup { get { return COlpUtilProgramFileWriter.DownSimulationStartMarkup(Name); } }
+		public string DownSimulationEndMarkup { get { return COlpUtilProgramFileWriter.DownSimulationEndMarkup(Name); } }
+		public int GetIntParameter(string name)
+		{
+			object o = m_op.GetParameter(name);
+			return o == null ? COlpUtilMisc.C_INT_UNINITIALIZED : Convert.ToInt32(o);
+		}
+		public void SetIntParameter(string name, int value) { m_op.SetParameter(name, value); }
+		public override bool Equals(object obj)
+		{
+			COlpUtilRoboticOperation o = obj as COlpUtilRoboticOperation;
+			return o != null && o.m_op == m_op;
+		}
+		public override int GetHashCode() { return m_op.GetHashCode(); }
 
 		public TxRoboticOperation TxOperation { get { return m_op; } }
 		public string Name { get { return m_op.Name; } set { m_op.Name = value; } }
@@ -253,15 +338,23 @@ namespace TxEuOlpUtil
 			get
 			{
 				List<COlpUtilLocation> res = new List<COlpUtilLocation>();
-				foreach (ITxObject o in m_op.Children)
-				{
-					ITxRoboticLocationOperation l = o as ITxRoboticLocationOperation;
-					if (l == null) continue;
-					COlpUtilLocation loc = new COlpUtilLocation(l, m_app, this);
-					if (m_app.RobotSystem != null) m_app.RobotSystem.WrapLocation(ref loc);
-					res.Add(loc);
-				}
+				Collect(m_op, res);
 				return res;
+			}
+		}
+
+		/// <summary>The locations in order, those of seam sub-operations included.</summary>
+		private void Collect(TxRoboticOperation op, List<COlpUtilLocation> res)
+		{
+			foreach (ITxObject o in op.Children)
+			{
+				TxRoboticOperation seam = o as TxRoboticOperation;
+				if (seam != null && seam.Kind == TxRoboticOperationKind.Seam) { Collect(seam, res); continue; }
+				ITxRoboticLocationOperation l = o as ITxRoboticLocationOperation;
+				if (l == null) continue;
+				COlpUtilLocation loc = new COlpUtilLocation(l, m_app, this);
+				if (m_app.RobotSystem != null) m_app.RobotSystem.WrapLocation(ref loc);
+				res.Add(loc);
 			}
 		}
 
@@ -270,6 +363,13 @@ namespace TxEuOlpUtil
 			List<COlpUtilLocation> locs = Locations;
 			int i = locs.IndexOf(loc);
 			return i > 0 ? locs[i - 1] : null;
+		}
+
+		public COlpUtilLocation GetNextLocation(COlpUtilLocation loc)
+		{
+			List<COlpUtilLocation> locs = Locations;
+			int i = locs.IndexOf(loc);
+			return i >= 0 && i + 1 < locs.Count ? locs[i + 1] : null;
 		}
 	}
 }

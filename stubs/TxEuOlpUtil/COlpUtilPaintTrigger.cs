@@ -14,7 +14,7 @@ namespace TxEuOlpUtil
 	}
 
 	/// <summary>A paint trigger: a frame attached to its location, with its action and brush as parameters.</summary>
-	public class COlpUtilPaintTrigger
+	public class COlpUtilPaintTrigger : COlpUtilRoboticTrigger
 	{
 		private const string C_ATTR_PAINT_ACTION = "OLP_PAINT_ACTION";
 		private const string C_ATTR_BRUSH_NAME = "OLP_BRUSH_NAME";

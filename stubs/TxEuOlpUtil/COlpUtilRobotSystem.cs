@@ -41,6 +41,12 @@ namespace TxEuOlpUtil
 		/// <summary>Replaces a framework location by the package's own location class (none in the framework).</summary>
 		public virtual void WrapLocation(ref COlpUtilLocation loc) { }
 
+		/// <summary>Replaces a framework operation by the package's own operation class (none in the framework).</summary>
+		public virtual void WrapOperation(ref COlpUtilRoboticOperation op) { }
+
+		/// <summary>The folder the user last downloaded to.</summary>
+		public string DownloadFolderLastSelected { get { return GetStringParameter("OLP_DOWNLOAD_FOLDER_LAST_SELECTED"); } set { SetStringParameter("OLP_DOWNLOAD_FOLDER_LAST_SELECTED", value); } }
+
 		#region Robot
 		public TxRobot Robot { get { return m_txRobot; } }
 		public COlpUtilApplicationLayer App { get { return m_app; } }

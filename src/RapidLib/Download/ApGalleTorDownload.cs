@@ -132,7 +132,7 @@ namespace TxEuGalleTor.Download
             get 
             {
                 string sFilter = C_STR_PROGRAM_MOD_FILE_FILTER;
-                if (Robot.ControllerVersion >= EnumGalleTorControllerVersion.VER_7_0)
+                if (Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW70)
                 {
                     sFilter = C_STR_PROGRAM_MODX_FILE_FILTER;
                 }
@@ -161,7 +161,7 @@ namespace TxEuGalleTor.Download
             get
             {
                 string sFileExtension = C_STR_PROGRAM_MOD_FILE_EXTENSION;
-                if (Robot.ControllerVersion >= EnumGalleTorControllerVersion.VER_7_0)
+                if (Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW70)
                 {
                     sFileExtension = C_STR_PROGRAM_MODX_FILE_EXTENSION;
                 }

@@ -36,6 +36,9 @@ namespace TxEuGalleTor.Common
 		private const string C_PARAM_SELECTIVE_UPLOAD = "ABB_SELECTIVE_UPLOAD";
 		private const string C_PARAM_UPDATE_LOCAL_FMT = "ABB_UPDATE_LOCAL_{0}_DATA";
 		private const string C_PARAM_RCS_VERSION = "RcsVersion";
+		private const string C_PARAM_GUN_MAPPING_FMT = "ABB_GUN_MAPPED_TO_{0}";
+		private const string C_PARAM_GRIPPER_MAPPING_FMT = "ABB_GRIPPER_MAPPED_TO_{0}";
+		private const string C_PARAM_RCS_TURNED_OFF = "ABB_RCS_TURNED_OFF_FOR_NON_SIMULATION_ACTIONS";
 
 		private const int C_INT_MAX_RAPID_NAME_LENGTH = 32;
 		private const string C_STR_MECH_UNIT_BASE_FRAME_FMT = "{0}_BASE";
@@ -176,6 +179,18 @@ namespace TxEuGalleTor.Common
 				if (value != null) value.CopyTo(files, 0);
 				SetStringParameter(C_PARAM_EXPLICIT_DATA_FILES, files.Length == 0 ? null : string.Join("|", files));
 			}
+		}
+
+		/// <summary>The robot's private folder (its folder in the study).</summary>
+		public string PrivateFolder
+		{
+			get { return Robot.RobotPathName; }
+		}
+
+		/// <summary>The RCS module is used for simulation only (the robot's RCS decoupling setting).</summary>
+		public bool IsRCSTurnedOffForNonSimulationActions()
+		{
+			return GetIntParameter(C_PARAM_RCS_TURNED_OFF) == 1;
 		}
 
 		public string SeamDataTypeName { get { return CGalleTorConst.C_STR_SEAMDATA; } }
@@ -569,6 +584,40 @@ namespace TxEuGalleTor.Common
 		}
 		#endregion
 
+		#region Device mapping
+		/// <summary>The data that can be mapped to a gun or a gripper (gun, tool and load data).</summary>
+		public ArrayList DataWithDeviceMappings
+		{
+			get
+			{
+				ArrayList res = GetAllAvailableGunData();
+				res.AddRange(GetAllAvailableToolData());
+				res.AddRange(GetAllAvailableLoadData());
+				return res;
+			}
+		}
+
+		public ITxGun GetGunMappedToData(CApGalleTorData data)
+		{
+			return data == null ? null : GetObjParameter(string.Format(C_PARAM_GUN_MAPPING_FMT, data.Name)) as ITxGun;
+		}
+
+		public ITxGripper GetGripperMappedToData(CApGalleTorData data)
+		{
+			return data == null ? null : GetObjParameter(string.Format(C_PARAM_GRIPPER_MAPPING_FMT, data.Name)) as ITxGripper;
+		}
+
+		public void SetGunMappingToData(string sDataName, ITxGun gun)
+		{
+			SetObjParameter(string.Format(C_PARAM_GUN_MAPPING_FMT, sDataName), gun);
+		}
+
+		public void SetGripperMappingToData(string sDataName, ITxGripper gripper)
+		{
+			SetObjParameter(string.Format(C_PARAM_GRIPPER_MAPPING_FMT, sDataName), gripper);
+		}
+		#endregion
+
 		#region Frames
 		/// <summary>The tool data whose frame the location uses.</summary>
 		public CApGalleTorToolData GetToolDataByWorkToolOrFrame(COlpUtilWorkToolOrFrame workToolOrFrame)
@@ -697,6 +746,15 @@ namespace TxEuGalleTor.Common
 		#endregion
 
 		#region Locations
+		/// <summary>Operations handed to the package are CApGalleTorRoboticOperation objects.</summary>
+		public override void WrapOperation(ref COlpUtilRoboticOperation op)
+		{
+			if (op != null && !(op is CApGalleTorRoboticOperation))
+			{
+				op = new CApGalleTorRoboticOperation(op);
+			}
+		}
+
 		/// <summary>Locations handed to the package are CApGalleTorLocation objects.</summary>
 		public override void WrapLocation(ref COlpUtilLocation loc)
 		{

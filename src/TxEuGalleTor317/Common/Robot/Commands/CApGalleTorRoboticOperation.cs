@@ -56,6 +56,21 @@ namespace TxEuGalleTor.Common
 		}
 
 		/// <summary>
+		/// Name of speed instruction data (speeddata). (not supported for CApGalleTorRoboticOperation).
+		/// </summary>
+		public string SpeedDataName
+		{
+			get
+			{
+				return string.Empty;
+			}
+			set
+			{
+
+			}
+		}
+
+		/// <summary>
 		/// Speed instruction data (speeddata). (not supported for CApGalleTorRoboticOperation).
 		/// </summary>
 		public CApGalleTorSpeed Speed
