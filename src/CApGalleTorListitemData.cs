@@ -86,7 +86,7 @@ namespace TxEuGalleTor.Common
 		}
 		public override string DataType
 		{
-			get { return "string"; }
+			get { return "listitem"; }
 		}
 		public override string DataDefinition
 		{
@@ -127,7 +127,7 @@ namespace TxEuGalleTor.Common
 		/// <returns>true if both objects are equal otherwise false.</returns>
 		public override bool Equals( CApGalleTorData refData )
 		{
-			CApGalleTorStringData stringData = refData as CApGalleTorStringData;
+			CApGalleTorListitemData stringData = refData as CApGalleTorListitemData;
 			if ( stringData == null ) return false;
 			if ( m_sVal != stringData.Value ) return false;
 

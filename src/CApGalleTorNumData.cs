@@ -100,6 +100,7 @@ namespace TxEuGalleTor.Common
 		{
 			CApGalleTorNumData numData = refData as CApGalleTorNumData;
 			if ( numData == null ) return false;
+			if ( IsDefinedByReference || numData.IsDefinedByReference ) return base.Equals( refData );
 			if ( m_dVal != numData.Value ) return false;
 
 			if ( refData.DeclRange != DeclRange ) return false;

@@ -110,8 +110,8 @@ namespace TxEuGalleTor.Upload
                 case EnumOlpUtilProcess.Spot:
                 case EnumOlpUtilProcess.WeldSpotPneu:
                     if ((process == EnumOlpUtilProcess.Spot) &&
-                        ((m_app.Robot.ControllerVersion >= EnumOlpUtilRobotControllerVersion.RW_6) ||
-                         ((m_app.Robot.ControllerVersion >= EnumOlpUtilRobotControllerVersion.RW_5) &&
+                        ((m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW60) ||
+                         ((m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW50) &&
                           (m_app.Robot.ServoGun != null))))
                     {
                         m_sGunDataName = COlpUtilMisc.PopStringCollection(ref parms);

@@ -1,5 +1,6 @@
 using System;
 using TxEuOlpUtil;
+using TxEuGalleTor.Common;
 
 namespace TxEuGalleTor.Upload
 {

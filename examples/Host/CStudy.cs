@@ -12,6 +12,7 @@
 //                                                     tool and wobj are set as the OLP editor sets them;
 //                                                     process=SpotWeld|ArcWeld|Dispensing|... the location's process
 //   command "text"                                    an OLP command on the last location (or operation)
+//   motion is joint, linear or circular (or another name of TxRRSMotionType)
 //
 // Paths are relative to the study file.
 using System;
@@ -108,6 +109,65 @@ namespace Host
 			return study;
 		}
 
+		/// <summary>
+		/// Writes the study in the form Load reads; extra gives the attributes of a location that the package keeps
+		/// elsewhere than in its parameters (its tool and wobj).
+		/// </summary>
+		public void Save(TextWriter w, Func<TxRoboticLocationOperation, IEnumerable<KeyValuePair<string, string>>> extra)
+		{
+			foreach (TxRobot robot in Robots.Values)
+			{
+				w.WriteLine("robot {0}{1}{2} joints={3}", Quote(robot.Name), robot.RobotPathName == null ? "" : " folder=" + Quote(robot.RobotPathName),
+					robot.RrsModulePathName == null ? "" : " rcs=" + Quote(robot.RrsModulePathName), robot.DrivingJoints.Count);
+				foreach (KeyValuePair<string, object> p in robot.Parameters)
+				{
+					if (p.Key == "ABB_LOCAL_DATA_DEFINITIONS")
+					{
+						foreach (string line in ((string)p.Value).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+							w.WriteLine("localdata {0}", Quote(line));
+					}
+					else if (p.Value is string || p.Value is int) w.WriteLine("param {0} {1}", p.Key, Quote(Convert.ToString(p.Value, C)));
+				}
+			}
+			foreach (TxRoboticProgram program in Programs.Values)
+			{
+				w.WriteLine("program {0}{1}", Quote(program.Name), program.Robot == null ? "" : " robot=" + Quote(program.Robot.Name));
+				foreach (ITxObject o in program.Children) SaveOperation(w, o as TxRoboticOperation, "program=" + Quote(program.Name), extra);
+			}
+		}
+
+		private void SaveOperation(TextWriter w, TxRoboticOperation op, string owner, Func<TxRoboticLocationOperation, IEnumerable<KeyValuePair<string, string>>> extra)
+		{
+			if (op == null) return;
+			w.WriteLine("operation {0} {1} {2}", Quote(op.Name), op.Kind.ToString().ToLowerInvariant(), owner);
+			foreach (KeyValuePair<string, object> p in op.Parameters)
+				if (p.Value is string || p.Value is int) w.WriteLine("# {0}={1}", p.Key, Convert.ToString(p.Value, C));
+			foreach (TxRoboticCommand c in op.Commands) w.WriteLine("command {0}", Quote(c.Text));
+			foreach (ITxObject o in op.Children)
+			{
+				TxRoboticLocationOperation loc = o as TxRoboticLocationOperation;
+				if (loc == null) { SaveOperation(w, o as TxRoboticOperation, "parent=" + Quote(op.Name), extra); continue; }
+				TxTransformation t = loc.AbsoluteLocation;
+				TxVector r = t.RotationRPY_XYZ;
+				double k = 180.0 / Math.PI;
+				StringBuilder sb = new StringBuilder();
+				sb.AppendFormat(C, "location {0} {1} {2:0.###} {3:0.###} {4:0.###} {5:0.###} {6:0.###} {7:0.###}", Quote(loc.Name), loc.LocationKind.ToString().ToLowerInvariant(),
+					t.Translation.X, t.Translation.Y, t.Translation.Z, r.X * k, r.Y * k, r.Z * k);
+				if (loc.RobotConfigurationData != null) sb.Append(" config=").Append(loc.RobotConfigurationData.Text);
+				foreach (KeyValuePair<string, object> p in loc.Parameters)
+				{
+					if (p.Key == "RRS_MOTION_TYPE") sb.Append(" motion=").Append(new[] { "", "joint", "linear", "circular" }[Convert.ToInt32(p.Value)]);
+					else if (p.Key == "OLP_PROCESS") sb.Append(" process=").Append((EnumOlpUtilProcess)Convert.ToInt32(p.Value));
+					else if (p.Value is string || p.Value is int || p.Value is double) sb.Append(' ').Append(p.Key).Append('=').Append(Quote(Convert.ToString(p.Value, C)));
+				}
+				if (extra != null) foreach (KeyValuePair<string, string> p in extra(loc)) sb.Append(' ').Append(p.Key).Append('=').Append(Quote(p.Value));
+				w.WriteLine(sb.ToString());
+				foreach (TxRoboticCommand c in loc.Commands) w.WriteLine("command {0}", Quote(c.Text));
+			}
+		}
+
+		private static string Quote(string s) { return s != null && (s.Length == 0 || s.IndexOfAny(new[] { ' ', '#', '"', '=' }) >= 0) ? "\"" + s.Replace("\"", "\\\"") + "\"" : s; }
+
 		private static bool IsKeyValue(string token) { return Regex.IsMatch(token, @"^[A-Za-z_]\w*="); }
 
 		private string PathOf(string relative) { return Path.GetFullPath(Path.Combine(Folder, relative)); }
@@ -121,14 +181,16 @@ namespace Host
 			return new TxTransformation(new TxVector(v[0], v[1], v[2]), new TxVector(v[3] * k, v[4] * k, v[5] * k), TxTransformation.TxRotationType.RPY_XYZ);
 		}
 
-		/// <summary>Splits a line on blanks; double quotes group words; '#' outside quotes starts a comment.</summary>
+		/// <summary>Splits a line on blanks; double quotes group words (\" is a quote); '#' outside quotes starts a comment.</summary>
 		public static List<string> Tokenize(string line)
 		{
 			List<string> res = new List<string>();
 			StringBuilder cur = null;
 			bool quoted = false;
-			foreach (char c in line)
+			for (int i = 0; i < line.Length; i++)
 			{
+				char c = line[i];
+				if (quoted && c == '\\' && i + 1 < line.Length && line[i + 1] == '"') { cur.Append('"'); i++; continue; }
 				if (c == '"') { quoted = !quoted; if (cur == null) cur = new StringBuilder(); continue; }
 				if (!quoted && c == '#') break;
 				if (!quoted && char.IsWhiteSpace(c))

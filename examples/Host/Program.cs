@@ -2,11 +2,13 @@
 // host would, asks the framework's licence check (which the host's licence service refuses) and then runs the
 // job of the verb behind that check, printing what came back.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Tecnomatix.Engineering;
 using TxEuGalleTor.Common;
 using TxEuGalleTor.ControllerServices;
 using TxEuGalleTor.Download;
+using TxEuGalleTor.Upload;
 using TxEuOlpUtil;
 using TxEuOlpUtil.Download;
 
@@ -20,7 +22,9 @@ verbs:
   manipulators <study> [robot]   the manipulator types of the robot's controller
   validate <study> [robot]       checks the robot's controller version against its RCS module
   download <study> <program> <output folder> [program to merge into]
-                                 downloads a robotic program to RAPID (the robot's ABB_PROGRAM_TYPE: MOD, PRG, MERGE)";
+                                 downloads a robotic program to RAPID (the robot's ABB_PROGRAM_TYPE: MOD, PRG, MERGE)
+  upload <study> <file.mod|.modx|.prg> [robot] [saved.study]
+                                 uploads a RAPID module into robotic operations, prints them (and saves the study)";
 
 		public static int Main(string[] args)
 		{
@@ -36,6 +40,9 @@ verbs:
 				case "download":
 					if (args.Length < 4) break;
 					return RunDownload(study, args[2], args[3], args.Length > 4 ? args[4] : null);
+				case "upload":
+					if (args.Length < 3) break;
+					return RunUpload(study, args[2], args.Length > 3 ? args[3] : null, args.Length > 4 ? args[4] : null);
 			}
 			TxRobot robot = args.Length > 2 ? study.Robots[args[2]] : study.Robots.Values.FirstOrDefault();
 			switch (args[0].ToLowerInvariant())
@@ -107,6 +114,58 @@ verbs:
 			{
 				Console.WriteLine("written: " + file);
 				Console.WriteLine(System.IO.File.ReadAllText(file));
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// Uploads a RAPID file for the robot as the host does: the operations are created in the study, under a
+		/// program named after the file. Returns the package's upload.
+		/// </summary>
+		public static CApGalleTorUpload Upload(CStudy study, TxRobot robot, string file)
+		{
+			CApGalleTorUpload upload = new CApGalleTorAbbUpload();
+			upload.Init(robot);
+			CheckLicense(upload);
+			TxOperation parent = new TxCompoundOperation("Operations");
+			COlpUtilRoboticProgram program = upload.UploadFile(robot, parent, file);
+			if (program != null)
+			{
+				study.Programs[program.Name] = program.TxProgram;
+				AddOperations(study, program.TxProgram);
+			}
+			return upload;
+		}
+
+		private static void AddOperations(CStudy study, TxOperation parent)
+		{
+			foreach (ITxObject o in parent.Children)
+			{
+				TxRoboticOperation op = o as TxRoboticOperation;
+				if (op == null) continue;
+				study.Operations[op.Name] = op;
+				AddOperations(study, op);
+			}
+		}
+
+		/// <summary>The tool and wobj of a location, as the package names them.</summary>
+		public static IEnumerable<KeyValuePair<string, string>> PackageAttributes(COlpUtilApplicationLayer app, TxRoboticLocationOperation l)
+		{
+			CApGalleTorLocation loc = new CApGalleTorLocation(l, app);
+			if (loc.ToolDataName != null) yield return new KeyValuePair<string, string>("tool", loc.ToolDataName);
+			if (loc.WobjDataName != null) yield return new KeyValuePair<string, string>("wobj", loc.WobjDataName);
+		}
+
+		private static int RunUpload(CStudy study, string file, string robotName, string savedStudy)
+		{
+			TxRobot robot = robotName == null ? study.Robots.Values.First() : study.Robots[robotName];
+			CApGalleTorUpload upload = Upload(study, robot, file);
+			Console.WriteLine("operations created:");
+			study.Save(Console.Out, l => PackageAttributes(upload, l));
+			if (savedStudy != null)
+			{
+				using (System.IO.StreamWriter w = new System.IO.StreamWriter(savedStudy)) study.Save(w, l => PackageAttributes(upload, l));
+				Console.WriteLine("study saved: " + savedStudy);
 			}
 			return 0;
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
+using System.Globalization;
 
 using TxEuOlpUtil;
 
@@ -266,7 +267,10 @@ namespace TxEuGalleTor.Common
                     }
                     else
                     {
-                        if (!m_params[i].Equals(processDataParams[i]))
+                        double d1, d2; // a number equals its other spellings (3.5, 3.50)
+                        if (!m_params[i].Equals(processDataParams[i])
+                            && !(double.TryParse(m_params[i] as string, NumberStyles.Float, CultureInfo.InvariantCulture, out d1)
+                                && double.TryParse(processDataParams[i] as string, NumberStyles.Float, CultureInfo.InvariantCulture, out d2) && d1 == d2))
                         {
                             return false;
                         }

@@ -271,8 +271,21 @@ namespace Tecnomatix.Engineering
 		public string Value { get; set; }
 	}
 
+	/// <summary>An element of a customized (composite) command.</summary>
+	public class TxRoboticCompositeCommandElement
+	{
+	}
+
+	/// <summary>The elements a customized command is created from.</summary>
+	public class TxRoboticCompositeCommandCreationData
+	{
+		public TxRoboticCompositeCommandCreationData(System.Collections.ArrayList elements) { Elements = elements; }
+		public string Name { get; set; }
+		public System.Collections.ArrayList Elements { get; private set; }
+	}
+
 	/// <summary>A string element of a customized (composite) command.</summary>
-	public class TxRoboticCompositeCommandStringElement
+	public class TxRoboticCompositeCommandStringElement : TxRoboticCompositeCommandElement
 	{
 		public string Type { get; set; }
 		public string Value { get; set; }

@@ -36,6 +36,12 @@ namespace TxEuOlpUtil
 		public string[] DownloadRepresentation { get { return m_cmd.Text.Replace("\r", "").Split('\n'); } }
 		public string DownSimulationMarkup { get { return null; } }
 
+		/// <summary>The text of a command line without its trailing ';'.</summary>
+		public static string WithoutTerminator(string text)
+		{
+			return text == null ? null : text.TrimEnd().TrimEnd(';').TrimEnd();
+		}
+
 		public static bool IsSimulationCommandStringFromDefaultController(string line)
 		{
 			return line != null && C_REGEX_SIM_COMMAND.IsMatch(line);
@@ -107,6 +113,17 @@ namespace TxEuOlpUtil
 		public void SetBoolParameter(Action<COlpUtilLocation, bool> set, bool value) { ForEach(set, value); }
 		public EnumOlpUtilBool GetEnumOlpUtilBoolParameter(Func<COlpUtilLocation, EnumOlpUtilBool> get) { return Common(get, EnumOlpUtilBool.UNDEFINED); }
 		public void SetEnumOlpUtilBoolParameter(Action<COlpUtilLocation, EnumOlpUtilBool> set, EnumOlpUtilBool value) { ForEach(set, value); }
+
+		public EnumOlpUtilSwGunState SwGunState { get { return Common(l => l.SwGunState, EnumOlpUtilSwGunState.UNDEFINED); } set { ForEach((l, v) => l.SwGunState = v, value); } }
+		public EnumOlpUtilBool SwGunWait { get { return GetEnumOlpUtilBoolParameter(l => l.SwGunWait); } set { SetEnumOlpUtilBoolParameter((l, v) => l.SwGunWait = v, value); } }
+		public int GunNumber { get { return GetIntParameter(l => l.GunNumber); } set { SetIntParameter((l, v) => l.GunNumber = v, value); } }
+		/// <summary>Appends the command to each location; returns the last one's.</summary>
+		public COlpUtilRoboticCommand AppendCommand(string text)
+		{
+			COlpUtilRoboticCommand cmd = null;
+			foreach (COlpUtilLocation l in m_locList) cmd = l.AppendCommand(text);
+			return cmd;
+		}
 	}
 
 	/// <summary>A gun as the framework sees it.</summary>

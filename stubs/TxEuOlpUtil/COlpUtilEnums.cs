@@ -55,7 +55,7 @@ namespace TxEuOlpUtil
 	public enum EnumOlpUtilProcess
 	{
 		[COlpUtilDescription("")] Undefined = 0, COUNT = 0, NO_PROCESS = 0,
-		[COlpUtilDescription("SpotWeld")] SpotWeld = 1, SPOT_WELD = 1, Spot = 1, SPOT_WELDING = 1, RESISTANCE_WELD = 1, WeldSpotPneu = 1,
+		[COlpUtilDescription("SpotWeld")] SpotWeld = 1, SPOT_WELD = 1, Spot = 1, SPOT_WELDING = 1, RESISTANCE_WELD = 1,
 		[COlpUtilDescription("Seam")] Seam = 2, ARC_WELD = 2, WELD_SEAM = 2,
 		[COlpUtilDescription("ArcWeld")] ArcWeld = 3, SEAM = 3, Arc = 3, ARC = 3, ARC_WELDING = 3,
 		[COlpUtilDescription("Dispensing")] Dispensing = 4, DISP = 4, DISPENSE = 4, BEAD = 4, ElectricDispenser = 4,
@@ -72,7 +72,7 @@ namespace TxEuOlpUtil
 		[COlpUtilDescription("Rivet")] Rivet = 16, RIVETING = 16,
 		[COlpUtilDescription("FlowD")] FlowD = 17,
 		[COlpUtilDescription("Measure")] Measure = 18, VERIFY_POINT = 18,
-		DISPENSE_ICON = 25, ARC_SENSORS = 19, FIRST_TOUCH = 20, FUSION_WELD = 21, PLASMA_CUT = 22, PROJECTION_WELD = 23, SERVO_RESISTANCE_WELD = 24,
+		DISPENSE_ICON = 25, WeldSpotPneu = 26, ARC_SENSORS = 19, FIRST_TOUCH = 20, FUSION_WELD = 21, PLASMA_CUT = 22, PROJECTION_WELD = 23, SERVO_RESISTANCE_WELD = 24,
 	}
 
 	public enum EnumOlpUtilSwGunState

@@ -11,6 +11,11 @@ namespace TxEuOlpUtil
 	public interface IOlpUtilMotionParametrizableObjectWithCommands
 	{
 		string Comment { get; set; }
+		EnumOlpUtilSwGunState SwGunState { get; set; }
+		EnumOlpUtilBool SwGunWait { get; set; }
+		int GunNumber { get; set; }
+		/// <summary>Appends an OLP command (a line of text).</summary>
+		COlpUtilRoboticCommand AppendCommand(string text);
 	}
 
 	/// <summary>A robotic location of the host, with its motion and process parameters.</summary>
@@ -165,6 +170,8 @@ namespace TxEuOlpUtil
 
 		#region Gun, pick and place, customized
 		private const string C_ATTR_SW_GUN_STATE = "OLP_SW_GUN_STATE";
+		private const string C_ATTR_SW_GUN_POSITION = "OLP_SW_GUN_POSITION";
+		private const string C_ATTR_TRIGGERS = "OLP_PAINT_TRIGGERS";
 		private const string C_ATTR_SW_GUN_WAIT = "OLP_SW_GUN_WAIT";
 		private const string C_ATTR_GUN_NUMBER = "OLP_GUN_NUMBER";
 		private const string C_ATTR_ORIENTATION_INTERPOLATION = "RRS_ORIENTATION_INTERPOLATION_MODE";
@@ -199,13 +206,58 @@ namespace TxEuOlpUtil
 		/// <summary>The process type of a location created by a customized motion command (null: none).</summary>
 		public string CustomizedProcessType { get { return GetStringParameter(C_ATTR_CUSTOMIZED_PROCESS_TYPE); } set { SetStringParameter(C_ATTR_CUSTOMIZED_PROCESS_TYPE, value); } }
 		public List<TxRoboticParam> Parameters { get { return new List<TxRoboticParam>(); } }
-		public List<COlpUtilRoboticTrigger> RoboticTriggers { get { return new List<COlpUtilRoboticTrigger>(); } }
+		/// <summary>The paint triggers of the location, each as the package's trigger class.</summary>
+		public List<COlpUtilRoboticTrigger> RoboticTriggers
+		{
+			get
+			{
+				List<COlpUtilRoboticTrigger> res = new List<COlpUtilRoboticTrigger>();
+				foreach (TxFrame f in Obj.GetParameter(C_ATTR_TRIGGERS) as List<TxFrame> ?? new List<TxFrame>())
+				{
+					COlpUtilPaintTrigger t = new COlpUtilPaintTrigger(f, this, m_app);
+					res.Add(m_app.RobotSystem == null ? t : m_app.RobotSystem.WrapTrigger(t));
+				}
+				return res;
+			}
+		}
 		/// <summary>The OLP commands on the location.</summary>
 		public List<COlpUtilRoboticCommand> RoboticCommands
 		{
 			get { return m_loc.Commands.ConvertAll(c => new COlpUtilRoboticCommand(c, m_app)); }
 		}
 		public bool HasCommands { get { return m_loc.Commands.Count > 0; } }
+		/// <summary>Appends an OLP command; a command's text is kept without its statement terminator ';'.</summary>
+		public COlpUtilRoboticCommand AppendCommand(string text)
+		{
+			TxRoboticCommand cmd = new TxRoboticCommand(COlpUtilRoboticCommand.WithoutTerminator(text)) { Owner = (ITxObject)m_loc };
+			m_loc.Commands.Add(cmd);
+			return new COlpUtilRoboticCommand(cmd, m_app);
+		}
+		/// <summary>The opening of a servo gun at the location.</summary>
+		public double SwGunPosition { get { return GetDoubleParameter(C_ATTR_SW_GUN_POSITION); } set { SetDoubleParameter(C_ATTR_SW_GUN_POSITION, value); } }
+		/// <summary>The robot pose the location is taught at (MoveAbsJ); setting it sets the pose target's name and joints.</summary>
+		public TxPose PoseTarget
+		{
+			set
+			{
+				PoseTargetName = value == null ? null : value.Name;
+				PoseTargetData = value == null ? null : value.PoseData;
+			}
+		}
+		public int NumRoboticTriggers { get { return RoboticTriggers.Count; } }
+		public COlpUtilPaintTrigger CreateAndAppendOpenPaintTrigger(string name, TxTransformation location) { return CreatePaintTrigger(name, EnumOlpUtilPaintAction.OPEN_HEAD, null, location); }
+		public COlpUtilPaintTrigger CreateAndAppendClosePaintTrigger(string name, TxTransformation location) { return CreatePaintTrigger(name, EnumOlpUtilPaintAction.CLOSE_HEAD, null, location); }
+		public COlpUtilPaintTrigger CreateAndAppendChangeBrushPaintTrigger(string name, string brush, TxTransformation location) { return CreatePaintTrigger(name, EnumOlpUtilPaintAction.SET_BRUSH, brush, location); }
+		private COlpUtilPaintTrigger CreatePaintTrigger(string name, EnumOlpUtilPaintAction action, string brush, TxTransformation location)
+		{
+			TxFrame frame = new TxFrame(name, AbsoluteLocation * location);
+			frame.AttachTo(m_loc);
+			List<TxFrame> triggers = Obj.GetParameter(C_ATTR_TRIGGERS) as List<TxFrame> ?? new List<TxFrame>();
+			triggers.Add(frame);
+			Obj.SetParameter(C_ATTR_TRIGGERS, triggers);
+			COlpUtilPaintTrigger trigger = new COlpUtilPaintTrigger(frame, this, m_app) { PaintAction = action, BrushName = brush };
+			return m_app.RobotSystem == null ? trigger : m_app.RobotSystem.WrapTrigger(trigger);
+		}
 		#endregion
 
 		#region Process data names (the controller package gives them their meaning)
@@ -304,6 +356,54 @@ namespace TxEuOlpUtil
 	{
 		public COlpUtilRoboticOperation(TxRoboticOperation op, COlpUtilApplicationLayer app) : base(op, app) { }
 		public COlpUtilRoboticOperation(COlpUtilRoboticOperation op) : base(op.m_op, op.m_app) { }
+
+		public EnumOlpUtilSwGunState SwGunState { get { return EnumOlpUtilSwGunState.UNDEFINED; } set { } }
+		public EnumOlpUtilBool SwGunWait { get { return EnumOlpUtilBool.UNDEFINED; } set { } }
+		public int GunNumber { get { return COlpUtilMisc.C_INT_UNINITIALIZED; } set { } }
+		public COlpUtilRoboticCommand AppendCommand(string text)
+		{
+			TxRoboticCommand cmd = new TxRoboticCommand(COlpUtilRoboticCommand.WithoutTerminator(text)) { Owner = m_op };
+			m_op.Commands.Add(cmd);
+			return new COlpUtilRoboticCommand(cmd, m_app);
+		}
+
+		private COlpUtilLocation CreateLocation(string name, TxRoboticLocationKind kind, EnumOlpUtilProcess process, TxTransformation location)
+		{
+			TxRoboticLocationOperation l = m_op.Add(new TxRoboticLocationOperation(name, kind));
+			l.AbsoluteLocation = location;
+			if (process != EnumOlpUtilProcess.Undefined) l.SetParameter("OLP_PROCESS", (int)process);
+			return new COlpUtilLocation(l, m_app, this);
+		}
+		public COlpUtilLocation CreateAndAppendViaLocation(string name, TxTransformation location, object unused) { return CreateLocation(name, TxRoboticLocationKind.Via, EnumOlpUtilProcess.Undefined, location); }
+		public COlpUtilLocation CreateAndAppendWeldLocation(string name, EnumOlpUtilProcess process, TxTransformation location, object unused) { return CreateLocation(name, TxRoboticLocationKind.Weld, process, location); }
+		public COlpUtilLocation CreateAndAppendSeamLocation(string name, TxTransformation location) { return CreateAndAppendSeamLocation(name, location, EnumOlpUtilProcess.Undefined); }
+		public COlpUtilLocation CreateAndAppendSeamLocation(string name, TxTransformation location, EnumOlpUtilProcess process)
+		{
+			if (process == EnumOlpUtilProcess.Undefined)
+			{
+				object o = m_op.GetParameter("OLP_PROCESS");
+				if (o != null) process = (EnumOlpUtilProcess)Convert.ToInt32(o);
+			}
+			return CreateLocation(name, TxRoboticLocationKind.Seam, process, location);
+		}
+		/// <summary>The seam sub-operations of a continuous operation.</summary>
+		public List<COlpUtilRoboticOperation> SeamOperationList
+		{
+			get
+			{
+				List<COlpUtilRoboticOperation> res = new List<COlpUtilRoboticOperation>();
+				foreach (ITxObject o in m_op.Children)
+				{
+					TxRoboticOperation seam = o as TxRoboticOperation;
+					if (seam != null && seam.Kind == TxRoboticOperationKind.Seam) res.Add(new COlpUtilRoboticOperation(seam, m_app));
+				}
+				return res;
+			}
+		}
+		public COlpUtilLocation LastLocation
+		{
+			get { List<COlpUtilLocation> locs = Locations; return locs.Count == 0 ? null : locs[locs.Count - 1]; }
+		}
 
 		/// <summary>The parameters of a customized operation (none on this host).</summary>
 		public List<TxRoboticParam> Parameters { get { return new List<TxRoboticParam>(); } }

@@ -31,8 +31,8 @@ namespace TxEuOlpUtil
 	public static class COlpUtilMisc
 	{
 		public const int C_INT_UNINITIALIZED = -99999;
-		public const double C_DOUBLE_UNINITIALIZED = -99999.0;
-		public const double C_UNDEFINED_DOUBLE_VALUE = -99999.0;
+		public const double C_DOUBLE_UNINITIALIZED = -999999.270471;
+		public const double C_UNDEFINED_DOUBLE_VALUE = -999999.270471;
 
 		private static readonly CultureInfo C = CultureInfo.InvariantCulture;
 
@@ -126,6 +126,24 @@ namespace TxEuOlpUtil
 			try { return File.ReadAllText(path); }
 			catch (IOException) { app.ReportError("CANNOT_OPEN_FILE_FOR_READING", path); return null; }
 		}
+		#endregion
+
+		#region Customized locations
+		/// <summary>The location type of a customized motion command.</summary>
+		public static EnumOlpUtilLocType GetLocationType(Tecnomatix.Engineering.Olp.TxOlpUploadCustomizedMotionCommandData data)
+		{
+			switch (data == null ? Tecnomatix.Engineering.Olp.TxOlpLocationType.Undefined : data.LocationType)
+			{
+				case Tecnomatix.Engineering.Olp.TxOlpLocationType.Via: return EnumOlpUtilLocType.VIA;
+				case Tecnomatix.Engineering.Olp.TxOlpLocationType.ViaTransit: return EnumOlpUtilLocType.SeamLocation_ViaTransit;
+				case Tecnomatix.Engineering.Olp.TxOlpLocationType.Weld: return EnumOlpUtilLocType.WELD;
+				case Tecnomatix.Engineering.Olp.TxOlpLocationType.Pick: return EnumOlpUtilLocType.PICK;
+				case Tecnomatix.Engineering.Olp.TxOlpLocationType.Place: return EnumOlpUtilLocType.PLACE;
+				default: return EnumOlpUtilLocType.Undefined;
+			}
+		}
+		public static bool IsPickLocType(Tecnomatix.Engineering.Olp.TxOlpLocationType type) { return type == Tecnomatix.Engineering.Olp.TxOlpLocationType.Pick; }
+		public static bool IsPlaceLocType(Tecnomatix.Engineering.Olp.TxOlpLocationType type) { return type == Tecnomatix.Engineering.Olp.TxOlpLocationType.Place; }
 		#endregion
 
 		#region Joints and devices

@@ -45,7 +45,7 @@ namespace TxEuOlpUtil
 		public bool OpenFile(string path)
 		{
 			if (path == null || !File.Exists(path)) return false;
-			try { m_reader = new COlpUtilStringReader(File.ReadAllText(path)); }
+			try { FullContents = File.ReadAllText(path); m_reader = new COlpUtilStringReader(FullContents); }
 			catch (IOException) { return false; }
 			catch (UnauthorizedAccessException) { return false; }
 			FileName = path;
@@ -53,6 +53,8 @@ namespace TxEuOlpUtil
 		}
 
 		public string NextCleanLine { get { return m_reader == null ? null : m_reader.NextCleanLine; } }
+		/// <summary>The whole text of the file.</summary>
+		public string FullContents { get; private set; }
 		public string NextLine { get { return m_reader == null ? null : m_reader.NextLine; } }
 		public void Close() { m_reader = null; }
 	}

@@ -10,8 +10,13 @@ using Tecnomatix.Engineering;
 
 namespace TxEuOlpUtil
 {
+	/// <summary>A robot as the framework's operations know it.</summary>
+	public class COlpUtilRobot
+	{
+	}
+
 	/// <summary>The framework's view of a host robot; a package derives its own robot class from it.</summary>
-	public class COlpUtilRobotSystem
+	public class COlpUtilRobotSystem : COlpUtilRobot
 	{
 		protected readonly TxRobot m_txRobot;
 		protected readonly COlpUtilApplicationLayer m_app;
@@ -40,6 +45,9 @@ namespace TxEuOlpUtil
 
 		/// <summary>Replaces a framework location by the package's own location class (none in the framework).</summary>
 		public virtual void WrapLocation(ref COlpUtilLocation loc) { }
+
+		/// <summary>Replaces a framework paint trigger by the package's own trigger class (none in the framework).</summary>
+		public virtual COlpUtilPaintTrigger WrapTrigger(COlpUtilPaintTrigger trigger) { return trigger; }
 
 		/// <summary>Replaces a framework operation by the package's own operation class (none in the framework).</summary>
 		public virtual void WrapOperation(ref COlpUtilRoboticOperation op) { }

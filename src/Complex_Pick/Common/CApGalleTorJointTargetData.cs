@@ -123,6 +123,8 @@ namespace TxEuGalleTor.Common
             CApGalleTorJointTargetData refJoint = refData as CApGalleTorJointTargetData;
             if (refJoint == null)
                 return false;
+            if (IsDefinedByReference || refJoint.IsDefinedByReference)
+                return base.Equals(refData);
 
             // compare joint values
             // according to singularity considerations - only the robot axes are compared!

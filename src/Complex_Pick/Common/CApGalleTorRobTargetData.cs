@@ -122,6 +122,8 @@ namespace TxEuGalleTor.Common
         public override bool Equals(CApGalleTorData refData)
         {
             CApGalleTorRobTargetData refRobTarget = refData as CApGalleTorRobTargetData;
+            if (refRobTarget != null && (IsDefinedByReference || refRobTarget.IsDefinedByReference))
+                return base.Equals(refData);
             if (refRobTarget == null || !m_pos.Equals(refRobTarget.Position))
                 return false;
 

@@ -114,6 +114,8 @@ namespace TxEuGalleTor.Common
             CApGalleTorToolData refTool = refData as CApGalleTorToolData;
             if (refTool == null)
                 return false;
+            if (IsDefinedByReference || refTool.IsDefinedByReference)
+                return base.Equals(refData);
 
             if (m_robotHold != refTool.RobotHold ||
                 !COlpUtilMath.AreMatricesEqual(m_tcp, refTool.Tcp) ||

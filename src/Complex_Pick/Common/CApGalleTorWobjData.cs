@@ -161,6 +161,8 @@ namespace TxEuGalleTor.Common
             CApGalleTorWobjData refWobj = refData as CApGalleTorWobjData;
             if (refWobj == null)
                 return false;
+            if (IsDefinedByReference || refWobj.IsDefinedByReference)
+                return base.Equals(refData);
 
             if (m_robotHold != refWobj.RobotHold ||
                 m_ufProg != refWobj.UfProg ||

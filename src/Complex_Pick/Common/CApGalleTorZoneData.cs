@@ -157,6 +157,8 @@ namespace TxEuGalleTor.Common
             CApGalleTorZoneData refZone = refData as CApGalleTorZoneData;
             if (refZone == null)
                 return false;
+            if (IsDefinedByReference || refZone.IsDefinedByReference)
+                return base.Equals(refData);
 
             if (m_finePoint != refZone.FinePoint ||
                 Math.Abs(m_pathZoneTcp - refZone.PathZoneTcp) > 0.01 ||

@@ -448,7 +448,7 @@ namespace TxEuGalleTor.Upload
                 // handles the case where weave is defined in the line:
                 //             ArcL *, Seam100, Weld250 Weave1 v100, z10;
 
-                if(m_app.Robot.ControllerVersion <= EnumOlpUtilAbbControllerVersion.RAPID40)
+                if(m_app.Robot.ControllerVersion <= EnumGalleTorControllerVersion.RW40)
                     m_sWeaveDataName =   COlpUtilMisc.PopStringCollection(ref paramString);
             }
         }

@@ -73,7 +73,7 @@ namespace TxEuGalleTor.Common
         }
         public override string ToString()
         {
-            return string.Format("{0} {1} {2}{{{3}}}:=[{4}];", m_decl, DataType, m_name, ArraySizeDefinition, DataDefinition);
+            return string.Format("{0} {1} {2}{{{3}}}:=[{4}];", COlpUtilMisc.GetDescription(m_decl), DataType, m_name, ArraySizeDefinition, DataDefinition);
         }
 
         public override string DataDefinition
@@ -87,7 +87,9 @@ namespace TxEuGalleTor.Common
                     if (elements != string.Empty)
                         elements += ",";
 
-                    elements += CApGalleTorData.AddSurroundingBrackets(item.DataDefinition);
+                    // a string or listitem value is whole already; a record's value is without its brackets
+                    elements += (item is CApGalleTorStringData || item is CApGalleTorListitemData)
+                        ? item.DataDefinition : CApGalleTorData.AddSurroundingBrackets(item.DataDefinition);
                 }
 
                 return elements;

@@ -43,7 +43,7 @@ namespace TxEuGalleTor.Common
 
         #region Public properties
 
-        public string Info { get { return GetParam(C_INDEX_INFO); } }
+        public string Info { get { string s = GetParam(C_INDEX_INFO); return s != null && s.Length > 1 && s[0] == '"' && s[s.Length - 1] == '"' ? s.Substring(1, s.Length - 2) : s; } }
         public double FlowRate0 { get { return GetDoubleParam(1); } }
         public double FlowRate1 { get { return GetDoubleParam(2); } }
         public EnumGalleTorFlowType FlowType0

@@ -143,10 +143,10 @@ namespace TxEuGalleTor.Common
 			set { SetStringParameter(C_PARAM_USE_COMMENT_AS_LOC_NAME, value.ToString()); }
 		}
 
-		public EnumOlpUtilBool UpOptionSelectiveUpload
+		public bool UpOptionSelectiveUpload
 		{
-			get { return GetEnumParameter(C_PARAM_SELECTIVE_UPLOAD, EnumOlpUtilBool.FALSE); }
-			set { SetStringParameter(C_PARAM_SELECTIVE_UPLOAD, value.ToString()); }
+			get { return GetIntParameter(C_PARAM_SELECTIVE_UPLOAD) == 1; }
+			set { SetIntParameter(C_PARAM_SELECTIVE_UPLOAD, value ? 1 : 0); }
 		}
 
 		public bool UpdateLocalMotionData { get { return GetUpdateLocal("MOTION"); } set { SetUpdateLocal("MOTION", value); } }
@@ -753,6 +753,12 @@ namespace TxEuGalleTor.Common
 			{
 				op = new CApGalleTorRoboticOperation(op);
 			}
+		}
+
+		/// <summary>Paint triggers handed to the package are CApGalleTorPaintTrigger objects.</summary>
+		public override COlpUtilPaintTrigger WrapTrigger(COlpUtilPaintTrigger trigger)
+		{
+			return trigger is CApGalleTorPaintTrigger ? trigger : new CApGalleTorPaintTrigger(trigger);
 		}
 
 		/// <summary>Locations handed to the package are CApGalleTorLocation objects.</summary>

@@ -146,6 +146,8 @@ namespace TxEuGalleTor.Common
 			{
 				return false;
 			}
+			if (IsDefinedByReference || targetData.IsDefinedByReference)
+				return base.Equals(refData);
 
 			if (Math.Abs(m_vTcp - targetData.VTcp) > 0.01)
 				return false;
