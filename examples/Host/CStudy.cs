@@ -6,7 +6,9 @@
 //   localdata "PERS speeddata v1:=[10,500,5000,1000];"  a local data definition of the last robot
 //   frame F1 x y z rx ry rz                           a frame (mm, degrees)
 //   program P1 robot=R1                               a robotic program
-//   operation Op1 via program=P1 [parent=Op0]         kinds: via weld continuous seam scheduler pickandplace
+//   operation Op1 via program=P1 [parent=Op0] [KEY=value ...]
+//                                                     kinds: via weld continuous seam scheduler pickandplace;
+//                                                     attributes, e.g. ABB_OPERATION_STORAGE_TYPE=1 (LOCAL PROC)
 //   location L1 via x y z rx ry rz [motion=joint|linear|circular] [config=c1,c4,c6,cx] [tool=t] [wobj=w]
 //            [KEY=value ...]                           attributes, e.g. S4_SPEED_NAME=v100 RRS_ZONE_NAME=z10;
 //                                                     tool and wobj are set as the OLP editor sets them;
@@ -82,6 +84,8 @@ namespace Host
 						if (kv.ContainsKey("parent")) study.Operations[kv["parent"]].Add(op);
 						else if (kv.ContainsKey("program")) study.Programs[kv["program"]].Add(op);
 						op.Robot = (op.Collection as TxRoboticProgram)?.Robot ?? (op.Collection as TxRoboticOperation)?.Robot;
+						foreach (KeyValuePair<string, string> p in kv)
+							if (p.Key != "parent" && p.Key != "program") op.SetParameter(p.Key, p.Value);
 						study.Operations[op.Name] = op;
 						loc = null;
 						break;
@@ -139,9 +143,11 @@ namespace Host
 		private void SaveOperation(TextWriter w, TxRoboticOperation op, string owner, Func<TxRoboticLocationOperation, IEnumerable<KeyValuePair<string, string>>> extra)
 		{
 			if (op == null) return;
-			w.WriteLine("operation {0} {1} {2}", Quote(op.Name), op.Kind.ToString().ToLowerInvariant(), owner);
+			StringBuilder sbOp = new StringBuilder();
+			sbOp.AppendFormat("operation {0} {1} {2}", Quote(op.Name), op.Kind.ToString().ToLowerInvariant(), owner);
 			foreach (KeyValuePair<string, object> p in op.Parameters)
-				if (p.Value is string || p.Value is int) w.WriteLine("# {0}={1}", p.Key, Convert.ToString(p.Value, C));
+				if (p.Value is string || p.Value is int) sbOp.Append(' ').Append(p.Key).Append('=').Append(Quote(Convert.ToString(p.Value, C)));
+			w.WriteLine(sbOp.ToString());
 			foreach (TxRoboticCommand c in op.Commands) w.WriteLine("command {0}", Quote(c.Text));
 			foreach (ITxObject o in op.Children)
 			{

@@ -83,6 +83,7 @@ namespace TxEuOlpUtil
 		private static readonly Dictionary<string, string> s_frameworkMessages = new Dictionary<string, string>
 		{
 			{ "LICENSE_NOT_AVAILABLE", "The licence {0} is not available." },
+			{ "DATA_DEFINITIONS_RELOAD_REQUIRED", "The robot's data definitions changed: the applications reload them." },
 		};
 
 		private void Report(string severity, string key, object[] args)

@@ -33,9 +33,12 @@ namespace TxEuOlpUtil
 
 	public enum EnumOlpUtilContinuousProcessLocType
 	{
-		Undefined = 0, NOT_APPLICABLE = 0,
-		Conc, NoConc, SeamProcessOn, SeamProcessOff,
-		START, Start = START, END, End = END, INTERMEDIATE, In = INTERMEDIATE, StartEnd, RETRACT,
+		Undefined = 0,
+		Conc = 1, INTERMEDIATE = 1, In = 1,
+		NoConc = 2, NOT_APPLICABLE = 2,
+		SeamProcessOn = 3, START = 3, Start = 3,
+		SeamProcessOff = 4, END = 4, End = 4,
+		StartEnd = 5, RETRACT = 6,
 	}
 
 	public enum EnumOlpUtilPositionInSeam { Undefined = 0, COUNT = 0, Start = 1, SEAM_START = 1, In = 2, MIDDLE = 2, End = 3, SEAM_END = 3, SEAM_VIA = 4 }

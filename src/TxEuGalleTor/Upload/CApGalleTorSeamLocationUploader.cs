@@ -173,7 +173,7 @@ namespace TxEuGalleTor.Upload
 
             if(m != null  &&  m.Success)
             {
-                string  type_of_motion  =   m.Groups[1].Value.ToUpperInvariant().TrimEnd('L', 'C');
+                string  type_of_motion  =   m.Groups[2].Value.ToUpperInvariant();
 
                 type_of_motion          =   GetControllerSpecificProcessDescription(type_of_motion);
 

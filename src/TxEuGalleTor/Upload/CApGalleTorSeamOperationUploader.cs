@@ -158,9 +158,9 @@ namespace TxEuGalleTor.Upload
                     loc.ContinuousProcessLocType    =   EnumOlpUtilContinuousProcessLocType.End;
                 else
                 if(position == EnumOlpUtilPositionInSeam.In)
-                    loc.ContinuousProcessLocType    =   EnumOlpUtilContinuousProcessLocType.StartEnd;
-                else
                     loc.ContinuousProcessLocType    =   EnumOlpUtilContinuousProcessLocType.In;
+                else
+                    loc.ContinuousProcessLocType    =   EnumOlpUtilContinuousProcessLocType.StartEnd;
             }
         }
 

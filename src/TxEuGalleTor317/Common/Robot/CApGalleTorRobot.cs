@@ -384,7 +384,7 @@ namespace TxEuGalleTor.Common
 			}
 			catch (COlpUtilWrongStringFormatException)
 			{
-				App.ReportError("UP_INVALID_DATA_DEFINITION", sDeclaration);
+				App.ReportError("UP_INVALID_DATA_DEFINITION", "data", sDeclaration);
 				return;
 			}
 			if (data == null) return;
