@@ -4,6 +4,7 @@
 //   robot R1 folder=R1 rcs=R1/abb.irc5 joints=6       robot, its folder (.cfg, .sys) and its RCS module folder
 //   param ABB_CONTROLLER_VERSION "7.0 RW7"            a parameter (setting) of the last robot
 //   localdata "PERS speeddata v1:=[10,500,5000,1000];"  a local data definition of the last robot
+//   pose Home j1 j2 j3 j4 j5 j6                      a pose of the last robot (degrees)
 //   frame F1 x y z rx ry rz                           a frame (mm, degrees)
 //   program P1 robot=R1                               a robotic program
 //   operation Op1 via program=P1 [parent=Op0] [KEY=value ...]
@@ -12,7 +13,8 @@
 //   location L1 via x y z rx ry rz [motion=joint|linear|circular] [config=c1,c4,c6,cx] [tool=t] [wobj=w]
 //            [KEY=value ...]                           attributes, e.g. S4_SPEED_NAME=v100 RRS_ZONE_NAME=z10;
 //                                                     tool and wobj are set as the OLP editor sets them;
-//                                                     process=SpotWeld|ArcWeld|Dispensing|... the location's process
+//                                                     process=SpotWeld|ArcWeld|Dispensing|... the location's process;
+//                                                     pose=Home the robot pose the location is taught at (MoveAbsJ)
 //   command "text"                                    an OLP command on the last location (or operation)
 //   motion is joint, linear or circular (or another name of TxRRSMotionType)
 //
@@ -71,6 +73,9 @@ namespace Host
 					case "localdata":
 						robot.SetParameter("ABB_LOCAL_DATA_DEFINITIONS", robot.GetParameter("ABB_LOCAL_DATA_DEFINITIONS") + pos[1] + Environment.NewLine);
 						break;
+					case "pose":
+						robot.AddPose(pos[1], pos.Skip(2).Select(v => double.Parse(v, C) * Math.PI / 180.0).ToArray());
+						break;
 					case "frame":
 						study.Frames[pos[1]] = new TxFrame(pos[1], ToTransformation(pos, 2));
 						break;
@@ -96,6 +101,12 @@ namespace Host
 						{
 							if (p.Key == "motion") loc.SetParameter("RRS_MOTION_TYPE", (int)ParseKind<TxRRSMotionType>(p.Value));
 							else if (p.Key == "process") loc.SetParameter("OLP_PROCESS", (int)ParseKind<EnumOlpUtilProcess>(p.Value));
+							else if (p.Key == "pose" || p.Key == "OLP_POSE_TARGET_NAME")
+							{
+								TxPose pose = op.Robot.GetPoseByName(p.Value);
+								loc.SetParameter("OLP_POSE_TARGET_NAME", pose.Name);
+								loc.SetParameter("OLP_POSE_TARGET_DATA", pose.PoseData);
+							}
 							else if (p.Key == "config") loc.RobotConfigurationData = new TxRobotConfigurationData(p.Value);
 							else if (p.Key == "tool" || p.Key == "wobj") study.Edits.Add(new KeyValuePair<TxRoboticLocationOperation, KeyValuePair<string, string>>(loc, p));
 							else loc.SetParameter(p.Key, p.Value);
@@ -132,6 +143,8 @@ namespace Host
 					}
 					else if (p.Value is string || p.Value is int) w.WriteLine("param {0} {1}", p.Key, Quote(Convert.ToString(p.Value, C)));
 				}
+				foreach (TxPose pose in robot.PoseList)
+					w.WriteLine("pose {0} {1}", Quote(pose.Name), string.Join(" ", pose.PoseData.JointValues.Cast<object>().Select(v => (Convert.ToDouble(v) * 180.0 / Math.PI).ToString("0.###", C))));
 			}
 			foreach (TxRoboticProgram program in Programs.Values)
 			{
