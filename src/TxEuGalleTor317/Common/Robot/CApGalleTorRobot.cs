@@ -474,7 +474,8 @@ namespace TxEuGalleTor.Common
 		public bool RemoveLocalDataByName(string sName)
 		{
 			EnsureDataRead();
-			bool bRemoved = RemoveLocalData(CApGalleTorData.StripOffModuleName(sName));
+			// a decorated name names the data of a module, never a local data
+			bool bRemoved = CApGalleTorData.StripOffModuleName(sName) == sName.Trim() && RemoveLocalData(sName.Trim());
 			if (bRemoved) WriteLocalDataDefinitions();
 			return bRemoved;
 		}
@@ -494,17 +495,22 @@ namespace TxEuGalleTor.Common
 			LocalDataDefinitions = sb.ToString();
 		}
 
-		/// <summary>A data of the robot by its (possibly decorated) name: local data first, then the data files'.</summary>
+		/// <summary>
+		/// A data of the robot by its name: local data first, then the data files'; a decorated name (name (module))
+		/// names the data of that module.
+		/// </summary>
 		public CApGalleTorData GetDataByName(string sName)
 		{
 			if (string.IsNullOrEmpty(sName)) return null;
 			EnsureDataRead();
 			string sPlainName = CApGalleTorData.StripOffModuleName(sName);
+			bool bDecorated = sPlainName != sName.Trim();
 			foreach (List<CApGalleTorData> list in new[] { m_localData, m_libData })
 			{
 				foreach (CApGalleTorData data in list)
 				{
-					if (string.Equals(data.Name, sPlainName, StringComparison.OrdinalIgnoreCase)) return data;
+					if (string.Equals(data.Name, sPlainName, StringComparison.OrdinalIgnoreCase)
+						&& (!bDecorated || string.Equals(data.DecoratedName, sName.Trim(), StringComparison.OrdinalIgnoreCase))) return data;
 				}
 			}
 			return null;
