@@ -103,9 +103,9 @@ namespace Host
 							else if (p.Key == "process") loc.SetParameter("OLP_PROCESS", (int)ParseKind<EnumOlpUtilProcess>(p.Value));
 							else if (p.Key == "pose" || p.Key == "OLP_POSE_TARGET_NAME")
 							{
-								TxPose pose = op.Robot.GetPoseByName(p.Value);
-								loc.SetParameter("OLP_POSE_TARGET_NAME", pose.Name);
-								loc.SetParameter("OLP_POSE_TARGET_DATA", pose.PoseData);
+								TxPose pose = op.Robot == null ? null : op.Robot.GetPoseByName(p.Value);
+								loc.SetParameter("OLP_POSE_TARGET_NAME", p.Value);
+								if (pose != null) loc.SetParameter("OLP_POSE_TARGET_DATA", pose.PoseData);
 							}
 							else if (p.Key == "config") loc.RobotConfigurationData = new TxRobotConfigurationData(p.Value);
 							else if (p.Key == "tool" || p.Key == "wobj") study.Edits.Add(new KeyValuePair<TxRoboticLocationOperation, KeyValuePair<string, string>>(loc, p));
