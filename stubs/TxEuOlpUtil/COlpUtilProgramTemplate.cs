@@ -158,7 +158,8 @@ namespace TxEuOlpUtil
 		{
 			string robotFolder = m_app.RobotPathName;
 			if (robotFolder != null && File.Exists(Path.Combine(robotFolder, name))) return Path.Combine(robotFolder, name);
-			string packageFolder = Path.Combine(Path.GetDirectoryName(m_app.GetType().Assembly.Location), C_STR_TEMPLATES_FOLDER);
+			// the package's folder: where its assembly was loaded from (a shadow copy has no Templates folder)
+			string packageFolder = Path.Combine(Path.GetDirectoryName(new Uri(m_app.GetType().Assembly.CodeBase).LocalPath), C_STR_TEMPLATES_FOLDER);
 			return File.Exists(Path.Combine(packageFolder, name)) ? Path.Combine(packageFolder, name) : null;
 		}
 

@@ -61,7 +61,7 @@ namespace TxEuGalleTor.Common
             string accset = null;
             if (m_overAcc != -999999.270471 && m_ramp != -999999.270471)
             {
-                accset = string.Format("AccSet {0},{1}", m_overAcc, m_ramp);
+                accset = string.Format("AccSet {0},{1}", TxEuOlpUtil.COlpUtilMisc.DoubleToString(m_overAcc), TxEuOlpUtil.COlpUtilMisc.DoubleToString(m_ramp));
             }
             return accset;
         }
