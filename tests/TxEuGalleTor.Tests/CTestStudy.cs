@@ -4,6 +4,10 @@ using System.IO;
 using System.Linq;
 using Host;
 using TxEuOlpUtil;
+using Xunit;
+
+// the host's dialogs are answered through static hooks (as Process Simulate has one user): the tests run one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TxEuGalleTor.Tests
 {

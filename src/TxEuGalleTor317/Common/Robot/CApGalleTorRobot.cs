@@ -280,6 +280,10 @@ namespace TxEuGalleTor.Common
 			}
 			foreach (string file in ExplicitelyUploadedDataDefinitionFiles)
 			{
+				if (!File.Exists(file))
+				{
+					App.ReportError("CANNOT_OPEN_FILE_FOR_READING", file);
+				}
 				ReadDataDefinitions(file, ref all, true, true);
 			}
 			foreach (CApGalleTorData data in all)
@@ -311,7 +315,7 @@ namespace TxEuGalleTor.Common
 		/// <summary>
 		/// Reads the RAPID data declarations of a file and adds each, built as the class of its type, to the list.
 		/// </summary>
-		/// <param name="file">the RAPID module</param>
+		/// <param name="file">the RAPID module (nothing is read from a missing file; its readers report it)</param>
 		/// <param name="dataList">the list the data is added to</param>
 		/// <param name="filterDupsByName">a data whose name is already in the list is not added</param>
 		/// <param name="dontParseLocalSym">the data declared inside routines is not read</param>
@@ -320,7 +324,6 @@ namespace TxEuGalleTor.Common
 			if (dataList == null) dataList = new ArrayList();
 			if (file == null || !File.Exists(file))
 			{
-				App.ReportError("CANNOT_OPEN_FILE_FOR_READING", file);
 				return;
 			}
 			string sContents = File.ReadAllText(file);
