@@ -265,7 +265,8 @@ namespace TxEuGalleTor.Download
             switch (dataType)
             {
               case "jointtarget":
-                m_jointtargetBlock.Add(templateData.DataDefinition);
+                m_jointtargetBlock.Add(templateData.ToString());
+                m_isJointTargetBuilt = true;
                 break;
               case "robtarget":
                 if (m_robTargets.Contains(templateData.Name.ToLower()))
