@@ -411,37 +411,7 @@ namespace TxEuGalleTor.Common
 				return sParams;
 			}
 
-			StringBuilder sCurrent = new StringBuilder();
-			int iDepth = 0;
-			bool bInQuotes = false;
-			foreach (char c in sDef)
-			{
-				if (c == '"')
-				{
-					bInQuotes = !bInQuotes;
-				}
-				else if (!bInQuotes)
-				{
-					if (c == '[')
-					{
-						iDepth++;
-					}
-					else if (c == ']')
-					{
-						iDepth--;
-					}
-					else if (c == ',' && iDepth == 0)
-					{
-						sParams.Add(sCurrent.ToString().Trim());
-						sCurrent.Length = 0;
-						continue;
-					}
-				}
-				sCurrent.Append(c);
-			}
-			sParams.Add(sCurrent.ToString().Trim());
-
-			return sParams;
+			return COlpUtilMisc.LineToStringCollection(sDef, ',', '[', ']', '"');
 		}
 
 		/// <summary>
