@@ -125,7 +125,6 @@ verbs:
 		public static CApGalleTorUpload Upload(CStudy study, TxRobot robot, string file)
 		{
 			CApGalleTorUpload upload = new CApGalleTorAbbUpload();
-			upload.Init(robot);
 			CheckLicense(upload);
 			TxOperation parent = new TxCompoundOperation("Operations");
 			COlpUtilRoboticProgram program = upload.UploadFile(robot, parent, file);
