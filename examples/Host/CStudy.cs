@@ -46,6 +46,7 @@ namespace Host
 		public static CStudy Load(string path)
 		{
 			CStudy study = new CStudy { Folder = Path.GetDirectoryName(Path.GetFullPath(path)) };
+			TxApplication.ActiveDocument.Objects.Clear();
 			TxRobot robot = null;
 			TxRoboticOperation op = null;
 			TxRoboticLocationOperation loc = null;
@@ -66,6 +67,7 @@ namespace Host
 						if (kv.ContainsKey("folder")) robot.RobotPathName = study.PathOf(kv["folder"]);
 						if (kv.ContainsKey("rcs")) robot.RrsModulePathName = study.PathOf(kv["rcs"]);
 						study.Robots[robot.Name] = robot;
+						TxApplication.ActiveDocument.Objects.Add(robot);
 						break;
 					case "param":
 						robot.SetParameter(pos[1], pos[2]);
@@ -83,6 +85,7 @@ namespace Host
 						TxRoboticProgram prog = new TxRoboticProgram(pos[1]);
 						if (kv.ContainsKey("robot")) prog.Robot = study.Robots[kv["robot"]];
 						study.Programs[prog.Name] = prog;
+						TxApplication.ActiveDocument.Objects.Add(prog);
 						break;
 					case "operation":
 						op = new TxRoboticOperation(pos[1], ParseKind<TxRoboticOperationKind>(pos[2]));
@@ -145,6 +148,18 @@ namespace Host
 				}
 				foreach (TxPose pose in robot.PoseList)
 					w.WriteLine("pose {0} {1}", Quote(pose.Name), string.Join(" ", pose.PoseData.JointValues.Cast<object>().Select(v => (Convert.ToDouble(v) * 180.0 / Math.PI).ToString("0.###", C))));
+			}
+			HashSet<ITxObject> robotFrames = new HashSet<ITxObject>(Robots.Values.SelectMany(r => new ITxObject[] { r.Baseframe, r.Toolframe }));
+			Dictionary<string, TxFrame> frames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
+			foreach (TxFrame f in TxApplication.ActiveDocument.Objects.OfType<TxFrame>())
+				if (f.IsValid() && !robotFrames.Contains(f)) frames[f.Name] = f;
+			foreach (TxFrame f in frames.Values)
+			{
+				TxTransformation t = f.AbsoluteLocation;
+				TxVector r = t.RotationRPY_XYZ;
+				double k = 180.0 / Math.PI;
+				w.WriteLine(string.Format(C, "frame {0} {1:0.###} {2:0.###} {3:0.###} {4:0.###} {5:0.###} {6:0.###}", Quote(f.Name),
+					t.Translation.X, t.Translation.Y, t.Translation.Z, r.X * k, r.Y * k, r.Z * k));
 			}
 			foreach (TxRoboticProgram program in Programs.Values)
 			{

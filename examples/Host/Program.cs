@@ -8,6 +8,7 @@ using Tecnomatix.Engineering;
 using TxEuGalleTor.Common;
 using TxEuGalleTor.ControllerServices;
 using TxEuGalleTor.Download;
+using TxEuGalleTor.RobotSetup;
 using TxEuGalleTor.Upload;
 using TxEuOlpUtil;
 using TxEuOlpUtil.Download;
@@ -24,7 +25,10 @@ verbs:
   download <study> <program> <output folder> [program to merge into]
                                  downloads a robotic program to RAPID (the robot's ABB_PROGRAM_TYPE: MOD, PRG, MERGE)
   upload <study> <file.mod|.modx|.prg> [robot] [saved.study]
-                                 uploads a RAPID module into robotic operations, prints them (and saves the study)";
+                                 uploads a RAPID module into robotic operations, prints them (and saves the study)
+  setup <study> [robot] [saved.study]
+                                 opens the robot setup (a window: run under xvfb-run); when it is closed, writes the
+                                 study back (to saved.study, else to standard output)";
 
 		public static int Main(string[] args)
 		{
@@ -51,6 +55,8 @@ verbs:
 				case "manipulators":
 				case "validate":
 					return RunControllerServices(args[0].ToLowerInvariant(), robot);
+				case "setup":
+					return RunSetup(study, robot, args.Length > 3 ? args[3] : null);
 				default:
 					Console.Error.WriteLine(C_STR_USAGE);
 					return 2;
@@ -131,6 +137,7 @@ verbs:
 			if (program != null)
 			{
 				study.Programs[program.Name] = program.TxProgram;
+				TxApplication.ActiveDocument.Objects.Add(program.TxProgram);
 				AddOperations(study, program.TxProgram);
 			}
 			return upload;
@@ -159,13 +166,37 @@ verbs:
 		{
 			TxRobot robot = robotName == null ? study.Robots.Values.First() : study.Robots[robotName];
 			CApGalleTorUpload upload = Upload(study, robot, file);
+			ApplyLocationEdits(study, upload);
 			Console.WriteLine("operations created:");
 			study.Save(Console.Out, l => PackageAttributes(upload, l));
-			if (savedStudy != null)
-			{
-				using (System.IO.StreamWriter w = new System.IO.StreamWriter(savedStudy)) study.Save(w, l => PackageAttributes(upload, l));
-				Console.WriteLine("study saved: " + savedStudy);
-			}
+			if (savedStudy != null) SaveStudy(study, upload, savedStudy);
+			return 0;
+		}
+
+		/// <summary>Writes the study back, with the tool and wobj of locations as the package names them.</summary>
+		private static void SaveStudy(CStudy study, COlpUtilApplicationLayer app, string savedStudy)
+		{
+			using (System.IO.TextWriter w = savedStudy == null ? null : new System.IO.StreamWriter(savedStudy))
+				study.Save(w ?? Console.Out, l => PackageAttributes(app, l));
+			if (savedStudy != null) Console.WriteLine("study saved: " + savedStudy);
+		}
+
+		/// <summary>Creates the package's robot setup for a robot, as Process Simulate does when the user opens it.</summary>
+		public static CApGalleTorRobotSetup CreateRobotSetup(CStudy study, TxRobot robot)
+		{
+			CApGalleTorRobotSetup setup = new CApGalleTorAbbRobotSetup(false);
+			setup.Init(robot);
+			ApplyLocationEdits(study, setup);
+			return setup;
+		}
+
+		/// <summary>Shows the robot setup form until the user closes it, then writes the study back.</summary>
+		private static int RunSetup(CStudy study, TxRobot robot, string savedStudy)
+		{
+			CApGalleTorRobotSetup setup = CreateRobotSetup(study, robot);
+			CheckLicense(setup);
+			System.Windows.Forms.Application.Run(setup.MainForm);
+			SaveStudy(study, setup, savedStudy);
 			return 0;
 		}
 

@@ -25,6 +25,17 @@ namespace Tecnomatix.Engineering
 	public class TxDocument
 	{
 		public TxSimulationPlayer SimulationPlayer { get; } = new TxSimulationPlayer();
+		/// <summary>The study's objects (robots, devices, guns, grippers, programs ...), as the study loader adds them.</summary>
+		public TxObjectList Objects { get; } = new TxObjectList();
+		/// <summary>The study's devices (robots, guns, grippers, conveyors ...).</summary>
+		public TxObjectList GetAllDevices() { return new TxObjectList(Objects.FindAll(o => o is ITxDevice)); }
+	}
+
+	/// <summary>The host's OLP services.</summary>
+	public class TxOLPUtilities
+	{
+		/// <summary>Makes the host re-read the robot macros (data files) of the robots; this host keeps no macro cache.</summary>
+		public void RefreshRobotMacros() { }
 	}
 
 	/// <summary>The host's licence service: this stand-in has no licence to give and refuses every key.</summary>

@@ -83,12 +83,12 @@ namespace Tecnomatix.Engineering
 
 	public enum TxColor { TxColorBrown, TxColorGreen, TxColorRed, TxColorBlue }
 
-	/// <summary>A coordinate frame.</summary>
+	/// <summary>A coordinate frame; a frame created is an object of the active document.</summary>
 	public class TxFrame : TxLocatableObject
 	{
-		public TxFrame() { }
-		public TxFrame(string name) : base(name) { }
-		public TxFrame(string name, TxTransformation absolute) : base(name) { AbsoluteLocation = absolute; }
+		public TxFrame() { TxApplication.ActiveDocument.Objects.Add(this); }
+		public TxFrame(string name) : base(name) { TxApplication.ActiveDocument.Objects.Add(this); }
+		public TxFrame(string name, TxTransformation absolute) : this(name) { AbsoluteLocation = absolute; }
 		public TxColor Color { get; set; }
 	}
 
@@ -222,6 +222,13 @@ namespace Tecnomatix.Engineering
 		private TxRRSServicesProvider m_rrs;
 		/// <summary>The robot's controller (RCS) module.</summary>
 		public TxRRSServicesProvider RrsServicesProvider { get { return m_rrs ?? (m_rrs = new TxRRSServicesProvider(this)); } }
+
+	}
+
+	/// <summary>A tool mounted on a robot, known by its TCP frame.</summary>
+	public class TxRobotWorkTool : TxFrame
+	{
+		public TxRobotWorkTool(string name) : base(name) { }
 	}
 
 	/// <summary>A conveyor: a device moving parts along a direction.</summary>

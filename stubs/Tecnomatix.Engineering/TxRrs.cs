@@ -14,6 +14,9 @@ namespace Tecnomatix.Engineering
 		Circular = 3, CircularMotion = 3, CIRCULAR_VIA = 3, Circle = 3, TX_CIRCULAR_MOTION = 3, TxRRSMotionTypeCIRC = 3,
 	}
 
+	/// <summary>How the RRS calls to the controller module are traced.</summary>
+	public enum TxRRSDebugOption { Off = 0, DebugFormatted = 1, DebugHexa = 2 }
+
 	/// <summary>A frame of the RCS cell: its position relative to another cell frame, and the axes that move it.</summary>
 	public class TxRRSCellFrame
 	{
@@ -43,11 +46,16 @@ namespace Tecnomatix.Engineering
 		private readonly Dictionary<string, string> m_rcsData = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>
-		/// Loads the module of the robot: each file &lt;id&gt;.rcs of the module's folder holds the RCS parameter id.
+		/// Loads the module of the robot: its cell frames (base and work frames), and each file &lt;id&gt;.rcs of the module's folder holds the RCS parameter id.
 		/// </summary>
 		public TxRRSServicesProvider(TxRobot robot)
 		{
 			Robot = robot;
+			// a stationary robot: the controller's world is at the robot's base; the work frames start at identity
+			DefineCellFrame("BASE", "WORLD", new TxTransformation(), 0);
+			DefineCellFrame("USER", "WORLD", new TxTransformation(), 0);
+			DefineCellFrame("OBJECT", "USER", new TxTransformation(), 0);
+			DefineCellFrame("TOOL", "BASE", new TxTransformation(), 0);
 			string folder = robot.RrsModulePathName;
 			if (folder != null && System.IO.Directory.Exists(folder))
 			{
@@ -108,6 +116,9 @@ namespace Tecnomatix.Engineering
 		}
 
 		public void SaveRcsData() { }
-		public void Restart() { }
+		/// <summary>Whether the module runs: Terminate stops it, Restart starts it again.</summary>
+		public bool IsRunning { get; private set; } = true;
+		public void Terminate() { IsRunning = false; }
+		public void Restart() { IsRunning = true; }
 	}
 }

@@ -84,6 +84,8 @@ namespace TxEuOlpUtil
 		{
 			{ "LICENSE_NOT_AVAILABLE", "The licence {0} is not available." },
 			{ "DATA_DEFINITIONS_RELOAD_REQUIRED", "The robot's data definitions changed: the applications reload them." },
+			{ "FAILED_TO_RESTART_RCS", "The robot's controller module (RCS) could not be restarted: {0}" },
+			{ "FILES_COPY_FAILED", "The files could not be copied: {0}" },
 		};
 
 		private void Report(string severity, string key, object[] args)
@@ -104,11 +106,29 @@ namespace TxEuOlpUtil
 		public void ReportNote(string key, params object[] args) { Report("Note", key, args); }
 		public void ReportDebugNote(string key, params object[] args) { Report("Debug", key, args); }
 		public void ReportInternalError(string text, params object[] args) { Report("Internal error", text, args); }
+		/// <summary>A message the host displays to the user (reported like the others, severity "Message").</summary>
+		public void DisplayMessage(string key, params object[] args) { Report("Message", key, args); }
 		#endregion
 
 		#region Cursor
-		public void SetBusyCursor() { }
-		public void RestoreCursor() { }
+		public void SetBusyCursor() { System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor; }
+		public void RestoreCursor() { System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default; }
+		#endregion
+
+		#region Selection
+		/// <summary>The host's selection: the object last selected through ActiveSelect (null: nothing selected).</summary>
+		public static ITxObject ActiveSelection { get; private set; }
+
+		/// <summary>Clears the host's selection.</summary>
+		public void ActiveSelect() { ActiveSelection = null; }
+
+		/// <summary>Selects an object in the host: a host object, or the object a framework wrapper stands for.</summary>
+		public void ActiveSelect(object obj)
+		{
+			if (obj is COlpUtilWorkToolOrFrame) obj = ((COlpUtilWorkToolOrFrame)obj).LocatableObject;
+			else if (obj is COlpUtilTxObject) obj = ((COlpUtilTxObject)obj).TxObject;
+			ActiveSelection = obj as ITxObject;
+		}
 		#endregion
 	}
 

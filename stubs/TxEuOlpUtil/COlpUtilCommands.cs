@@ -71,7 +71,7 @@ namespace TxEuOlpUtil
 	/// Several locations edited together: a parameter reads as the value all of them share (null or undefined
 	/// otherwise) and is written to each of them.
 	/// </summary>
-	public class COlpUtilLocationList : IOlpUtilMotionParametrizableObjectWithCommands
+	public class COlpUtilLocationList : IOlpUtilMotionParametrizableObjectWithCommands, IEnumerable<COlpUtilLocation>
 	{
 		protected COlpUtilApplicationLayer m_app;
 		protected List<COlpUtilLocation> m_locList = new List<COlpUtilLocation>();
@@ -91,6 +91,9 @@ namespace TxEuOlpUtil
 		public COlpUtilLocationList(COlpUtilLocationList list) { m_app = list.m_app; m_locList = list.m_locList; }
 
 		public COlpUtilRobotSystem GetRobot() { return m_app.RobotSystem; }
+		/// <summary>The locations, each as the controller package's location class.</summary>
+		public IEnumerator<COlpUtilLocation> GetEnumerator() { return m_locList.GetEnumerator(); }
+		IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
 		public virtual string Comment { get { return GetStringParameter(l => l.Comment); } set { SetStringParameter((l, v) => l.Comment = v, value); } }
 
 		private T Common<T>(Func<COlpUtilLocation, T> get, T none)

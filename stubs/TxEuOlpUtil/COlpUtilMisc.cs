@@ -121,6 +121,8 @@ namespace TxEuOlpUtil
 			Match m = Regex.Match(s ?? "", @"(\d+)$");
 			return m.Success ? int.Parse(m.Groups[1].Value, C) : C_INT_UNINITIALIZED;
 		}
+		/// <summary>The name of the user logged in.</summary>
+		public static string GetUserName() { return Environment.UserName; }
 		public static string ReadFullFile(COlpUtilApplicationLayer app, string path)
 		{
 			try { return File.ReadAllText(path); }
@@ -199,18 +201,18 @@ namespace TxEuOlpUtil
 			}
 			return fallback ?? value.ToString();
 		}
-		public static object GetEnumFromDescription(Type enumType, string description)
+		public static Enum GetEnumFromDescription(Type enumType, string description)
 		{
 			if (description == null) return null;
 			foreach (FieldInfo f in enumType.GetFields(BindingFlags.Public | BindingFlags.Static))
 			{
 				object[] attrs = f.GetCustomAttributes(typeof(COlpUtilDescriptionAttribute), false);
 				string d = attrs.Length > 0 ? ((COlpUtilDescriptionAttribute)attrs[0]).Description : f.Name;
-				if (string.Equals(d, description.Trim(), StringComparison.OrdinalIgnoreCase)) return f.GetValue(null);
+				if (string.Equals(d, description.Trim(), StringComparison.OrdinalIgnoreCase)) return (Enum)f.GetValue(null);
 			}
 			foreach (FieldInfo f in enumType.GetFields(BindingFlags.Public | BindingFlags.Static))
 			{
-				if (string.Equals(f.Name, description.Trim(), StringComparison.OrdinalIgnoreCase)) return f.GetValue(null);
+				if (string.Equals(f.Name, description.Trim(), StringComparison.OrdinalIgnoreCase)) return (Enum)f.GetValue(null);
 			}
 			return null;
 		}

@@ -135,17 +135,31 @@ namespace TxEuOlpUtil
 		private const string C_STR_TEMPLATES_FOLDER = "Templates";
 		private const string C_STR_DOWN_SIM_START = "!#OpDownSimStart ";
 		private const string C_STR_DOWN_SIM_END = "!#OpDownSimEnd ";
+		/// <summary>
+		/// The robot parameter holding the template selected for a kind of program ({0}: MOD, PRG ...), as the template
+		/// selector stores it under the name of its template info.
+		/// </summary>
+		public const string C_STR_SELECTED_TEMPLATE_PARAMETER_FMT = "Selected {0} Template";
 
 		protected COlpUtilDownload m_app;
 		protected COlpUtilAsciiProgramTemplate m_programTemplate;
 
-		/// <summary>Loads the default template of the program's kind: default.t&lt;extension&gt; (default.tmod for modx).</summary>
+		/// <summary>
+		/// Loads the template of the program's kind (mod for modx): the one selected for the robot, else
+		/// default.t&lt;extension&gt;.
+		/// </summary>
 		protected COlpUtilProgramFileWriter(COlpUtilDownload app)
 		{
 			m_app = app;
 			string ext = app.MainProgramFileDefaultExtension;
 			if (ext == "modx") ext = "mod";
-			string file = FindTemplate("default.t" + ext);
+			string file = null;
+			if (ext != null && app.RobotSystem != null)
+			{
+				string selected = app.RobotSystem.GetStringParameter(string.Format(C_STR_SELECTED_TEMPLATE_PARAMETER_FMT, ext.ToUpperInvariant()));
+				if (!string.IsNullOrEmpty(selected)) file = FindTemplate(app, selected);
+			}
+			if (file == null) file = FindTemplate(app, "default.t" + ext);
 			if (file != null)
 			{
 				m_programTemplate = new COlpUtilAsciiProgramTemplate(file, app);
@@ -153,14 +167,22 @@ namespace TxEuOlpUtil
 			}
 		}
 
-		/// <summary>The robot's templates are looked for in its folder, then in the package's Templates folder.</summary>
-		private string FindTemplate(string name)
+		/// <summary>The folders of the robot's templates: the robot's folder, then the package's Templates folder.</summary>
+		internal static string[] TemplateFolders(COlpUtilApplicationLayer app)
 		{
-			string robotFolder = m_app.RobotPathName;
-			if (robotFolder != null && File.Exists(Path.Combine(robotFolder, name))) return Path.Combine(robotFolder, name);
 			// the package's folder: where its assembly was loaded from (a shadow copy has no Templates folder)
-			string packageFolder = Path.Combine(Path.GetDirectoryName(new Uri(m_app.GetType().Assembly.CodeBase).LocalPath), C_STR_TEMPLATES_FOLDER);
-			return File.Exists(Path.Combine(packageFolder, name)) ? Path.Combine(packageFolder, name) : null;
+			string packageFolder = Path.Combine(Path.GetDirectoryName(new Uri(app.GetType().Assembly.CodeBase).LocalPath), C_STR_TEMPLATES_FOLDER);
+			return app.RobotPathName == null ? new[] { packageFolder } : new[] { app.RobotPathName, packageFolder };
+		}
+
+		/// <summary>The robot's template of that name: in its folder, else in the package's Templates folder.</summary>
+		internal static string FindTemplate(COlpUtilApplicationLayer app, string name)
+		{
+			foreach (string folder in TemplateFolders(app))
+			{
+				if (File.Exists(Path.Combine(folder, name))) return Path.Combine(folder, name);
+			}
+			return null;
 		}
 
 		public virtual void Reset() { }

@@ -4,8 +4,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Tecnomatix.Engineering;
 
 namespace TxEuOlpUtil
@@ -23,11 +25,26 @@ namespace TxEuOlpUtil
 		private TxPoseData m_storedPose;
 		private TxRobotExternalAxisData[] m_storedExternals;
 		private TxRRSServicesProvider m_rrs;
+		private const string C_STR_SYSTEM_FILES_FOLDER = "SystemFiles";
+		/// <summary>The robot system last created for each host robot.</summary>
+		private static readonly ConditionalWeakTable<TxRobot, COlpUtilRobotSystem> s_robotSystems = new ConditionalWeakTable<TxRobot, COlpUtilRobotSystem>();
 
 		public COlpUtilRobotSystem(TxRobot robot, COlpUtilApplicationLayer app)
 		{
 			m_txRobot = robot;
 			m_app = app;
+			if (robot != null)
+			{
+				s_robotSystems.Remove(robot);
+				s_robotSystems.Add(robot, this);
+			}
+		}
+
+		/// <summary>The robot system last created for a host robot (null: none).</summary>
+		public static COlpUtilRobotSystem Of(TxRobot robot)
+		{
+			COlpUtilRobotSystem system;
+			return robot != null && s_robotSystems.TryGetValue(robot, out system) ? system : null;
 		}
 
 		/// <summary>
@@ -100,6 +117,28 @@ namespace TxEuOlpUtil
 
 		public TxPoseData CurrentPose { get { return m_txRobot.CurrentPose; } set { m_txRobot.CurrentPose = value; } }
 
+		/// <summary>All the locations of the robot's operations in the study's programs, as the package's locations.</summary>
+		public COlpUtilLocationList GetAllLocations()
+		{
+			TxObjectList locations = new TxObjectList();
+			foreach (ITxObject o in TxApplication.ActiveDocument.Objects)
+			{
+				TxRoboticProgram program = o as TxRoboticProgram;
+				if (program != null) CollectLocations(program, program.Robot, locations);
+			}
+			return new COlpUtilLocationList(locations, m_app);
+		}
+		private void CollectLocations(TxOperation parent, TxRobot robot, TxObjectList locations)
+		{
+			TxRoboticOperation op = parent as TxRoboticOperation;
+			if (op != null && op.Robot != null) robot = op.Robot;
+			foreach (ITxObject o in parent.Children)
+			{
+				if (o is ITxRoboticLocationOperation && robot == m_txRobot && ((TxObject)o).IsValid()) locations.Add(o);
+				else if (o is TxOperation) CollectLocations((TxOperation)o, robot, locations);
+			}
+		}
+
 		public void StorePosition(bool robot, bool externals, bool devices)
 		{
 			m_storedPose = m_txRobot.CurrentPose;
@@ -128,6 +167,42 @@ namespace TxEuOlpUtil
 		public string GetRrsExceptionMessage(Exception e) { return e == null ? "" : e.Message; }
 		public void SaveRcsData() { RrsServicesProvider.SaveRcsData(); }
 		public void RestartRcs() { RrsServicesProvider.Restart(); }
+		/// <summary>Stops the robot's RCS module: the robot system lets it go and asks the robot for it when next needed.</summary>
+		public void TerminateRcs() { m_rrs = null; }
+		#endregion
+
+		#region Files of the robot
+		/// <summary>The folder of the robot's system files (data modules), in the robot's folder.</summary>
+		public string SystemFilesPrivateFolder
+		{
+			get { return m_txRobot.RobotPathName == null ? null : Path.Combine(m_txRobot.RobotPathName, C_STR_SYSTEM_FILES_FOLDER); }
+		}
+		public void CreateDirectory(string path) { Directory.CreateDirectory(path); }
+		/// <summary>Copies a file, creating the target's folder; a read-only target is overwritten too.</summary>
+		public void CopyFile(string source, string target, bool bOverwrite)
+		{
+			string folder = Path.GetDirectoryName(Path.GetFullPath(target));
+			if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
+			if (bOverwrite && File.Exists(target)) File.SetAttributes(target, FileAttributes.Normal);
+			File.Copy(source, target, bOverwrite);
+		}
+		public void DeleteFile(string path)
+		{
+			if (!File.Exists(path)) return;
+			File.SetAttributes(path, FileAttributes.Normal);
+			File.Delete(path);
+		}
+		public void DeleteDirectory(string path, bool bRecursive)
+		{
+			if (path != null && Directory.Exists(path)) Directory.Delete(path, bRecursive);
+		}
+		/// <summary>Writes the text to the file, creating its folder.</summary>
+		public void WriteFullFile(string path, string text)
+		{
+			string folder = Path.GetDirectoryName(Path.GetFullPath(path));
+			if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
+			File.WriteAllText(path, text ?? "");
+		}
 		#endregion
 
 		#region Parameters stored on the robot
@@ -186,6 +261,44 @@ namespace TxEuOlpUtil
 		protected virtual TxFrame ConveyorMovingFrame { get { return TxConveyor.MovingFrame; } }
 		public TxFrame BaseFrame { get { return ConveyorBaseFrame; } }
 		public TxFrame MovingFrame { get { return ConveyorMovingFrame; } }
+
+		/// <summary>
+		/// The conveyor's position (mm): the value of its joint, or else the distance of its moving frame from its base
+		/// frame along its direction (setting it moves the moving frame along the direction).
+		/// </summary>
+		public double CurrentPosition
+		{
+			get
+			{
+				TxJoint joint = TxConveyor.DrivingJoints.Count > 0 ? TxConveyor.DrivingJoints[0] as TxJoint : null;
+				if (joint != null) return joint.CurrentValue;
+				if (TxConveyor.MovingFrame == null || TxConveyor.BaseFrame == null) return 0;
+				TxVector offset = TxConveyor.MovingFrame.AbsoluteLocation.Translation - TxConveyor.BaseFrame.AbsoluteLocation.Translation;
+				return TxVector.DotProduct(offset, UnitDirection);
+			}
+			set
+			{
+				TxJoint joint = TxConveyor.DrivingJoints.Count > 0 ? TxConveyor.DrivingJoints[0] as TxJoint : null;
+				if (joint != null)
+				{
+					joint.CurrentValue = value;
+					return;
+				}
+				if (TxConveyor.MovingFrame == null || TxConveyor.BaseFrame == null) return;
+				TxTransformation moving = TxConveyor.MovingFrame.AbsoluteLocation;
+				moving.Translation = TxConveyor.BaseFrame.AbsoluteLocation.Translation + UnitDirection * value;
+				TxConveyor.MovingFrame.AbsoluteLocation = moving;
+			}
+		}
+		private TxVector UnitDirection
+		{
+			get
+			{
+				TxVector dir = new TxVector(Direction ?? new TxVector(1, 0, 0));
+				dir.Normalize();
+				return dir;
+			}
+		}
 	}
 
 	/// <summary>A compound equipment (robot and rail grouped).</summary>
@@ -203,16 +316,55 @@ namespace TxEuOlpUtil
 	/// <summary>A frame or a work tool used as the tool or reference of a location.</summary>
 	public class COlpUtilWorkToolOrFrame
 	{
-		public COlpUtilWorkToolOrFrame(COlpUtilRobotSystem robot, TxFrame frame) { Robot = robot; Frame = frame; }
+		private readonly ITxLocatableObject m_object;
+		public COlpUtilWorkToolOrFrame(COlpUtilRobotSystem robot, TxFrame frame) : this(robot, (ITxLocatableObject)frame) { }
+		/// <summary>A work tool (or another placed object) used as a tool.</summary>
+		public COlpUtilWorkToolOrFrame(COlpUtilRobotSystem robot, ITxLocatableObject workTool) { Robot = robot; m_object = workTool; }
 		public COlpUtilRobotSystem Robot { get; private set; }
-		public TxFrame Frame { get; private set; }
-		public TxTransformation AbsoluteLocation { get { return Frame == null ? new TxTransformation() : Frame.AbsoluteLocation; } }
+		public TxFrame Frame { get { return m_object as TxFrame; } }
+		internal ITxLocatableObject LocatableObject { get { return m_object; } }
+		public TxTransformation AbsoluteLocation { get { return m_object == null ? new TxTransformation() : m_object.AbsoluteLocation; } }
+
+		/// <summary>The tool frame (or work tool) is attached to the robot's flange, directly or through other objects.</summary>
+		public bool IsAttachedToRobotFlange
+		{
+			get
+			{
+				if (m_object == null || Robot == null) return false;
+				for (ITxLocatableObject p = m_object.AttachmentParent; p != null; p = p.AttachmentParent)
+				{
+					if (p == Robot.Flange || p == Robot.Robot) return true;
+				}
+				return false;
+			}
+		}
+
+		/// <summary>Deletes the frame (or work tool) from the study, detached from what it was attached to.</summary>
+		public void Delete()
+		{
+			if (m_object == null) return;
+			m_object.Detach();
+			TxObject o = m_object as TxObject;
+			if (o != null) o.Delete();
+		}
+
 		public override bool Equals(object obj)
 		{
 			COlpUtilWorkToolOrFrame o = obj as COlpUtilWorkToolOrFrame;
-			return o != null && o.Frame == Frame;
+			return o != null && o.m_object == m_object;
 		}
-		public override int GetHashCode() { return Frame == null ? 0 : Frame.GetHashCode(); }
+		public override int GetHashCode() { return m_object == null ? 0 : m_object.GetHashCode(); }
+	}
+
+	/// <summary>Framework services asked of a host robot.</summary>
+	public static class COlpUtilTxRobotExtensions
+	{
+		/// <summary>All the locations of the robot, through its robot system (null: the robot has none).</summary>
+		public static COlpUtilLocationList GetAllLocations(this TxRobot robot)
+		{
+			COlpUtilRobotSystem system = COlpUtilRobotSystem.Of(robot);
+			return system == null ? null : system.GetAllLocations();
+		}
 	}
 
 	/// <summary>A joint's type and value.</summary>

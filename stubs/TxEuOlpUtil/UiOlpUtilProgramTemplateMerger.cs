@@ -2,6 +2,7 @@
 // download template. The user picks the program file; its procedures are linked to the operations of the same
 // name; on OK each linked procedure's body and the program's data blocks become tags, and the template is written
 // to a temporary file of the same extension. Hosts and tests drive it as a user would, through DialogShown.
+// Also the host's open- and save-file dialogs, which a host scripts through their UserChoice hooks.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -33,6 +34,43 @@ namespace TxEuOlpUtil
 				return FileName == null ? DialogResult.Cancel : DialogResult.OK;
 			}
 			using (OpenFileDialog dlg = new OpenFileDialog { CheckFileExists = CheckFileExists, Multiselect = Multiselect, Filter = Filter, RestoreDirectory = RestoreDirectory, InitialDirectory = InitialDirectory })
+			{
+				DialogResult res = dlg.ShowDialog();
+				FileName = dlg.FileName;
+				return res;
+			}
+		}
+	}
+
+	/// <summary>The host's save-file dialog. A host that scripts its user answers through UserChoice.</summary>
+	public class CUiOlpUtilSaveFileDialog
+	{
+		/// <summary>When set, answers in place of the user: the file to save to, or null for Cancel.</summary>
+		public static Func<CUiOlpUtilSaveFileDialog, string> UserChoice;
+
+		public CUiOlpUtilSaveFileDialog(COlpUtilApplicationLayer app) { Reset(); }
+		public string Title { get; set; }
+		public string Filter { get; set; }
+		public string InitialDirectory { get; set; }
+		public string FileName { get; set; }
+
+		/// <summary>Clears the title, filter, folder and file name.</summary>
+		public void Reset()
+		{
+			Title = "";
+			Filter = "";
+			InitialDirectory = "";
+			FileName = "";
+		}
+
+		public DialogResult ShowDialog()
+		{
+			if (UserChoice != null)
+			{
+				FileName = UserChoice(this);
+				return FileName == null ? DialogResult.Cancel : DialogResult.OK;
+			}
+			using (SaveFileDialog dlg = new SaveFileDialog { Title = Title, Filter = Filter, InitialDirectory = InitialDirectory, FileName = FileName })
 			{
 				DialogResult res = dlg.ShowDialog();
 				FileName = dlg.FileName;

@@ -225,10 +225,10 @@ namespace TxEuGalleTor.RobotSetup
 				this.m_app.Robot.DownOptionScheduleType = global::TxEuOlpUtil.EnumOlpUtilDownloadOptionScheduleType.Merge;
 			}
 			string text = this.m_cbxDefStorageVia.SelectedItem.ToString();
-			global::System.Enum enumFromDescription = global::TxEuOlpUtil.COlpUtilMisc.GetEnumFromDescription(typeof(global::TxEuGalleTor.Common.EnumGalleTorDataDeclarationRange), text);
+			global::System.Enum enumFromDescription = (global::System.Enum)global::TxEuOlpUtil.COlpUtilMisc.GetEnumFromDescription(typeof(global::TxEuGalleTor.Common.EnumGalleTorDataDeclarationRange), text);
 			this.m_app.Robot.DefStorageTypeForViaLoc = (global::TxEuGalleTor.Common.EnumGalleTorDataDeclarationRange)enumFromDescription;
 			string text2 = this.m_cbxDefStorageProc.SelectedItem.ToString();
-			global::System.Enum enumFromDescription2 = global::TxEuOlpUtil.COlpUtilMisc.GetEnumFromDescription(typeof(global::TxEuGalleTor.Common.EnumGalleTorDataDeclarationRange), text2);
+			global::System.Enum enumFromDescription2 = (global::System.Enum)global::TxEuOlpUtil.COlpUtilMisc.GetEnumFromDescription(typeof(global::TxEuGalleTor.Common.EnumGalleTorDataDeclarationRange), text2);
 			this.m_app.Robot.DefStorageTypeForProcessLoc = (global::TxEuGalleTor.Common.EnumGalleTorDataDeclarationRange)enumFromDescription2;
 			this.m_app.Robot.DownloadMainBlock = this.m_chbSchedulerMainBlock.Checked;
 			if (this.m_rbnSimCmdRemove.Checked)

@@ -238,7 +238,7 @@ namespace TxEuGalleTor.RobotSetup
                     break;
             }
             
-            if ((m_app.Robot.ControllerVersion >= ERobotControllerVersion.VERSION_5_15) && (m_app.Robot.TipWearOffset > 0))
+            if ((m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW515) && (m_app.Robot.TipWearOffset > 0))
             {
                 m_numTipWearOffset.Value = m_app.Robot.TipWearOffset;
             }  
@@ -269,9 +269,9 @@ namespace TxEuGalleTor.RobotSetup
 
         private void EnableDisableUI()
         {
-            m_chkLoadInWrist.Enabled = m_app.Robot.ControllerVersion >= ERobotControllerVersion.VERSION_6_04;
+            m_chkLoadInWrist.Enabled = m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW604;
 
-            if (m_app.Robot.ControllerVersion >= ERobotControllerVersion.VERSION_5_15)
+            if (m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW515)
             {
                 m_chkTipWear.Enabled = true;
                 if (m_app.Robot.TipWearOffset > 0)
@@ -335,7 +335,7 @@ namespace TxEuGalleTor.RobotSetup
             }
          
          
-            if (m_app.Robot.ControllerVersion >= ERobotControllerVersion.VERSION_5_15)
+            if (m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW515)
             {
                 // Note that tip wear offset is not supported for previous controller versions               
                 if (m_chkTipWear.Checked)

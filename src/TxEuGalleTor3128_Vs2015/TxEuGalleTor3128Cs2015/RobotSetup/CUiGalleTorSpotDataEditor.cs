@@ -44,7 +44,7 @@ namespace TxEuGalleTor.RobotSetup
             this.m_btnDelete = new System.Windows.Forms.Button();
             this.m_btnCancel = new System.Windows.Forms.Button();
             this.m_btnOk = new System.Windows.Forms.Button();
-            this.m_ctrlSpotDataEditor = new TxEuGalleTor.RobotSetup.CCtrlGalleTorSpotParametersEditor();
+            this.m_ctrlSpotDataEditor = new CCtrlGalleTorSpotParametersEditor();
             this.m_rbnServoGun = new System.Windows.Forms.RadioButton();
             this.label1 = new System.Windows.Forms.Label();
             this.m_rbnPneumaticGun = new System.Windows.Forms.RadioButton();

@@ -39,11 +39,22 @@ namespace TxEuGalleTor.Common
 		private const string C_PARAM_GUN_MAPPING_FMT = "ABB_GUN_MAPPED_TO_{0}";
 		private const string C_PARAM_GRIPPER_MAPPING_FMT = "ABB_GRIPPER_MAPPED_TO_{0}";
 		private const string C_PARAM_RCS_TURNED_OFF = "ABB_RCS_TURNED_OFF_FOR_NON_SIMULATION_ACTIONS";
+		private const string C_PARAM_DOWN_SCHEDULE_TYPE = "ABB_DOWNLOAD_SCHEDULE_TYPE";
+		private const string C_PARAM_RRS_DEBUG_MODE = "ABB_RRS_DEBUG_MODE";
+		private const string C_PARAM_TIP_WEAR_OFFSET = "ABB_SIM_TIP_WEAR_OFFSET";
+		private const string C_PARAM_SIM_SKIP_WELD = "ABB_SIM_SKIP_WELD_SIMULATION";
+		private const string C_PARAM_LAST_BACKUP_FOLDER = "ABB_LAST_SELECTED_ROBOT_BACKUP_FOLDER";
+		private const string C_PARAM_ARC_DATA_STRUCTURE = "ABB_SELECTED_ARC_DATA_STRUCTURE";
 
 		private const int C_INT_MAX_RAPID_NAME_LENGTH = 32;
 		private const string C_STR_MECH_UNIT_BASE_FRAME_FMT = "{0}_BASE";
 		private const string C_STR_MECH_UNIT_OBJECT_FRAME_FMT = "{0}_OBJECT";
 		private const string C_STR_MADA_BASE_FRAME = "MADA_BASE";
+		private const string C_STR_DUMMY_FRAME = "DUMMY_FRAME";
+		// folders and files of the robot's folder
+		private const string C_STR_SYSTEM_FILES_FOLDER = "SystemFiles";
+		private const string C_STR_MODULES_FOLDER = "Modules";
+		private const string C_STR_SYS_CFG_FILE = "SYS.CFG";
 
 		private static readonly Regex C_REGEX_MODULE_NAME = new Regex(@"^\s*MODULE\s+(\w+)", RegexOptions.IgnoreCase);
 		private static readonly Regex C_REGEX_ROUTINE_START = new Regex(@"^\s*(LOCAL\s+)?(PROC|FUNC|TRAP)\b", RegexOptions.IgnoreCase);
@@ -51,6 +62,9 @@ namespace TxEuGalleTor.Common
 		private static readonly Regex C_REGEX_DATA_DECLARATION_START =
 			new Regex(@"^\s*((LOCAL|TASK)\s+)?(CONST|PERS|VAR)\s+(\w+)\s+(\w+)", RegexOptions.IgnoreCase);
 		private static readonly Regex C_REGEX_INVALID_NAME_CHARS = new Regex(@"[^A-Za-z0-9_]");
+		/// <summary>The PayloadsInWristCoords option of SYS.CFG, with its value (group 1) if it has one.</summary>
+		private static readonly Regex C_REGEX_PAYLOAD_IN_WRIST =
+			new Regex(@"-Name\s+""PayloadsInWristCoords""[ \t]*(?:\\\s*)?(?:-Value\s+""?(\w+))?", RegexOptions.IgnoreCase);
 		#endregion
 
 		#region Members
@@ -62,12 +76,15 @@ namespace TxEuGalleTor.Common
 		private readonly Dictionary<string, TxFrame> m_userFrames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
 		private readonly Dictionary<string, TxFrame> m_systemFrames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
 		private CApGalleTorMechanicalUnitHandler m_mechanicalUnitHandler;
+		/// <summary>The robots (of every application) told when the data definitions of their host robot change.</summary>
+		private static readonly List<WeakReference> s_dataDefinitionsReloadListeners = new List<WeakReference>();
 		#endregion
 
 		#region Constructor
 		public CApGalleTorRobot(TxRobot robot, COlpUtilApplicationLayer app)
 			: base(robot, app)
 		{
+			s_dataDefinitionsReloadListeners.Add(new WeakReference(this));
 		}
 		#endregion
 
@@ -149,6 +166,51 @@ namespace TxEuGalleTor.Common
 			set { SetIntParameter(C_PARAM_SELECTIVE_UPLOAD, value ? 1 : 0); }
 		}
 
+		/// <summary>How the programs are downloaded: a module each, or merged into a template.</summary>
+		public EnumOlpUtilDownloadOptionScheduleType DownOptionScheduleType
+		{
+			get { return GetEnumParameter(C_PARAM_DOWN_SCHEDULE_TYPE, EnumOlpUtilDownloadOptionScheduleType.Mod); }
+			set { SetStringParameter(C_PARAM_DOWN_SCHEDULE_TYPE, value.ToString()); }
+		}
+
+		/// <summary>The RRS debug output of the simulation.</summary>
+		public TxRRSDebugOption RrsDebugMode
+		{
+			get { return GetEnumParameter(C_PARAM_RRS_DEBUG_MODE, TxRRSDebugOption.Off); }
+			set { SetStringParameter(C_PARAM_RRS_DEBUG_MODE, value.ToString()); }
+		}
+
+		/// <summary>The tip wear offset (mm) the simulation applies to the TCP; 0 for none.</summary>
+		public int TipWearOffset
+		{
+			get
+			{
+				int i = GetIntParameter(C_PARAM_TIP_WEAR_OFFSET);
+				return i == COlpUtilMisc.C_INT_UNINITIALIZED ? 0 : i;
+			}
+			set { SetIntParameter(C_PARAM_TIP_WEAR_OFFSET, value); }
+		}
+
+		public bool SimOptionSkipWeldSimulation
+		{
+			get { return GetIntParameter(C_PARAM_SIM_SKIP_WELD) == 1; }
+			set { SetIntParameter(C_PARAM_SIM_SKIP_WELD, value ? 1 : 0); }
+		}
+
+		/// <summary>The folder the user last picked a robot backup from.</summary>
+		public string LastSelectedRobotBackupFolder
+		{
+			get { return GetStringParameter(C_PARAM_LAST_BACKUP_FOLDER); }
+			set { SetStringParameter(C_PARAM_LAST_BACKUP_FOLDER, value); }
+		}
+
+		/// <summary>The arc data structure the user selected (null: none, the arc data can't be edited).</summary>
+		public string SelectedArcDataStructure
+		{
+			get { return GetStringParameter(C_PARAM_ARC_DATA_STRUCTURE); }
+			set { SetStringParameter(C_PARAM_ARC_DATA_STRUCTURE, value); }
+		}
+
 		public bool UpdateLocalMotionData { get { return GetUpdateLocal("MOTION"); } set { SetUpdateLocal("MOTION", value); } }
 		public bool UpdateLocalToolData { get { return GetUpdateLocal("TOOL"); } set { SetUpdateLocal("TOOL", value); } }
 		public bool UpdateLocalWobjData { get { return GetUpdateLocal("WOBJ"); } set { SetUpdateLocal("WOBJ", value); } }
@@ -185,6 +247,12 @@ namespace TxEuGalleTor.Common
 		public string PrivateFolder
 		{
 			get { return Robot.RobotPathName; }
+		}
+
+		/// <summary>The folder of the robot's system (data) files: SystemFiles in the robot's folder.</summary>
+		public string SystemFilesPrivateFolder
+		{
+			get { return PrivateFolder == null ? null : Path.Combine(PrivateFolder, C_STR_SYSTEM_FILES_FOLDER); }
 		}
 
 		/// <summary>The RCS module is used for simulation only (the robot's RCS decoupling setting).</summary>
@@ -233,6 +301,24 @@ namespace TxEuGalleTor.Common
 			return false;
 		}
 
+		/// <summary>Stops the robot's controller (RCS) module; RestartRcs starts it again.</summary>
+		public void TerminateRcs()
+		{
+			RrsServicesProvider.Terminate();
+		}
+
+		/// <summary>The robot's conveyors, as the package's conveyors (their frames are the mechanical units').</summary>
+		public new CApGalleTorConveyor[] Conveyors
+		{
+			get { return Array.ConvertAll(base.Conveyors, c => new CApGalleTorConveyor(c)); }
+		}
+
+		/// <summary>The robot's first conveyor; null if it has none.</summary>
+		public CApGalleTorConveyor FirstConveyor
+		{
+			get { return NumConveyors > 0 ? Conveyors[0] : null; }
+		}
+
 		/// <summary>The mechanical units of the controller, mapped to the study's devices.</summary>
 		public CApGalleTorMechanicalUnitHandler MechanicalUnitHandler
 		{
@@ -261,7 +347,7 @@ namespace TxEuGalleTor.Common
 
 		/// <summary>
 		/// Reads the data declared in the robot's data files: the system modules (.sys) of the robot's folder and the
-		/// files uploaded explicitly.
+		/// files uploaded explicitly (a file listed without folder is one of the robot's system files folder).
 		/// </summary>
 		public void ReadAllLibDataFiles()
 		{
@@ -278,8 +364,9 @@ namespace TxEuGalleTor.Common
 					ReadDataDefinitions(file, ref all, true, true);
 				}
 			}
-			foreach (string file in ExplicitelyUploadedDataDefinitionFiles)
+			foreach (string sListedFile in ExplicitelyUploadedDataDefinitionFiles)
 			{
+				string file = Path.IsPathRooted(sListedFile) || SystemFilesPrivateFolder == null ? sListedFile : Path.Combine(SystemFilesPrivateFolder, sListedFile);
 				if (!File.Exists(file))
 				{
 					App.ReportError("CANNOT_OPEN_FILE_FOR_READING", file);
@@ -310,6 +397,26 @@ namespace TxEuGalleTor.Common
 		{
 			ReadAllLibDataFiles();
 			ReadLocalDataDefinitions();
+		}
+
+		/// <summary>
+		/// Tells the other applications' robots of this host robot that its data definitions changed: each reads
+		/// them again when next asked for data.
+		/// </summary>
+		public void NotifyAllApplicationsToReloadDataDefinitions()
+		{
+			s_dataDefinitionsReloadListeners.RemoveAll(r => !r.IsAlive);
+			foreach (WeakReference listener in s_dataDefinitionsReloadListeners)
+			{
+				CApGalleTorRobot other = listener.Target as CApGalleTorRobot;
+				if (other != null && other != this && other.Robot == Robot) other.m_bDataRead = false;
+			}
+		}
+
+		/// <summary>This robot is no longer told when the data definitions change.</summary>
+		public void UnRegisterToDataDefinitionsReloadNotification()
+		{
+			s_dataDefinitionsReloadListeners.RemoveAll(r => !r.IsAlive || r.Target == this);
 		}
 
 		/// <summary>
@@ -586,6 +693,34 @@ namespace TxEuGalleTor.Common
 		public StringCollection GetAllAvailableWeldDataNames() { return GetAllAvailableDataNames<CApGalleTorWeldData>(); }
 		public StringCollection GetAllAvailableWeaveDataNames() { return GetAllAvailableDataNames<CApGalleTorWeaveData>(); }
 
+		/// <summary>The decorated names of the robot's data of a custom (or arc) data type.</summary>
+		public StringCollection GetAllAvailableCustomDataNames(string sDataType)
+		{
+			StringCollection res = new StringCollection();
+			foreach (CApGalleTorData data in GetAllAvailableData<CApGalleTorData>())
+			{
+				if (string.Equals(data.DataType, sDataType, StringComparison.OrdinalIgnoreCase)) res.Add(data.DecoratedName);
+			}
+			return res;
+		}
+
+		/// <summary>
+		/// The names of the custom data types the robot supports: the arc data types are the standard ones; no custom
+		/// type is configured for this robot (see GetCustomDataTypeByName).
+		/// </summary>
+		public StringCollection GetSupportedCustomDataTypes(EnumGalleTorCustomDataType type)
+		{
+			StringCollection res = new StringCollection();
+			if (type != EnumGalleTorCustomDataType.CUSTOM) res.AddRange(new[] { SeamDataTypeName, WeldDataTypeName, WeaveDataTypeName });
+			return res;
+		}
+
+		/// <summary>The arc data structures the user can select (none is configured for this robot, as custom data types).</summary>
+		public StringCollection AvailableArcDataStructures
+		{
+			get { return new StringCollection(); }
+		}
+
 		/// <summary>The custom data type of that name (none is configured for this robot).</summary>
 		public CApGalleTorCustomDataType GetCustomDataTypeByName(string sName)
 		{
@@ -701,6 +836,56 @@ namespace TxEuGalleTor.Common
 			frame.AbsoluteLocation = userFrame.AbsoluteLocation * wobjData.OFrame;
 			frame.AttachTo(userFrame);
 			return frame;
+		}
+
+		/// <summary>
+		/// Creates or moves the frames of the robot's tool and wobj data (tool frames, user and object frames) to their
+		/// data's values; a frame deleted from the study is created again.
+		/// </summary>
+		public void UpdateCellFrames()
+		{
+			foreach (Dictionary<string, TxFrame> frames in new[] { m_toolFrames, m_userFrames, m_objectFrames })
+			{
+				foreach (string sName in new List<string>(frames.Keys))
+				{
+					if (!frames[sName].IsValid()) frames.Remove(sName);
+				}
+			}
+			UpdateDataFrames(true);
+		}
+
+		/// <summary>Moves the existing frames of the robot's tool and wobj data to their data's values; none is created.</summary>
+		public void MoveExistingSystemFrames()
+		{
+			UpdateDataFrames(false);
+		}
+
+		/// <summary>Creates (bCreate) or moves the frames of the tool and wobj data the robot's data names.</summary>
+		private void UpdateDataFrames(bool bCreate)
+		{
+			foreach (CApGalleTorToolData toolData in GetAllAvailableToolData())
+			{
+				if (GetToolDataByName(toolData.Name) != toolData) continue;
+				if (bCreate || HasValidFrame(m_toolFrames, toolData.Name)) GetCreateToolFrame(toolData);
+			}
+			foreach (CApGalleTorWobjData wobjData in GetAllAvailableWobjData())
+			{
+				if (GetWobjDataByName(wobjData.Name) != wobjData) continue;
+				if (bCreate || HasValidFrame(m_objectFrames, wobjData.Name)) GetCreateObjectFrame(wobjData);
+				else if (HasValidFrame(m_userFrames, wobjData.Name)) GetCreateUserFrame(wobjData);
+			}
+		}
+
+		private static bool HasValidFrame(Dictionary<string, TxFrame> frames, string sName)
+		{
+			TxFrame frame;
+			return frames.TryGetValue(sName, out frame) && frame.IsValid();
+		}
+
+		/// <summary>A frame of the study that is none of the robot's (the editors show the frame being edited with it).</summary>
+		public TxFrame CreateDummyFrame(string sName)
+		{
+			return new TxFrame(sName ?? C_STR_DUMMY_FRAME);
 		}
 
 		/// <summary>The base frame of a mechanical unit (created when missing).</summary>
@@ -832,10 +1017,68 @@ namespace TxEuGalleTor.Common
 			return new TxRobotConfigurationData(string.Join(",", Array.ConvertAll(parts, p => p.Trim())));
 		}
 
+
+		/// <summary>The work tool of that name mounted on the robot; null if there is none.</summary>
+		public TxRobotWorkTool GetWorkToolByName(string sName)
+		{
+			foreach (ITxObject tool in Robot.MountedTools)
+			{
+				if (tool is TxRobotWorkTool && string.Equals(tool.Name, sName, StringComparison.OrdinalIgnoreCase)) return (TxRobotWorkTool)tool;
+			}
+			return null;
+		}
+
 		/// <summary>Robots with a hollow wrist (paint robots) use the configuration -1,-1,-1,-1 too.</summary>
 		public bool HasHollowWrist
 		{
 			get { return false; }
+		}
+		#endregion
+
+		#region Files
+		/// <summary>The names of the files of the robot's modules folder (Modules in the robot's folder).</summary>
+		public StringCollection AllRobotModuleNames
+		{
+			get
+			{
+				StringCollection res = new StringCollection();
+				string sFolder = PrivateFolder == null ? null : Path.Combine(PrivateFolder, C_STR_MODULES_FOLDER);
+				if (sFolder == null || !Directory.Exists(sFolder)) return res;
+				foreach (string file in Directory.GetFiles(sFolder)) res.Add(Path.GetFileName(file));
+				return res;
+			}
+		}
+
+		/// <summary>
+		/// The PayloadsInWristCoords option of the SYS.CFG of the robot's folder: TRUE if it is set (without value or
+		/// with a value other than 0 / FALSE), else FALSE; NOT_INITIALIZED if there is no SYS.CFG.
+		/// </summary>
+		public EnumOlpUtilBool ReadSysCfgFile()
+		{
+			string sFile = PrivateFolder == null || !Directory.Exists(PrivateFolder) ? null : Array.Find(Directory.GetFiles(PrivateFolder),
+				f => string.Equals(Path.GetFileName(f), C_STR_SYS_CFG_FILE, StringComparison.OrdinalIgnoreCase));
+			if (sFile == null) return EnumOlpUtilBool.NOT_INITIALIZED;
+			Match match = C_REGEX_PAYLOAD_IN_WRIST.Match(File.ReadAllText(sFile));
+			if (!match.Success) return EnumOlpUtilBool.FALSE;
+			string sValue = match.Groups[1].Value;
+			return sValue == "0" || string.Equals(sValue, "FALSE", StringComparison.OrdinalIgnoreCase) ? EnumOlpUtilBool.FALSE : EnumOlpUtilBool.TRUE;
+		}
+
+		public void DeleteFile(string sFile)
+		{
+			File.Delete(sFile);
+		}
+
+		/// <summary>Deletes a folder (with its contents if bRecursive); nothing if it doesn't exist.</summary>
+		public void DeleteDirectory(string sFolder, bool bRecursive)
+		{
+			if (Directory.Exists(sFolder)) Directory.Delete(sFolder, bRecursive);
+		}
+
+		/// <summary>Writes a text file (replacing it).</summary>
+		public void WriteFullFile(string sFile, string sContents)
+		{
+			File.WriteAllText(sFile, sContents);
 		}
 		#endregion
 

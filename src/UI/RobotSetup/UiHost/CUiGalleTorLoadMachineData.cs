@@ -308,7 +308,7 @@ namespace TxEuGalleTor.RobotSetup
             }
 
             // delete SYS.CFG file is robotware version is greater than 6.04
-            if (m_app.Robot.ControllerVersion >= EnumOlpUtilRobotControllerVersion.ROBOT_CONTROLLER_604_XX)
+            if (m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW604)
             {
                 if (File.Exists(sysFile))
                 {

@@ -1,0 +1,103 @@
+using System;
+using System.Windows.Forms;
+
+using TxEuGalleTor.Common;
+
+namespace TxEuGalleTor.RobotSetup
+{
+    /// <summary>
+    /// The robot setup form the user sees: one button per callback of CUiGalleTorSetup.
+    /// </summary>
+    public class CUiGalleTorAbbSetup : CUiGalleTorSetup
+    {
+        #region Fields
+        private FlowLayoutPanel m_pnlButtons;
+        private Button m_btnCustomDataDefinition;
+        #endregion
+
+        #region Construction
+        public CUiGalleTorAbbSetup(CApGalleTorRobotSetup app)
+            : base(app)
+        {
+            m_pnlButtons = new FlowLayoutPanel();
+            m_pnlButtons.Dock = DockStyle.Fill;
+            m_pnlButtons.FlowDirection = FlowDirection.TopDown;
+            m_pnlButtons.AutoScroll = true;
+            Controls.Add(m_pnlButtons);
+
+            AddButton("m_btnProgramTemplatesEdition", "Edit program templates...", ProgramTemplatesEditionClickCb, true);
+            AddButton("m_btnProgramTemplateSelection", "Select program templates...", ProgramTemplateSelectionClickCb, true);
+            AddButton("m_btnLoadMachineData", "Load machine data...", LoadMachineDataClickCb, true);
+            AddButton("m_btnLoadRobotBackup", "Load robot backup...", LoadRobotBackupClick, true);
+            AddButton("m_btnCreateUpdateSystemFrames", "Create/update system frames", CreateUpdateSystemFramesClickCb, true);
+            AddButton("m_btnExplicitDataUpload", "Explicit data upload...", ExplicitDataUploadClickCb, true);
+            AddButton("m_btnImportAdditionalLocalData", "Import additional local data...", ImportAdditionalLocalDataClickCb, true);
+            AddButton("m_btnLoadLocalDataDefinitions", "Load local data definitions...", LoadLocalRobcadDataDefinitionsClickCb, true);
+            AddButton("m_btnSaveLocalDataDefinitions", "Save local data definitions...", DownLocalDataDefinitionsClickCb, true);
+            AddButton("m_btnControllerVersion", "Controller version...", ControllerVersionClickCb, true);
+            // the dialogs below come into use with their own issues
+            AddButton("m_btnSpeedData", C_STR_SPEED_DATA, OnSpeedDataClickCb, false);
+            AddButton("m_btnLoadData", C_STR_LOAD_DATA, OnLoadDataClickCb, false);
+            AddButton("m_btnToolData", C_STR_TOOL_DATA, OnToolDataClickCb, false);
+            AddButton("m_btnZoneData", C_STR_ZONE_DATA, OnZoneDataClickCb, false);
+            AddButton("m_btnWobjData", C_STR_WOBJ_DATA, OnWobjDataClickCb, false);
+            AddButton("m_btnSpotData", C_STR_SPOT_DATA, OnSpotDataClickCb, false);
+            AddButton("m_btnGunData", C_STR_GUN_DATA, OnGunDataClickCb, false);
+            AddButton("m_btnBeadData", C_STR_BEAD_DATA, OnBeadDataClickCb, false);
+            AddButton("m_btnTriggData", C_STR_TRIGG_DATA, OnTriggDataClickCb, false);
+            AddButton("m_btnRename", C_STR_RENAME, OnRenameClickCb, false);
+            AddButton("m_btnArcDataStructure", C_STR_ARC_DATA_STRUCTURE, OnArcDataStructureClickCb, false);
+            AddButton("m_btnSeamData", C_STR_SEAM_DATA, OnSeamDataClickCb, false);
+            AddButton("m_btnWeldData", C_STR_WELD_DATA, OnWeldDataClickCb, false);
+            AddButton("m_btnWeaveData", C_STR_WEAVE_DATA, OnWeaveDataClickCb, false);
+            m_btnCustomDataDefinition = AddButton("m_btnCustomDataDefinition", "Custom data...", CustomDataDefinitionMenuCb, false);
+            AddButton("m_btnSimulationSettings", "Simulation settings...", SimulationSettingsClickCb, false);
+            AddButton("m_btnDownloadSettings", "Download settings...", DownloadSettingsClickCb, false);
+            AddButton("m_btnVrcSettings", "VRC settings...", OnVrcSettingsClick, false);
+            AddButton("m_btnVrcConnection", "VRC connection...", OnVrcConnectionClick, false);
+            AddButton("m_btnExtAxisMapping", "External axis mapping...", ExtAxisMappingSetupCb, false);
+            AddButton("m_btnWeldCompensation", "Weld compensation...", WeldCompensationSettingsCb, false);
+            AddButton("m_btnClose", "Close", CloseClickCb, true);
+        }
+        #endregion
+
+        #region Properties
+        public override Button BtnCustomDataDefinition
+        {
+            get { return m_btnCustomDataDefinition; }
+        }
+        #endregion
+
+        #region Private methods
+        private Button AddButton(string sName, string sText, EventHandler clickCb, bool bEnabled)
+        {
+            Button btn = new Button();
+            btn.Name = sName;
+            btn.Text = sText;
+            btn.Width = 230;
+            btn.Enabled = bEnabled;
+            btn.Click += clickCb;
+            m_pnlButtons.Controls.Add(btn);
+            return btn;
+        }
+
+        /// <summary>
+        /// Offers one menu item per custom data type of the robot; the item opens its editor.
+        /// </summary>
+        private void CustomDataDefinitionMenuCb(object sender, EventArgs e)
+        {
+            ContextMenu menu = new ContextMenu();
+            foreach (string sDataType in App.Robot.GetSupportedCustomDataTypes(EnumGalleTorCustomDataType.CUSTOM))
+            {
+                menu.MenuItems.Add(sDataType, OnCustomDataDefinitionClickCb);
+            }
+            menu.Show(m_btnCustomDataDefinition, new System.Drawing.Point(0, m_btnCustomDataDefinition.Height));
+        }
+
+        private CApGalleTorRobotSetup App
+        {
+            get { return m_app as CApGalleTorRobotSetup; }
+        }
+        #endregion
+    }
+}
