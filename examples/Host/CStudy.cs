@@ -16,6 +16,9 @@
 //                                                     process=SpotWeld|ArcWeld|Dispensing|... the location's process;
 //                                                     pose=Home the robot pose the location is taught at (MoveAbsJ)
 //   command "text"                                    an OLP command on the last location (or operation)
+//   signal di1 1 [at=2.5]                             an input signal of the cell: its value from the simulated time
+//                                                     given (seconds, 0 by default)
+//   answer 3                                          what the user answers to the next teach-pendant read (in order)
 //   motion is joint, linear or circular (or another name of TxRRSMotionType)
 //
 // Paths are relative to the study file.
@@ -38,6 +41,11 @@ namespace Host
 		public readonly Dictionary<string, TxRoboticProgram> Programs = new Dictionary<string, TxRoboticProgram>(StringComparer.OrdinalIgnoreCase);
 		public readonly Dictionary<string, TxRoboticOperation> Operations = new Dictionary<string, TxRoboticOperation>(StringComparer.OrdinalIgnoreCase);
 		public string Folder { get; private set; }
+		/// <summary>An input signal of the cell taking a value at a simulated time.</summary>
+		public class CSignal { public string Name; public object Value; public double Time; }
+		public readonly List<CSignal> Signals = new List<CSignal>();
+		/// <summary>The user's answers to the teach-pendant reads of a simulation, in order.</summary>
+		public readonly List<string> Answers = new List<string>();
 		/// <summary>Tool and wobj settings of locations, applied through the package once a job has the robot.</summary>
 		public readonly List<KeyValuePair<TxRoboticLocationOperation, KeyValuePair<string, string>>> Edits = new List<KeyValuePair<TxRoboticLocationOperation, KeyValuePair<string, string>>>();
 
@@ -120,6 +128,13 @@ namespace Host
 						if (loc != null) { cmd.Owner = loc; loc.Commands.Add(cmd); }
 						else { cmd.Owner = op; op.Commands.Add(cmd); }
 						break;
+					case "signal":
+						double value = double.Parse(pos[2], C);
+						study.Signals.Add(new CSignal { Name = pos[1], Value = value == Math.Floor(value) ? (object)(int)value : value, Time = kv.ContainsKey("at") ? double.Parse(kv["at"], C) : 0 });
+						break;
+					case "answer":
+						study.Answers.Add(pos[1]);
+						break;
 					default:
 						throw new FormatException(string.Format("{0}({1}): unknown object '{2}'", path, lineNo, pos[0]));
 				}
@@ -161,6 +176,9 @@ namespace Host
 				w.WriteLine(string.Format(C, "frame {0} {1:0.###} {2:0.###} {3:0.###} {4:0.###} {5:0.###} {6:0.###}", Quote(f.Name),
 					t.Translation.X, t.Translation.Y, t.Translation.Z, r.X * k, r.Y * k, r.Z * k));
 			}
+			foreach (CSignal signal in Signals)
+				w.WriteLine(string.Format(C, "signal {0} {1} at={2}", signal.Name, signal.Value, signal.Time));
+			foreach (string answer in Answers) w.WriteLine("answer {0}", Quote(answer));
 			foreach (TxRoboticProgram program in Programs.Values)
 			{
 				w.WriteLine("program {0}{1}", Quote(program.Name), program.Robot == null ? "" : " robot=" + Quote(program.Robot.Name));

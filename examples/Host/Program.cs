@@ -8,6 +8,8 @@ using Tecnomatix.Engineering;
 using TxEuGalleTor.Common;
 using TxEuGalleTor.ControllerServices;
 using TxEuGalleTor.Download;
+using TxEuGalleTor.MopSim;
+using TxEuGalleTor.RrsSim;
 using TxEuGalleTor.RobotSetup;
 using TxEuGalleTor.Upload;
 using TxEuOlpUtil;
@@ -26,6 +28,8 @@ verbs:
                                  downloads a robotic program to RAPID (the robot's ABB_PROGRAM_TYPE: MOD, PRG, MERGE)
   upload <study> <file.mod|.modx|.prg> [robot] [saved.study]
                                  uploads a RAPID module into robotic operations, prints them (and saves the study)
+  simulate <study> <program> rrs|mop [max seconds]
+                                 simulates a robotic program with the RRS or MOP engine and prints its trace
   setup <study> [robot] [saved.study]
                                  opens the robot setup (a window: run under xvfb-run); when it is closed, writes the
                                  study back (to saved.study, else to standard output)";
@@ -37,13 +41,16 @@ verbs:
 				Console.Error.WriteLine(C_STR_USAGE);
 				return 2;
 			}
-			COlpUtilApplicationLayer.MessageReported += m => Console.WriteLine("  [" + m + "]");
+			COlpUtilApplicationLayer.MessageReported += m => { if (m.Severity != "Debug") Console.WriteLine("  [" + m + "]"); };
 			CStudy study = CStudy.Load(args[1]);
 			switch (args[0].ToLowerInvariant())
 			{
 				case "download":
 					if (args.Length < 4) break;
 					return RunDownload(study, args[2], args[3], args.Length > 4 ? args[4] : null);
+				case "simulate":
+					if (args.Length < 4) break;
+					return RunSimulation(study, args[2], args[3], args.Length > 4 ? double.Parse(args[4], System.Globalization.CultureInfo.InvariantCulture) : 600);
 				case "upload":
 					if (args.Length < 3) break;
 					return RunUpload(study, args[2], args.Length > 3 ? args[3] : null, args.Length > 4 ? args[4] : null);
@@ -179,6 +186,45 @@ verbs:
 			using (System.IO.TextWriter w = savedStudy == null ? null : new System.IO.StreamWriter(savedStudy))
 				study.Save(w ?? Console.Out, l => PackageAttributes(app, l));
 			if (savedStudy != null) Console.WriteLine("study saved: " + savedStudy);
+		}
+
+		/// <summary>
+		/// Simulates a program as Process Simulate does: creates the package's simulator (RRS or MOP engine) and the host's
+		/// engine services for the program's robot, with the study's input signals; Init, the licence check (the
+		/// simulation runs behind it), Start, then time steps until the simulation ends or maxTime; the study's answers
+		/// answer the teach-pendant reads, as the user would. Returns the services,
+		/// whose trace tells what happened.
+		/// </summary>
+		public static TxRobotSimulationEngineServicesProvider Simulate(CStudy study, string programName, string engine, double maxTime, Action<string> trace)
+		{
+			TxRoboticProgram program = study.Programs[programName];
+			COlpUtilMopSim sim = engine.ToLowerInvariant() == "mop" ? (COlpUtilMopSim)new CApGalleTorAbbMopSim() : new CApGalleTorAbbRrsSim();
+			TxRobotSimulationEngineServicesProvider services = new TxRobotSimulationEngineServicesProvider(program.Robot);
+			if (trace != null) services.Traced += trace;
+			foreach (CStudy.CSignal signal in study.Signals) services.ScheduleInputSignal(signal.Name, signal.Value, signal.Time);
+			sim.Init(program, services);
+			ApplyLocationEdits(study, sim);
+			CheckLicense(sim);
+			// the user answers the teach-pendant reads with the study's answers, in order
+			Queue<string> answers = new Queue<string>(study.Answers);
+			CUiOlpUtilSimulationDialog.UserAnswer = request => answers.Count > 0 ? answers.Dequeue() : null;
+			try
+			{
+				sim.Start();
+				while (services.IsRunning && services.CurrentSimulationTime < maxTime) services.Step();
+			}
+			finally
+			{
+				CUiOlpUtilSimulationDialog.UserAnswer = null;
+			}
+			return services;
+		}
+
+		private static int RunSimulation(CStudy study, string programName, string engine, double maxTime)
+		{
+			TxRobotSimulationEngineServicesProvider services = Simulate(study, programName, engine, maxTime, Console.WriteLine);
+			Console.WriteLine(services.Failed ? "simulation failed" : services.IsRunning ? "simulation stopped at the time limit" : "simulation ended");
+			return services.Failed ? 1 : 0;
 		}
 
 		/// <summary>Creates the package's robot setup for a robot, as Process Simulate does when the user opens it.</summary>

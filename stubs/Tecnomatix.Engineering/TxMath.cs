@@ -22,6 +22,9 @@ namespace Tecnomatix.Engineering
 		public static TxVector operator -(TxVector a, TxVector b) { return new TxVector(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
 		public static TxVector operator *(TxVector a, double d) { return new TxVector(a.X * d, a.Y * d, a.Z * d); }
 		public static TxVector operator *(double d, TxVector a) { return a * d; }
+		public static TxVector operator /(TxVector a, double d) { return new TxVector(a.X / d, a.Y / d, a.Z / d); }
+		/// <summary>The dot product.</summary>
+		public static double operator *(TxVector a, TxVector b) { return DotProduct(a, b); }
 		public override string ToString() { return string.Format("({0}, {1}, {2})", X, Y, Z); }
 	}
 

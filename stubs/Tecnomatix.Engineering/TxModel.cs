@@ -188,6 +188,8 @@ namespace Tecnomatix.Engineering
 		public TxRobotExternalAxisData(TxJoint joint) { Joint = joint; }
 		public TxJoint Joint { get; set; }
 		public double Value { get; set; }
+		/// <summary>The same as Value.</summary>
+		public double JointValue { get { return Value; } set { Value = value; } }
 		public ITxDevice Device { get { return Joint == null ? null : Joint.Device; } }
 	}
 

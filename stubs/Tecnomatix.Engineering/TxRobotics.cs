@@ -52,12 +52,17 @@ namespace Tecnomatix.Engineering
 
 	public enum TxRoboticLocationKind { Via, Weld, Seam }
 
-	public interface ITxRoboticLocationOperation : ITxLocatableObject
+	/// <summary>A location operation (the simulation root can be one).</summary>
+	public interface ITxLocationOperation : ITxOperation, ITxLocatableObject { }
+
+	public interface ITxRoboticLocationOperation : ITxLocationOperation
 	{
 		TxRobotConfigurationData RobotConfigurationData { get; set; }
 		TxRoboticOperation ParentRoboticOperation { get; }
 		List<TxRoboticCommand> Commands { get; }
 		TxRoboticLocationKind LocationKind { get; }
+		/// <summary>The robot's external axes' values at the location; null if none.</summary>
+		TxRobotExternalAxisData[] RobotExternalAxesData { get; set; }
 	}
 
 	/// <summary>A location of a robotic operation.</summary>
@@ -66,6 +71,7 @@ namespace Tecnomatix.Engineering
 		public TxRoboticLocationOperation(string name, TxRoboticLocationKind kind) : base(name) { LocationKind = kind; }
 		public TxRoboticLocationKind LocationKind { get; set; }
 		public TxRobotConfigurationData RobotConfigurationData { get; set; }
+		public TxRobotExternalAxisData[] RobotExternalAxesData { get; set; }
 		public TxRoboticOperation ParentRoboticOperation { get { return Collection as TxRoboticOperation; } }
 		public List<TxRoboticCommand> Commands { get; } = new List<TxRoboticCommand>();
 		public override void Delete()

@@ -37,6 +37,9 @@ namespace Tecnomatix.Engineering
 	public class TxRRSException : Exception
 	{
 		public TxRRSException(string message) : base(message) { }
+		public TxRRSException(string message, int statusCode) : base(message) { StatusCode = statusCode; }
+		/// <summary>The module's status code (-50: no RRS licence).</summary>
+		public int StatusCode { get; private set; }
 	}
 
 	/// <summary>The RRS services of one robot's controller module.</summary>

@@ -86,6 +86,19 @@ namespace TxEuOlpUtil
 			{ "DATA_DEFINITIONS_RELOAD_REQUIRED", "The robot's data definitions changed: the applications reload them." },
 			{ "FAILED_TO_RESTART_RCS", "The robot's controller module (RCS) could not be restarted: {0}" },
 			{ "FILES_COPY_FAILED", "The files could not be copied: {0}" },
+			{ "SIM_ENDLESS_LOOP", "The simulation stopped: {0} commands ran without the simulated time going on (endless loop?)." },
+			{ "SIM_FAILED_TO_SIMULATE_SYNTAX_ERROR", "Failed to simulate the command (syntax error or unknown instruction): {0}" },
+			{ "SIM_FAILED_TO_EVALUATE_EXPRESSION", "Failed to evaluate {0}: {1}" },
+			{ "SIM_UNDEFINED_VARIABLE", "The variable {0} is not defined (0 is used)." },
+			{ "SIM_WAIT_TIMED_OUT", "{0}: the wait ended after its maximum time of {1} s." },
+			{ "SIM_BLOCK_END_NOT_FOUND", "The end of the block is missing: {0}" },
+			{ "SIM_BLOCK_MISMATCH", "{0} does not close an open block." },
+			{ "SIM_LABEL_NOT_FOUND", "The label {0} of GOTO is not found." },
+			{ "SIM_PROCEDURE_CALL_WRONG_NUMBER_OF_PARAMETERS", "{0} is called with {2} parameters; it has {1}." },
+			{ "SIM_PROCEDURE_CALL_WRONG_PARAMETER_TYPE", "{0}: the parameter {1} gets {2}: {3} is expected." },
+			{ "SIM_PAUSE", "The program pauses at {0} (STOP): the simulation goes on." },
+			{ "SIM_ABORT", "The program ends at {0} (EXIT)." },
+			{ "ROBOT_MODULE_ANALYSIS_FAILED", "The robot module {0} could not be read." },
 		};
 
 		private void Report(string severity, string key, object[] args)
@@ -97,8 +110,12 @@ namespace TxEuOlpUtil
 			catch (FormatException) { text = fmt + " " + string.Join(" ", Array.ConvertAll(args, a => "" + a)); }
 			COlpUtilMessage msg = new COlpUtilMessage { Severity = severity, Key = key, Text = text };
 			m_reported.Add(msg);
+			OnMessageReported(msg);
 			if (MessageReported != null) MessageReported(msg);
 		}
+
+		/// <summary>Called for each message this application reports.</summary>
+		protected virtual void OnMessageReported(COlpUtilMessage msg) { }
 
 		public void ReportError(string key, params object[] args) { Report("Error", key, args); }
 		public void ReportFatalError(string key, params object[] args) { Report("Fatal error", key, args); }

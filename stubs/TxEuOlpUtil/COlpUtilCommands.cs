@@ -13,6 +13,8 @@ namespace TxEuOlpUtil
 	{
 		/// <summary>The optional index suffix of a dynamic combo parameter's type ("Speed Data[2]").</summary>
 		public static readonly Regex C_REGEX_DYNAMIC_COMBO_PARAMETER_OPTIONAL_INDEX_SUFFIX = new Regex(@"\s*\[\d+\]$");
+		/// <summary>The framework's behaviour version a package tests (0: the current one; older behaviours are negative).</summary>
+		public static int TuneVersion { get; set; }
 	}
 
 	/// <summary>An OLP command. Commands of the default controller (simulation commands) start with '#'.</summary>
@@ -41,6 +43,10 @@ namespace TxEuOlpUtil
 		{
 			return text == null ? null : text.TrimEnd().TrimEnd(';').TrimEnd();
 		}
+
+		/// <summary>The default controller's command that puts the active gun in the location's gun state.</summary>
+		public static COlpUtilRoboticCommand CreateSimGunToStateCommand(COlpUtilApplicationLayer app) { return new COlpUtilRoboticCommand(C_STR_SIM_GUN_TO_STATE, app); }
+		internal const string C_STR_SIM_GUN_TO_STATE = "# GunToLocationState";
 
 		public static bool IsSimulationCommandStringFromDefaultController(string line)
 		{

@@ -103,15 +103,25 @@ namespace TxEuOlpUtil
 	public enum EnumOlpUtilMsgType { NOTIFICATION, STATE }
 	public enum EnumOlpUtilParameterDirection { In, InOut }
 	public enum EnumOlpUtilReturnType { UNDEFINED, NONE, BOOL, DOUBLE, STRING, DATA, BOOL_ARRAY, DOUBLE_ARRAY, STRING_ARRAY, DATA_ARRAY }
-	public enum EnumOlpUtilCommandSimulationMode { AT_LOCATION, AFTER_FULL_ARRIVAL }
+	/// <summary>When a location's command runs: when the program reaches it, when the robot passes the location, or once the robot stopped there.</summary>
+	public enum EnumOlpUtilCommandSimulationMode { IN_SEQUENCE = 0, DEFAULT = 0, AT_LOCATION = 1, AFTER_FULL_ARRIVAL = 2 }
 	public enum EnumOlpUtilSimDirection { FORWARD, BACKWARD }
 	public enum EnumOlpUtilSimulationMessageSeverity { NONE, DEBUG, INFO, WARNING, ERROR, SEVERE }
-	public enum EnumOlpUtilSimulationStatus { SUCCESS = 0, SimContinue = 0, ERROR, SimError = ERROR, FAILED, FAILED_BLOCKING, SimDoNotContinue, SimEnded }
+	/// <summary>
+	/// The outcome of a simulated step. The executor's spelling and the simulator's share values: SUCCESS = SimContinue
+	/// (go on), FAILED_BLOCKING = SimDoNotContinue (the program waits for a callback), ERROR = SimError. FAILED: the
+	/// command was not simulated (a caller may try another way; the program goes on). SimEnded: nothing left.
+	/// </summary>
+	public enum EnumOlpUtilSimulationStatus { SUCCESS = 0, SimContinue = 0, FAILED_BLOCKING = 1, SimDoNotContinue = 1, ERROR = 2, SimError = 2, FAILED = 3, SimEnded = 4 }
 	public enum EnumOlpUtilSpeedUnit { MmPerS, MPerMin }
 	public enum EnumOlpUtilWaitTimeType { WELDING_TIME, FLOATING_TIME }
 	public enum EnumOlpUtilRrsOrientationInterpolationMode
 	{
-		UNDEFINED = 0, None = 0, Off = 1, SINGULARITY_AVOIDANCE_OFF = 1, Wrist = 2, SINGULARITY_AVOIDANCE = 2,
-		CONSTANT_ORIENTATION, INTERPOLATE_END_ORIENTATION, SHOULDER_2, UNINTERPOLATED, WristShortestWay,
+		UNDEFINED = 0, None = 0,
+		/// <summary>SingArea\Off: orientation interpolated (RRS: variable).</summary>
+		Off = 1, SINGULARITY_AVOIDANCE_OFF = 1, UNINTERPOLATED = 1,
+		/// <summary>SingArea\Wrist: the wrist takes the shortest way (RRS: joint).</summary>
+		Wrist = 2, SINGULARITY_AVOIDANCE = 2, SHOULDER_2 = 2, WristShortestWay = 2,
+		CONSTANT_ORIENTATION = 3, INTERPOLATE_END_ORIENTATION = 4,
 	}
 }

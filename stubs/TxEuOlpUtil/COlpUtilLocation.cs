@@ -173,6 +173,8 @@ namespace TxEuOlpUtil
 		private const string C_ATTR_SW_GUN_POSITION = "OLP_SW_GUN_POSITION";
 		private const string C_ATTR_TRIGGERS = "OLP_PAINT_TRIGGERS";
 		private const string C_ATTR_SW_GUN_WAIT = "OLP_SW_GUN_WAIT";
+		private const string C_ATTR_SW_TOTAL_WELD_TIME = "OLP_SW_TOTAL_WELD_TIME";
+		private const string C_ATTR_TAUGHT_POSE = "OLP_TAUGHT_POSE_DATA";
 		private const string C_ATTR_GUN_NUMBER = "OLP_GUN_NUMBER";
 		private const string C_ATTR_ORIENTATION_INTERPOLATION = "RRS_ORIENTATION_INTERPOLATION_MODE";
 		private const string C_ATTR_CUSTOMIZED_PROCESS_TYPE = "OLP_CUSTOMIZED_PROCESS_TYPE";
@@ -234,6 +236,12 @@ namespace TxEuOlpUtil
 			return new COlpUtilRoboticCommand(cmd, m_app);
 		}
 		/// <summary>The opening of a servo gun at the location.</summary>
+		/// <summary>The weld's total time, in seconds (undefined: none).</summary>
+		public double SwTotalWeldTime { get { return GetDoubleParameter(C_ATTR_SW_TOTAL_WELD_TIME); } set { SetDoubleParameter(C_ATTR_SW_TOTAL_WELD_TIME, value); } }
+		/// <summary>The kind of the gun mounted on the robot.</summary>
+		public EnumOlpUtilGunType ActiveGunType { get { return IsActiveGunAServoGun ? EnumOlpUtilGunType.SERVO : EnumOlpUtilGunType.PNEUMATIC; } }
+		/// <summary>The robot pose the location was taught with (null: none); bCheckOnly only asks whether there is one.</summary>
+		public TxPoseData CheckGetTaughtPoseData(bool bCheckOnly) { return Obj.GetParameter(C_ATTR_TAUGHT_POSE) as TxPoseData; }
 		public double SwGunPosition { get { return GetDoubleParameter(C_ATTR_SW_GUN_POSITION); } set { SetDoubleParameter(C_ATTR_SW_GUN_POSITION, value); } }
 		/// <summary>The robot pose the location is taught at (MoveAbsJ); setting it sets the pose target's name and joints.</summary>
 		public TxPose PoseTarget
@@ -276,6 +284,20 @@ namespace TxEuOlpUtil
 				return o == null ? TxRRSMotionType.Joint : (TxRRSMotionType)Convert.ToInt32(o);
 			}
 			set { Obj.SetParameter(C_ATTR_MOTION_TYPE, (int)value); }
+		}
+		/// <summary>The circle point of a circular motion: the first of two consecutive circular locations (the second is the end).</summary>
+		public bool IsCircularVia
+		{
+			get
+			{
+				COlpUtilRoboticOperation op = ParentOperation;
+				if (RrsMotionType != TxRRSMotionType.Circular || op == null) return false;
+				COlpUtilLocation next = op.GetNextLocation(this);
+				if (next == null || next.RrsMotionType != TxRRSMotionType.Circular) return false;
+				int before = 0;
+				for (COlpUtilLocation p = op.GetPreviousLocation(this); p != null && p.RrsMotionType == TxRRSMotionType.Circular; p = op.GetPreviousLocation(p)) before++;
+				return before % 2 == 0;
+			}
 		}
 		public string RrsZoneName { get { return GetStringParameter(C_ATTR_ZONE_NAME); } set { SetStringParameter(C_ATTR_ZONE_NAME, value); } }
 		public double RrsCartesianPositionSpeed { get { return GetDoubleParameter(C_ATTR_CARTESIAN_SPEED); } set { SetDoubleParameter(C_ATTR_CARTESIAN_SPEED, value); } }
@@ -407,6 +429,14 @@ namespace TxEuOlpUtil
 
 		/// <summary>The parameters of a customized operation (none on this host).</summary>
 		public List<TxRoboticParam> Parameters { get { return new List<TxRoboticParam>(); } }
+		public EnumOlpUtilProcess Process
+		{
+			get { object o = m_op.GetParameter("OLP_PROCESS"); return o == null ? EnumOlpUtilProcess.Undefined : (EnumOlpUtilProcess)Convert.ToInt32(o); }
+		}
+		/// <summary>The frame the operation's locations were taught relative to (a moving frame, for auto-teach).</summary>
+		public TxFrame TeachedReferenceFrame { get { return m_op.GetParameter("OLP_TEACHED_REFERENCE_FRAME") as TxFrame; } set { m_op.SetParameter("OLP_TEACHED_REFERENCE_FRAME", value); } }
+		/// <summary>The robot holds the part (remote TCP) in the operation.</summary>
+		public bool IsRtcp { get { List<COlpUtilLocation> l = Locations; return l.Count > 0 && l[0].IsRtcp; } }
 		public bool IsScheduler() { return m_op.Kind == TxRoboticOperationKind.Scheduler; }
 		public string DownSimulationStartMarkup { get { return COlpUtilProgramFileWriter.DownSimulationStartMarkup(Name); } }
 		public string DownSimulationEndMarkup { get { return COlpUtilProgramFileWriter.DownSimulationEndMarkup(Name); } }

@@ -38,6 +38,15 @@ namespace TxEuOlpUtil
 
 		/// <summary>Shop-floor platform: not this host.</summary>
 		public static bool IsShopFloorLicensePlatform { get { return false; } }
+		/// <summary>The RRS recorder (motion keys recorded while simulating) is not offered by this host.</summary>
+		public static bool IsRrsRecorderFeatureToggledOn { get { return false; } }
+		/// <summary>A pose of a device by its name (null: none).</summary>
+		public static TxPose GetPoseByName(ITxDevice device, string name)
+		{
+			if (device == null) return null;
+			foreach (ITxObject p in device.PoseList) if (string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase)) return p as TxPose;
+			return null;
+		}
 		/// <summary>Robot Expert platform: not this host.</summary>
 		public static bool IsRobotExpertPlatform { get { return false; } }
 

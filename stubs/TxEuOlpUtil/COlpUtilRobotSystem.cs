@@ -94,6 +94,8 @@ namespace TxEuOlpUtil
 			get { return m_txRobot.Collection is TxCompoundEquipment ? new COlpUtilCompoundEquipment((TxCompoundEquipment)m_txRobot.Collection, m_app) : null; }
 		}
 
+		/// <summary>The robot's own joints.</summary>
+		public TxObjectList DrivingJoints { get { return m_txRobot.DrivingJoints; } }
 		/// <summary>The joints of other devices that the robot's controller drives.</summary>
 		public TxObjectList ExternalAxes
 		{
@@ -322,6 +324,7 @@ namespace TxEuOlpUtil
 		public COlpUtilWorkToolOrFrame(COlpUtilRobotSystem robot, ITxLocatableObject workTool) { Robot = robot; m_object = workTool; }
 		public COlpUtilRobotSystem Robot { get; private set; }
 		public TxFrame Frame { get { return m_object as TxFrame; } }
+		public string Name { get { return m_object == null ? null : m_object.Name; } }
 		internal ITxLocatableObject LocatableObject { get { return m_object; } }
 		public TxTransformation AbsoluteLocation { get { return m_object == null ? new TxTransformation() : m_object.AbsoluteLocation; } }
 

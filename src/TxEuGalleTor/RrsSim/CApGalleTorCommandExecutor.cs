@@ -695,7 +695,7 @@ namespace TxEuGalleTor.RrsSim
 		internal EnumGalleTorSpotWareType GetSpotWareSimulationType(CApGalleTorLocation loc)
 		{
 			// backward compatibility for RW5 programs that doesn't define SpotWareType attribute on robot system
-			if(App.Robot.ControllerVersion < EnumGalleTorControllerVersion.RW6 &&
+			if(App.Robot.ControllerVersion < EnumGalleTorControllerVersion.RW60 &&
 				App.Robot.SpotWareType == EnumGalleTorSpotWareType.SOFTEQ)
 			{
 				CApGalleTorSoftEqGunData softEqGunData = loc.GunData as CApGalleTorSoftEqGunData;
@@ -1928,7 +1928,7 @@ namespace TxEuGalleTor.RrsSim
 		{
 			string [] parameters = commandParamsStr.Split('+');
 			string strMessage = "";
-			Regex r_TPwrite = new Regex(@"^(.*),\s*\\(Num|Bool|Pos|Orient|Dnum)\s*:=\s*(\w+)", RegexOptions.IgnoreCase);
+			Regex r_TPwrite = new Regex(@"^(.*?),?\s*\\(Num|Bool|Pos|Orient|Dnum)\s*:=\s*(\w+)", RegexOptions.IgnoreCase);
 			foreach(string param in parameters)
 			{
 				string curParam = param.Trim();

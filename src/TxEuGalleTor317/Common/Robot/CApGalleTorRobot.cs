@@ -331,6 +331,12 @@ namespace TxEuGalleTor.Common
 				return m_mechanicalUnitHandler;
 			}
 		}
+
+		/// <summary>Maps the mechanical units again to the robot's external axes (after axes were added or removed).</summary>
+		public void RefreshExternalAxesInfo()
+		{
+			MechanicalUnitHandler.Init();
+		}
 		#endregion
 
 		#region Data registry
@@ -726,6 +732,65 @@ namespace TxEuGalleTor.Common
 		{
 			return null;
 		}
+
+		/// <summary>The robot's num data that are not LOCAL to their module.</summary>
+		public ArrayList GetAllAvailableGlobalNumData()
+		{
+			return GetAllAvailableGlobalData<CApGalleTorNumData>();
+		}
+
+		/// <summary>The robot's string data that are not LOCAL to their module.</summary>
+		public ArrayList GetAllAvailableGlobalStringData()
+		{
+			return GetAllAvailableGlobalData<CApGalleTorStringData>();
+		}
+
+		private ArrayList GetAllAvailableGlobalData<T>() where T : CApGalleTorData
+		{
+			ArrayList res = new ArrayList();
+			foreach (CApGalleTorData data in GetAllAvailableData<T>())
+			{
+				if (!data.LocalFlag) res.Add(data);
+			}
+			return res;
+		}
+		#endregion
+
+		#region Global variables
+		/// <summary>A variable the robot's tasks share: its name, its type and its value as RAPID text.</summary>
+		public class CGlobalVarData
+		{
+			public CGlobalVarData(string sName, EnumOlpUtilExpressionType type, string sStringVal)
+			{
+				Name = sName;
+				Type = type;
+				StringVal = sStringVal;
+			}
+
+			public string Name { get; private set; }
+			public EnumOlpUtilExpressionType Type { get; private set; }
+			public string StringVal { get; private set; }
+		}
+
+		/// <summary>
+		/// The variables the robot's tasks share: its PERS data (neither LOCAL nor TASK), num and string data by
+		/// value, the others by their RAPID value.
+		/// </summary>
+		public List<CGlobalVarData> AllGlobalVariables
+		{
+			get
+			{
+				List<CGlobalVarData> res = new List<CGlobalVarData>();
+				foreach (CApGalleTorData data in GetAllAvailableData<CApGalleTorData>())
+				{
+					if (data.DeclRange != EnumGalleTorDataDeclarationRange.PERS) continue;
+					if (data is CApGalleTorNumData) res.Add(new CGlobalVarData(data.Name, EnumOlpUtilExpressionType.NUM, data.DataDefinition));
+					else if (data is CApGalleTorStringData) res.Add(new CGlobalVarData(data.Name, EnumOlpUtilExpressionType.STRING, ((CApGalleTorStringData)data).Value));
+					else res.Add(new CGlobalVarData(data.Name, EnumOlpUtilExpressionType.DATA, data.DataDefinition));
+				}
+				return res;
+			}
+		}
 		#endregion
 
 		#region Device mapping
@@ -802,6 +867,20 @@ namespace TxEuGalleTor.Common
 			frame.AbsoluteLocation = reference.AbsoluteLocation * toolData.Tcp;
 			if (toolData.RobotHold) frame.AttachTo(reference);
 			return new COlpUtilWorkToolOrFrame(this, frame);
+		}
+
+		/// <summary>The frame of a tool data as it stands; created (at the data's value) when missing.</summary>
+		public COlpUtilWorkToolOrFrame GetToolFrame(CApGalleTorToolData toolData)
+		{
+			TxFrame frame;
+			if (toolData != null && m_toolFrames.TryGetValue(toolData.Name, out frame) && frame.IsValid()) return new COlpUtilWorkToolOrFrame(this, frame);
+			return GetCreateToolFrame(toolData);
+		}
+
+		/// <summary>The object frame of a wobj data moves with a mechanical unit (ufprog FALSE, ufmec set).</summary>
+		public bool IsMovingObjectFrame(CApGalleTorWobjData wobjData)
+		{
+			return wobjData != null && !wobjData.UfProg && !string.IsNullOrEmpty(wobjData.UfMec);
 		}
 
 		/// <summary>The user frame of a wobj data: in the world frame, or on the flange for a robot-held wobj.</summary>
@@ -1140,6 +1219,35 @@ namespace TxEuGalleTor.Common
 			foreach (TxJoint joint in ExternalAxes)
 			{
 				joint.CurrentValue = 0.0;
+			}
+		}
+
+		/// <summary>The joints of the robot itself.</summary>
+		public TxObjectList DrivingJoints
+		{
+			get { return Robot.DrivingJoints; }
+		}
+
+		/// <summary>The types of the robot's joints, then of its external axes.</summary>
+		public List<TxJoint.TxJointType> RobotAndExternalJointTypes
+		{
+			get { return RobotAndExternalJoints.ConvertAll(j => j.Type); }
+		}
+
+		/// <summary>The current values (radians, mm) of the robot's joints, then of its external axes.</summary>
+		public List<double> CurrentPoseWithExternals
+		{
+			get { return RobotAndExternalJoints.ConvertAll(j => j.CurrentValue); }
+		}
+
+		private List<TxJoint> RobotAndExternalJoints
+		{
+			get
+			{
+				List<TxJoint> joints = new List<TxJoint>();
+				foreach (TxJoint j in Robot.DrivingJoints) joints.Add(j);
+				foreach (TxJoint j in ExternalAxes) joints.Add(j);
+				return joints;
 			}
 		}
 		#endregion

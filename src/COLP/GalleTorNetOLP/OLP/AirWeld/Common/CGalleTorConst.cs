@@ -311,6 +311,11 @@ namespace TxEuGalleTor.Common
 
         public const double C_DBL_MAX_EXT_AXIS_VALUE = 8.9E+08 * 10;
 
+        // undefined values (the sentinels of the framework's conversions)
+        public const double C_DBL_ABB_UNDEFINED = -999999.270471;
+        public const Int32 C_INT_ABB_UNDEFINED = -99999;
+        public const decimal C_DEC_ABB_UNDEFINED_VALUE = -999999.270471m;
+
         public const Int32 C_INT_MAX_DECIMAL_PLACES = 6;
 
         public const Int32 C_INT_MIN_DECIMAL_PLACES_LINEAR = 2;
