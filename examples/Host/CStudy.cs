@@ -19,6 +19,9 @@
 //   signal di1 1 [at=2.5]                             an input signal of the cell: its value from the simulated time
 //                                                     given (seconds, 0 by default)
 //   answer 3                                          what the user answers to the next teach-pendant read (in order)
+//   robotsignal do1 out [type=Bit]                    a signal of the last robot: out (the robot sets it) or in (the
+//                                                     robot reads it; its values come from the signal lines); types
+//                                                     Bit, Byte, Word, DWord, Int, DInt, Real
 //   motion is joint, linear or circular (or another name of TxRRSMotionType)
 //
 // Paths are relative to the study file.
@@ -135,6 +138,11 @@ namespace Host
 					case "answer":
 						study.Answers.Add(pos[1]);
 						break;
+					case "robotsignal":
+						TxPlcSignalDataType type = kv.ContainsKey("type") ? ParseKind<TxPlcSignalDataType>(kv["type"]) : TxPlcSignalDataType.Bit;
+						robot.Signals.Add(pos[2].ToLowerInvariant() == "out" ? (TxPlcSignal)new TxPlcFromRobotSignal(robot.Name + "_" + pos[1], pos[1], type)
+							: new TxPlcToRobotSignal(robot.Name + "_" + pos[1], pos[1], type));
+						break;
 					default:
 						throw new FormatException(string.Format("{0}({1}): unknown object '{2}'", path, lineNo, pos[0]));
 				}
@@ -163,6 +171,8 @@ namespace Host
 				}
 				foreach (TxPose pose in robot.PoseList)
 					w.WriteLine("pose {0} {1}", Quote(pose.Name), string.Join(" ", pose.PoseData.JointValues.Cast<object>().Select(v => (Convert.ToDouble(v) * 180.0 / Math.PI).ToString("0.###", C))));
+				foreach (TxPlcSignal signal in robot.Signals)
+					w.WriteLine("robotsignal {0} {1} type={2}", signal.PrivateName, signal is TxPlcFromRobotSignal ? "out" : "in", signal.DataType);
 			}
 			HashSet<ITxObject> robotFrames = new HashSet<ITxObject>(Robots.Values.SelectMany(r => new ITxObject[] { r.Baseframe, r.Toolframe }));
 			Dictionary<string, TxFrame> frames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);

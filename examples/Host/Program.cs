@@ -12,6 +12,7 @@ using TxEuGalleTor.MopSim;
 using TxEuGalleTor.RrsSim;
 using TxEuGalleTor.RobotSetup;
 using TxEuGalleTor.Upload;
+using TxEuGalleTor.VrcSim;
 using TxEuOlpUtil;
 using TxEuOlpUtil.Download;
 
@@ -28,8 +29,10 @@ verbs:
                                  downloads a robotic program to RAPID (the robot's ABB_PROGRAM_TYPE: MOD, PRG, MERGE)
   upload <study> <file.mod|.modx|.prg> [robot] [saved.study]
                                  uploads a RAPID module into robotic operations, prints them (and saves the study)
-  simulate <study> <program> rrs|mop [max seconds]
-                                 simulates a robotic program with the RRS or MOP engine and prints its trace
+  simulate <study> <program> rrs|mop|vrc [max seconds]
+                                 simulates a robotic program with the RRS or MOP engine, or through the robot's
+                                 virtual controller (its VRC settings: the server's host and port), and prints its
+                                 trace; a VRC simulation runs until the time limit, as until the user stops it
   setup <study> [robot] [saved.study]
                                  opens the robot setup (a window: run under xvfb-run); when it is closed, writes the
                                  study back (to saved.study, else to standard output)";
@@ -198,6 +201,7 @@ verbs:
 		public static TxRobotSimulationEngineServicesProvider Simulate(CStudy study, string programName, string engine, double maxTime, Action<string> trace)
 		{
 			TxRoboticProgram program = study.Programs[programName];
+			if (engine.ToLowerInvariant() == "vrc") return SimulateVrc(study, program, maxTime, trace);
 			COlpUtilMopSim sim = engine.ToLowerInvariant() == "mop" ? (COlpUtilMopSim)new CApGalleTorAbbMopSim() : new CApGalleTorAbbRrsSim();
 			TxRobotSimulationEngineServicesProvider services = new TxRobotSimulationEngineServicesProvider(program.Robot);
 			if (trace != null) services.Traced += trace;
@@ -217,6 +221,34 @@ verbs:
 			{
 				CUiOlpUtilSimulationDialog.UserAnswer = null;
 			}
+			return services;
+		}
+
+		/// <summary>
+		/// Simulates a program through the robot's virtual controller as Process Simulate does: the package's VRC
+		/// simulator is reset (Clear twice), Init, the licence check (the simulation runs behind it), Start, then time
+		/// steps until the simulation fails or maxTime (the user stops it); then the reset: the host puts the robot's
+		/// joints back where they were and calls Clear twice (the controller stops, takes that pose and is disconnected).
+		/// </summary>
+		public static TxRobotSimulationEngineServicesProvider SimulateVrc(CStudy study, TxRoboticProgram program, double maxTime, Action<string> trace)
+		{
+			CApGalleTorVrcSim sim = new CApGalleTorAbbVrcSim();
+			TxRobotSimulationEngineServicesProvider services = new TxRobotSimulationEngineServicesProvider(program.Robot);
+			if (trace != null) services.Traced += trace;
+			foreach (CStudy.CSignal signal in study.Signals) services.ScheduleInputSignal(signal.Name, signal.Value, signal.Time);
+			List<TxJoint> joints = program.Robot.DrivingJoints.OfType<TxJoint>().Concat(program.Robot.ExternalAxes.Select(a => a.Joint)).ToList();
+			List<double> startPose = joints.ConvertAll(j => j.CurrentValue);
+			sim.Clear();
+			sim.Clear();
+			sim.Init(program, services);
+			CheckLicense(sim);
+			if (services.IsRunning) sim.Start();  // not when Init failed: the simulation aborted
+			while (services.IsRunning && services.CurrentSimulationTime < maxTime) services.Step();
+			for (int i = 0; i < joints.Count; i++) joints[i].CurrentValue = startPose[i];
+			services.Trace("the robot back at its pose before the simulation (" + string.Join(", ",
+				joints.Select(j => (j.Type == TxJoint.TxJointType.Prismatic ? j.CurrentValue : j.CurrentValue * 180.0 / Math.PI).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture))) + ")");
+			sim.Clear();
+			sim.Clear();
 			return services;
 		}
 

@@ -221,6 +221,8 @@ namespace Tecnomatix.Engineering
 		public List<TxConveyor> Conveyors { get; } = new List<TxConveyor>();
 		/// <summary>The study's frame standing for the controller's world frame, if any.</summary>
 		public TxFrame WorldFrame { get; set; }
+		/// <summary>The robot's signals (robot outputs and inputs).</summary>
+		public List<TxPlcSignal> Signals { get; } = new List<TxPlcSignal>();
 		private TxRRSServicesProvider m_rrs;
 		/// <summary>The robot's controller (RCS) module.</summary>
 		public TxRRSServicesProvider RrsServicesProvider { get { return m_rrs ?? (m_rrs = new TxRRSServicesProvider(this)); } }

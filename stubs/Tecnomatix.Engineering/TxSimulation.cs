@@ -55,7 +55,7 @@ namespace Tecnomatix.Engineering
 		/// <summary>A signal the robot sets (an output), or an input the host set; null if never set.</summary>
 		public object GetSignalValue(string name) { object v; return m_signals.TryGetValue(name, out v) ? v : null; }
 		/// <summary>The robot sets a signal (traced).</summary>
-		public void SendSignal(string name, object value) { m_signals[name] = value; Trace("signal " + name + " = " + value); }
+		public void SendSignal(string name, object value) { SetSignal(name, value); Trace("signal " + name + " = " + value); }
 		/// <summary>The host (the cell) sets an input signal at a simulated time (now, if that time has passed).</summary>
 		public void ScheduleInputSignal(string name, object value, double atTime)
 		{
@@ -74,10 +74,18 @@ namespace Tecnomatix.Engineering
 				if (first < 0) break;
 				KeyValuePair<string, object> s = m_scheduled[first].Value;
 				m_scheduled.RemoveAt(first);
-				m_signals[s.Key] = s.Value;
+				SetSignal(s.Key, s.Value);
 				Trace("input " + s.Key + " = " + s.Value);
 				applied = true;
 			}
+		}
+		/// <summary>A signal's value, kept also on the robot's signal of that (private) name.</summary>
+		private void SetSignal(string name, object value)
+		{
+			m_signals[name] = value;
+			if (Robot != null)
+				foreach (TxPlcSignal s in Robot.Signals)
+					if (string.Equals(s.PrivateName, name, StringComparison.OrdinalIgnoreCase)) s.Value = new TxPlcValue(value);
 		}
 		private readonly Dictionary<string, object> m_signals = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 		private readonly List<KeyValuePair<double, KeyValuePair<string, object>>> m_scheduled = new List<KeyValuePair<double, KeyValuePair<string, object>>>();

@@ -36,6 +36,21 @@ namespace TxEuOlpUtil
 
 		private static readonly CultureInfo C = CultureInfo.InvariantCulture;
 
+		/// <summary>
+		/// Waits for a task's result (millisecondsTimeout -1: as long as it takes), letting the user interface handle its
+		/// messages meanwhile when it runs a message loop; the task's own exception is thrown.
+		/// </summary>
+		public static T PumpingResult<T>(System.Threading.Tasks.Task<T> task, int millisecondsTimeout)
+		{
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!((IAsyncResult)task).AsyncWaitHandle.WaitOne(10))
+			{
+				if (System.Windows.Forms.Application.MessageLoop) System.Windows.Forms.Application.DoEvents();
+				if (millisecondsTimeout >= 0 && watch.ElapsedMilliseconds > millisecondsTimeout) throw new TimeoutException();
+			}
+			return task.GetAwaiter().GetResult();
+		}
+
 		/// <summary>Shop-floor platform: not this host.</summary>
 		public static bool IsShopFloorLicensePlatform { get { return false; } }
 		/// <summary>The RRS recorder (motion keys recorded while simulating) is not offered by this host.</summary>

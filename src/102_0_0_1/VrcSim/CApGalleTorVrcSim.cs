@@ -79,6 +79,7 @@ namespace TxEuGalleTor.VrcSim
                         this.ReportErrorInMessageBox("SIM_VRC_CONNECTION_FAILED_SIMULATION_WILL_ABORT", RobotSystem.Name);
                     else
                         this.StopSimulation("SIM_VRC_CONNECTION_FAILED_SIMULATION_WILL_ABORT", RobotSystem.Name);
+                    m_client = null;
                     return;
                 }
 

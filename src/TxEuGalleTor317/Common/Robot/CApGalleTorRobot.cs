@@ -45,6 +45,14 @@ namespace TxEuGalleTor.Common
 		private const string C_PARAM_SIM_SKIP_WELD = "ABB_SIM_SKIP_WELD_SIMULATION";
 		private const string C_PARAM_LAST_BACKUP_FOLDER = "ABB_LAST_SELECTED_ROBOT_BACKUP_FOLDER";
 		private const string C_PARAM_ARC_DATA_STRUCTURE = "ABB_SELECTED_ARC_DATA_STRUCTURE";
+		private const string C_PARAM_VRC_SERVER_TYPE = "ABB_VRC_SERVER_TYPE";
+		private const string C_PARAM_VRC_HOST_NAME = "ABB_VRC_HOST_NAME";
+		private const string C_PARAM_VRC_PORT_NUMBER = "ABB_VRC_PORT_NUMBER";
+		private const string C_PARAM_VRC_PROGRAM_POINTER = "ABB_VRC_PROGRAM_POINTER";
+		private const string C_PARAM_VRC_NAME = "ABB_VRC_NAME";
+		private const string C_PARAM_VRC_TASK_NAME = "ABB_VRC_TASK_NAME";
+		private const string C_STR_DEFAULT_VRC_HOST_NAME = "localhost";
+		private const string C_STR_DEFAULT_VRC_TASK_NAME = "T_ROB1";
 
 		private const int C_INT_MAX_RAPID_NAME_LENGTH = 32;
 		private const string C_STR_MECH_UNIT_BASE_FRAME_FMT = "{0}_BASE";
@@ -209,6 +217,44 @@ namespace TxEuGalleTor.Common
 		{
 			get { return GetStringParameter(C_PARAM_ARC_DATA_STRUCTURE); }
 			set { SetStringParameter(C_PARAM_ARC_DATA_STRUCTURE, value); }
+		}
+
+		/// <summary>
+		/// How the simulation reaches the robot's virtual controller: the server type, the host name and port of its
+		/// service, and the routine the program pointer is set to when no program is simulated.
+		/// </summary>
+		internal tGalleTorVrcConnectionSettings VrcConnectionSettings
+		{
+			get
+			{
+				int iPort = GetIntParameter(C_PARAM_VRC_PORT_NUMBER);
+				return new tGalleTorVrcConnectionSettings(
+					GetEnumParameter(C_PARAM_VRC_SERVER_TYPE, EnumGalleTorVrcConnectionServerType.STANDALONE_REAL_TIME),
+					GetStringParameter(C_PARAM_VRC_HOST_NAME) ?? C_STR_DEFAULT_VRC_HOST_NAME,
+					iPort == COlpUtilMisc.C_INT_UNINITIALIZED ? 0 : iPort,
+					GetStringParameter(C_PARAM_VRC_PROGRAM_POINTER));
+			}
+			set
+			{
+				SetStringParameter(C_PARAM_VRC_SERVER_TYPE, COlpUtilMisc.GetDescription(value.ServerType));
+				SetStringParameter(C_PARAM_VRC_HOST_NAME, value.HostName);
+				SetIntParameter(C_PARAM_VRC_PORT_NUMBER, value.PortNumber);
+				SetStringParameter(C_PARAM_VRC_PROGRAM_POINTER, string.IsNullOrEmpty(value.ProgramPointer) ? null : value.ProgramPointer);
+			}
+		}
+
+		/// <summary>The robot's mechanism name in the virtual controller (by default the robot's name).</summary>
+		public string VrcName
+		{
+			get { return GetStringParameter(C_PARAM_VRC_NAME) ?? Name; }
+			set { SetStringParameter(C_PARAM_VRC_NAME, value); }
+		}
+
+		/// <summary>The virtual controller's task that runs the robot's program.</summary>
+		public string VrcTaskName
+		{
+			get { return GetStringParameter(C_PARAM_VRC_TASK_NAME) ?? C_STR_DEFAULT_VRC_TASK_NAME; }
+			set { SetStringParameter(C_PARAM_VRC_TASK_NAME, value); }
 		}
 
 		public bool UpdateLocalMotionData { get { return GetUpdateLocal("MOTION"); } set { SetUpdateLocal("MOTION", value); } }
@@ -1111,6 +1157,57 @@ namespace TxEuGalleTor.Common
 		public bool HasHollowWrist
 		{
 			get { return false; }
+		}
+		#endregion
+
+		#region Programs
+		/// <summary>The robotic programs of the study that the robot runs.</summary>
+		public TxObjectList RoboticPrograms
+		{
+			get
+			{
+				TxObjectList programs = new TxObjectList();
+				foreach (ITxObject o in TxApplication.ActiveDocument.Objects)
+				{
+					TxRoboticProgram program = o as TxRoboticProgram;
+					if (program != null && program.Robot == Robot) programs.Add(program);
+				}
+				return programs;
+			}
+		}
+
+		/// <summary>Writes the robot's programs to RAPID files with the package's download.</summary>
+		public CApGalleTorProgramDownloader DownloaderInterface
+		{
+			get { return new CApGalleTorProgramDownloader(); }
+		}
+
+		/// <summary>Downloads one robotic program to a RAPID file.</summary>
+		public class CApGalleTorProgramDownloader
+		{
+			/// <summary>
+			/// Downloads the program to the file (a module named after the program); an existing file is replaced only
+			/// with bOverwrite. Returns whether the file was written.
+			/// </summary>
+			public bool Download(ITxObject program, string sFileName, bool bOverwrite)
+			{
+				if (File.Exists(sFileName) && !bOverwrite) return false;
+				string sFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+				Directory.CreateDirectory(sFolder);
+				try
+				{
+					TxEuGalleTor.Download.CApGalleTorDownload download = new TxEuGalleTor.Download.CApGalleTorAbbDownload();
+					download.Init(new TxObjectList { program });
+					List<string> files = download.DownloadPrograms(sFolder);
+					if (files.Count == 0) return false;
+					File.Copy(files[0], sFileName, true);
+					return true;
+				}
+				finally
+				{
+					Directory.Delete(sFolder, true);
+				}
+			}
 		}
 		#endregion
 
