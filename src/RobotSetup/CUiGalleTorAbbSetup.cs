@@ -53,8 +53,8 @@ namespace TxEuGalleTor.RobotSetup
             m_btnCustomDataDefinition = AddButton("m_btnCustomDataDefinition", "Custom data...", CustomDataDefinitionMenuCb, false);
             AddButton("m_btnSimulationSettings", "Simulation settings...", SimulationSettingsClickCb, false);
             AddButton("m_btnDownloadSettings", "Download settings...", DownloadSettingsClickCb, false);
-            AddButton("m_btnVrcSettings", "VRC settings...", OnVrcSettingsClick, false);
-            AddButton("m_btnVrcConnection", "VRC connection...", OnVrcConnectionClick, false);
+            AddButton("m_btnVrcSettings", "VRC settings...", OnVrcSettingsClick, true);
+            AddButton("m_btnVrcConnection", "VRC connection...", OnVrcConnectionClick, true);
             AddButton("m_btnExtAxisMapping", "External axis mapping...", ExtAxisMappingSetupCb, false);
             AddButton("m_btnWeldCompensation", "Weld compensation...", WeldCompensationSettingsCb, false);
             AddButton("m_btnClose", "Close", CloseClickCb, true);

@@ -23,7 +23,7 @@ namespace TxEuGalleTor.Tests
 		private const string C_ROBOT = "robot R1 folder=R1 joints=6\nparam ABB_CONTROLLER_VERSION \"6.0 RW6\"\n";
 
 		/// <summary>Opens the setup form of robot R1 behind the refused licence check; the test's user works on it.</summary>
-		private static CStudy WithSetupForm(CTestStudy study, string studyText, Action<CApGalleTorRobotSetup, Form> user)
+		internal static CStudy WithSetupForm(CTestStudy study, string studyText, Action<CApGalleTorRobotSetup, Form> user)
 		{
 			CStudy s = study.Load(studyText);
 			CApGalleTorRobotSetup setup = Program.CreateRobotSetup(s, s.Robots["R1"]);
@@ -43,13 +43,13 @@ namespace TxEuGalleTor.Tests
 			return s;
 		}
 
-		private static void Click(Control parent, string sButton)
+		internal static void Click(Control parent, string sButton)
 		{
 			((Button)parent.Controls.Find(sButton, true).Single()).PerformClick();
 		}
 
 		/// <summary>Has open show a modal dialog of type T, and the user work on it once it is shown.</summary>
-		private static void WhileShown<T>(Action open, Action<T> user) where T : Form
+		internal static void WhileShown<T>(Action open, Action<T> user) where T : Form
 		{
 			bool bDone = false;
 			Exception failure = null;
