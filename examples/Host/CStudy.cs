@@ -19,6 +19,16 @@
 //   signal di1 1 [at=2.5]                             an input signal of the cell: its value from the simulated time
 //                                                     given (seconds, 0 by default)
 //   answer 3                                          what the user answers to the next teach-pendant read (in order)
+//   device Track joints=1 [prismatic] [values=v1,...]  a device of the study, its joints j1, j2 ... (rotational, or
+//                                                     prismatic) and their values (degrees, or mm); the devices carry
+//                                                     the robot's mechanical units (external axes)
+//   gun G1 [joints=N] ...                             a gun of the study (the gun selector lists them), as a device
+//   gripper Gr1 [joints=N] ...                        a gripper of the study (the gripper selector lists them)
+//   conveyor CNV1 [joints=1 prismatic values=0]       a linear conveyor of the last robot (its position: its joint)
+//   mechunit STN1 7 [8 ...]                           a mechanical unit of the last robot's RCS module and the logical
+//                                                     axes it drives (their physical axes follow the robot's joints)
+//   link ABB_GUN_MAPPED_TO_gun1 G1                    a parameter of the last robot naming a device of the study
+//                                                     (gun and gripper mappings of data, devices of mechanical units)
 //   motion is joint, linear or circular (or another name of TxRRSMotionType)
 //
 // Paths are relative to the study file.
@@ -46,6 +56,8 @@ namespace Host
 		public readonly List<CSignal> Signals = new List<CSignal>();
 		/// <summary>The user's answers to the teach-pendant reads of a simulation, in order.</summary>
 		public readonly List<string> Answers = new List<string>();
+		/// <summary>The mechanical units of each robot's RCS module: name and logical axes.</summary>
+		public readonly Dictionary<TxRobot, List<KeyValuePair<string, int[]>>> MechanicalUnits = new Dictionary<TxRobot, List<KeyValuePair<string, int[]>>>();
 		/// <summary>Tool and wobj settings of locations, applied through the package once a job has the robot.</summary>
 		public readonly List<KeyValuePair<TxRoboticLocationOperation, KeyValuePair<string, string>>> Edits = new List<KeyValuePair<TxRoboticLocationOperation, KeyValuePair<string, string>>>();
 
@@ -59,6 +71,7 @@ namespace Host
 			TxRoboticOperation op = null;
 			TxRoboticLocationOperation loc = null;
 			int lineNo = 0;
+			List<KeyValuePair<TxRobot, string[]>> links = new List<KeyValuePair<TxRobot, string[]>>();
 			foreach (string raw in File.ReadAllLines(path))
 			{
 				lineNo++;
@@ -135,11 +148,57 @@ namespace Host
 					case "answer":
 						study.Answers.Add(pos[1]);
 						break;
+					case "device":
+					case "gun":
+					case "gripper":
+					case "conveyor":
+						string kind = pos[0].ToLowerInvariant();
+						TxDevice device = kind == "gun" ? new TxGun(pos[1]) : kind == "gripper" ? new TxGripper(pos[1]) : kind == "conveyor" ? new TxConveyor(pos[1]) : new TxDevice(pos[1]);
+						TxJoint.TxJointType type = pos.Contains("prismatic") ? TxJoint.TxJointType.Prismatic : TxJoint.TxJointType.rotational;
+						int count = kv.ContainsKey("joints") ? int.Parse(kv["joints"], C) : 0;
+						for (int i = 1; i <= count; i++) device.AddJoint("j" + i, type);
+						if (kv.ContainsKey("values"))
+							device.CurrentPose = new TxPoseData(new System.Collections.ArrayList(kv["values"].Split(',').Select(v => double.Parse(v, C) * (type == TxJoint.TxJointType.Prismatic ? 1 : Math.PI / 180.0)).ToArray()));
+						if (device is TxConveyor) robot.Conveyors.Add((TxConveyor)device);
+						TxApplication.ActiveDocument.Objects.Add(device);
+						break;
+					case "mechunit":
+						study.AddMechanicalUnit(robot, pos[1], pos.Skip(2).Select(a => int.Parse(a, C)).ToArray());
+						break;
+					case "link":
+						links.Add(new KeyValuePair<TxRobot, string[]>(robot, new[] { pos[1], pos[2] }));
+						break;
 					default:
 						throw new FormatException(string.Format("{0}({1}): unknown object '{2}'", path, lineNo, pos[0]));
 				}
 			}
+			foreach (KeyValuePair<TxRobot, string[]> link in links)
+				link.Key.SetParameter(link.Value[0], TxApplication.ActiveDocument.Objects.First(o => o.Name == link.Value[1] && !(o is TxFrame)));
 			return study;
+		}
+
+		/// <summary>
+		/// Configures a mechanical unit in the robot's RCS module: its entry in AuxDataMap, its base, unit and object
+		/// cell frames (the unit frame moved by its physical axes) and the logical axis of each physical axis.
+		/// </summary>
+		private void AddMechanicalUnit(TxRobot robot, string name, int[] logicalAxes)
+		{
+			List<KeyValuePair<string, int[]>> units;
+			if (!MechanicalUnits.TryGetValue(robot, out units)) MechanicalUnits[robot] = units = new List<KeyValuePair<string, int[]>>();
+			int physical = robot.DrivingJoints.Count + units.Sum(u => u.Value.Length);
+			units.Add(new KeyValuePair<string, int[]>(name, logicalAxes));
+			TxRRSServicesProvider rcs = robot.RrsServicesProvider;
+			rcs.SetRCSData(TxRRSStorageType.TxRRS_CELL, "AuxDataMap", string.Concat(units.Select(u => "%BEGIN\n" + u.Key + "\n%END\n")));
+			int bits = 0;
+			foreach (int logical in logicalAxes)
+			{
+				rcs.SetRCSData(TxRRSStorageType.TxRRS_CELL, "LogicalAxis " + physical, logical.ToString(C));
+				bits |= 1 << physical++;
+			}
+			string unitName = name.ToUpperInvariant();
+			rcs.DefineCellFrame(unitName + "_BASE", "WORLD", new TxTransformation(), 0);
+			rcs.DefineCellFrame(unitName, unitName + "_BASE", new TxTransformation(), bits);
+			rcs.DefineCellFrame(unitName + "_OBJECT", unitName, new TxTransformation(), 0);
 		}
 
 		/// <summary>
@@ -159,11 +218,18 @@ namespace Host
 						foreach (string line in ((string)p.Value).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
 							w.WriteLine("localdata {0}", Quote(line));
 					}
-					else if (p.Value is string || p.Value is int) w.WriteLine("param {0} {1}", p.Key, Quote(Convert.ToString(p.Value, C)));
+					else if (p.Value is string || p.Value is int || p.Value is double) w.WriteLine("param {0} {1}", p.Key, Quote(Convert.ToString(p.Value, C)));
+					else if (p.Value is ITxObject) w.WriteLine("link {0} {1}", p.Key, Quote(((ITxObject)p.Value).Name));
 				}
 				foreach (TxPose pose in robot.PoseList)
 					w.WriteLine("pose {0} {1}", Quote(pose.Name), string.Join(" ", pose.PoseData.JointValues.Cast<object>().Select(v => (Convert.ToDouble(v) * 180.0 / Math.PI).ToString("0.###", C))));
+				foreach (TxConveyor conveyor in robot.Conveyors) SaveDevice(w, "conveyor", conveyor);
+				List<KeyValuePair<string, int[]>> units;
+				if (MechanicalUnits.TryGetValue(robot, out units))
+					foreach (KeyValuePair<string, int[]> u in units) w.WriteLine("mechunit {0} {1}", Quote(u.Key), string.Join(" ", u.Value));
 			}
+			foreach (TxDevice device in TxApplication.ActiveDocument.Objects.OfType<TxDevice>())
+				if (!(device is TxRobot) && !(device is TxConveyor)) SaveDevice(w, device is TxGun ? "gun" : device is TxGripper ? "gripper" : "device", device);
 			HashSet<ITxObject> robotFrames = new HashSet<ITxObject>(Robots.Values.SelectMany(r => new ITxObject[] { r.Baseframe, r.Toolframe }));
 			Dictionary<string, TxFrame> frames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
 			foreach (TxFrame f in TxApplication.ActiveDocument.Objects.OfType<TxFrame>())
@@ -216,6 +282,13 @@ namespace Host
 				w.WriteLine(sb.ToString());
 				foreach (TxRoboticCommand c in loc.Commands) w.WriteLine("command {0}", Quote(c.Text));
 			}
+		}
+
+		private static void SaveDevice(TextWriter w, string kind, TxDevice device)
+		{
+			bool prismatic = device.DrivingJoints.Count > 0 && ((TxJoint)device.DrivingJoints[0]).Type == TxJoint.TxJointType.Prismatic;
+			w.WriteLine("{0} {1} joints={2}{3}{4}", kind, Quote(device.Name), device.DrivingJoints.Count, prismatic ? " prismatic" : "", device.DrivingJoints.Count == 0 ? ""
+				: " values=" + string.Join(",", device.DrivingJoints.Cast<TxJoint>().Select(j => (j.CurrentValue * (prismatic ? 1 : 180.0 / Math.PI)).ToString("0.###", C))));
 		}
 
 		private static string Quote(string s) { return s != null && (s.Length == 0 || s.IndexOfAny(new[] { ' ', '#', '"', '=' }) >= 0) ? "\"" + s.Replace("\"", "\\\"") + "\"" : s; }

@@ -51,12 +51,12 @@ namespace TxEuGalleTor.RobotSetup
             AddButton("m_btnWeldData", C_STR_WELD_DATA, OnWeldDataClickCb, false);
             AddButton("m_btnWeaveData", C_STR_WEAVE_DATA, OnWeaveDataClickCb, false);
             m_btnCustomDataDefinition = AddButton("m_btnCustomDataDefinition", "Custom data...", CustomDataDefinitionMenuCb, false);
-            AddButton("m_btnSimulationSettings", "Simulation settings...", SimulationSettingsClickCb, false);
-            AddButton("m_btnDownloadSettings", "Download settings...", DownloadSettingsClickCb, false);
+            AddButton("m_btnSimulationSettings", "Simulation settings...", SimulationSettingsClickCb, true);
+            AddButton("m_btnDownloadSettings", "Download settings...", DownloadSettingsClickCb, true);
             AddButton("m_btnVrcSettings", "VRC settings...", OnVrcSettingsClick, false);
             AddButton("m_btnVrcConnection", "VRC connection...", OnVrcConnectionClick, false);
-            AddButton("m_btnExtAxisMapping", "External axis mapping...", ExtAxisMappingSetupCb, false);
-            AddButton("m_btnWeldCompensation", "Weld compensation...", WeldCompensationSettingsCb, false);
+            AddButton("m_btnExtAxisMapping", "External axis mapping...", ExtAxisMappingSetupCb, true);
+            AddButton("m_btnWeldCompensation", "Weld compensation...", WeldCompensationSettingsCb, true);
             AddButton("m_btnClose", "Close", CloseClickCb, true);
         }
         #endregion

@@ -167,7 +167,8 @@ namespace Tecnomatix.Engineering
 		public System.Collections.Specialized.BitVector32 Tracking { get; private set; }
 		public void SelectTracking(System.Collections.Specialized.BitVector32 conveyors) { Tracking = conveyors; }
 		public TxRRSDebugOption DebugMode { get; private set; }
-		public void SetDebugMode(TxRRSDebugOption mode) { DebugMode = mode; }
+		/// <summary>How the RRS calls are traced (the trace tells the mode set).</summary>
+		public void SetDebugMode(TxRRSDebugOption mode) { DebugMode = mode; Trace("debug mode " + mode); }
 		#endregion
 
 		#region Targets, motion and events

@@ -30,7 +30,8 @@ namespace TxEuOlpUtil
 		public COlpUtilRoboticCommand(string command, COlpUtilApplicationLayer app) : this(new TxRoboticCommand(command), app) { }
 
 		public TxRoboticCommand TxCommand { get { return m_cmd; } }
-		public string Text { get { return m_cmd.Text; } set { m_cmd.Text = value; } }
+		/// <summary>The command's text, with the simulation keywords set on it replaced (a simulation sets them).</summary>
+		public string Text { get { return SimulationText; } set { m_cmd.Text = value; } }
 		/// <summary>Commands of a customized (XML-defined) command type; this host has none.</summary>
 		public bool IsCustomizedCommand { get { return false; } }
 		public ArrayList CompositeCommandElements { get { return new ArrayList(); } }
@@ -58,7 +59,7 @@ namespace TxEuOlpUtil
 		{
 			get
 			{
-				string s = Text;
+				string s = m_cmd.Text;
 				foreach (KeyValuePair<string, string> k in m_simKeywords) s = s.Replace(k.Key, k.Value);
 				return s;
 			}

@@ -221,7 +221,7 @@ namespace TxEuOlpUtil
 		public double GetDoubleParameter(string name)
 		{
 			object o = m_txRobot.GetParameter(name);
-			return o == null ? COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE : Convert.ToDouble(o);
+			return o == null ? COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE : Convert.ToDouble(o, System.Globalization.CultureInfo.InvariantCulture);
 		}
 		public void SetDoubleParameter(string name, double value) { m_txRobot.SetParameter(name, value); }
 		#endregion

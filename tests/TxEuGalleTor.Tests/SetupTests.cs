@@ -11,6 +11,7 @@ using TxEuGalleTor.RobotSetup;
 using TxEuOlpUtil;
 using TxEuOlpUtil.Ui.Controls;
 using Xunit;
+using static TxEuGalleTor.Tests.CSetupForms;
 
 namespace TxEuGalleTor.Tests
 {
@@ -21,52 +22,6 @@ namespace TxEuGalleTor.Tests
 	public class SetupTests
 	{
 		private const string C_ROBOT = "robot R1 folder=R1 joints=6\nparam ABB_CONTROLLER_VERSION \"6.0 RW6\"\n";
-
-		/// <summary>Opens the setup form of robot R1 behind the refused licence check; the test's user works on it.</summary>
-		private static CStudy WithSetupForm(CTestStudy study, string studyText, Action<CApGalleTorRobotSetup, Form> user)
-		{
-			CStudy s = study.Load(studyText);
-			CApGalleTorRobotSetup setup = Program.CreateRobotSetup(s, s.Robots["R1"]);
-			Assert.False(setup.CheckLicense());
-			Form form = setup.MainForm;
-			form.Show();
-			try
-			{
-				user(setup, form);
-			}
-			finally
-			{
-				CUiOlpUtilOpenFileDialog.UserChoice = null;
-				CUiOlpUtilSaveFileDialog.UserChoice = null;
-				form.Close();
-			}
-			return s;
-		}
-
-		private static void Click(Control parent, string sButton)
-		{
-			((Button)parent.Controls.Find(sButton, true).Single()).PerformClick();
-		}
-
-		/// <summary>Has open show a modal dialog of type T, and the user work on it once it is shown.</summary>
-		private static void WhileShown<T>(Action open, Action<T> user) where T : Form
-		{
-			bool bDone = false;
-			Exception failure = null;
-			EventHandler idle = (s, e) =>
-			{
-				T dlg = bDone ? null : Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-				if (dlg == null) return;
-				bDone = true;
-				try { user(dlg); }
-				catch (Exception x) { failure = x; dlg.Close(); }
-			};
-			Application.Idle += idle;
-			try { open(); }
-			finally { Application.Idle -= idle; }
-			Assert.True(bDone, typeof(T).Name + " was not shown");
-			if (failure != null) throw failure;
-		}
 
 		[Fact]
 		public void TheSetupFormSetsTheControllerVersionAndLoadsMachineData()

@@ -794,14 +794,14 @@ namespace TxEuGalleTor.Common
 		#endregion
 
 		#region Device mapping
-		/// <summary>The data that can be mapped to a gun or a gripper (gun, tool and load data).</summary>
+		/// <summary>The data mapped to a gun or a gripper.</summary>
 		public ArrayList DataWithDeviceMappings
 		{
 			get
 			{
-				ArrayList res = GetAllAvailableGunData();
-				res.AddRange(GetAllAvailableToolData());
-				res.AddRange(GetAllAvailableLoadData());
+				ArrayList res = new ArrayList();
+				foreach (CApGalleTorData data in GetAllAvailableData<CApGalleTorData>())
+					if (GetGunMappedToData(data) != null || GetGripperMappedToData(data) != null) res.Add(data);
 				return res;
 			}
 		}
