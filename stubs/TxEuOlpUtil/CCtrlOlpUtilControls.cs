@@ -11,9 +11,10 @@ namespace TxEuOlpUtil
 	/// <summary>A numeric field; a value outside Minimum..Maximum is brought to the nearest bound.</summary>
 	public class CCtrlOlpUtilNumericUpDown : NumericUpDown
 	{
+		/// <summary>The value; a number the user typed counts once read, as when the field is left.</summary>
 		public new decimal Value
 		{
-			get { return base.Value; }
+			get { if (UserEdit) ValidateEditText(); return base.Value; }
 			set { base.Value = Math.Max(Minimum, Math.Min(Maximum, value)); }
 		}
 	}
