@@ -149,9 +149,9 @@ namespace TxEuGalleTor.Tests
 		{
 			using (CTestStudy study = new CTestStudy())
 			{
-				SetupTests.WithSetupForm(study, "robot R1 folder=R1 joints=6\n", (setup, form) =>
+				CSetupForms.WithSetupForm(study, "robot R1 folder=R1 joints=6\n", (setup, form) =>
 				{
-					SetupTests.WhileShown<CUiGalleTorVrcSettings>(() => SetupTests.Click(form, "m_btnVrcSettings"), dlg =>
+					CSetupForms.WhileShown<CUiGalleTorVrcSettings>(() => CSetupForms.Click(form, "m_btnVrcSettings"), dlg =>
 					{
 						Assert.Equal("RobotStudio Realtime", dlg.CbxServerType.SelectedItem);
 						Assert.Contains("Client-Server Virtual Controller", dlg.CbxServerType.Items.Cast<string>());
@@ -161,7 +161,7 @@ namespace TxEuGalleTor.Tests
 						dlg.TxtProgramPointer.Text = "Main";
 						dlg.BtnOk.PerformClick();
 					});
-					SetupTests.WhileShown<CUiGalleTorVrcConnection>(() => SetupTests.Click(form, "m_btnVrcConnection"), dlg =>
+					CSetupForms.WhileShown<CUiGalleTorVrcConnection>(() => CSetupForms.Click(form, "m_btnVrcConnection"), dlg =>
 					{
 						Assert.Equal("R1", dlg.TxtVrcName.Text);
 						Assert.Equal("T_ROB1", dlg.TxtTaskName.Text);
@@ -178,7 +178,7 @@ namespace TxEuGalleTor.Tests
 					Assert.Equal("T_ROB2", setup.Robot.VrcTaskName);
 
 					// Cancel leaves them
-					SetupTests.WhileShown<CUiGalleTorVrcConnection>(() => SetupTests.Click(form, "m_btnVrcConnection"), dlg =>
+					CSetupForms.WhileShown<CUiGalleTorVrcConnection>(() => CSetupForms.Click(form, "m_btnVrcConnection"), dlg =>
 					{
 						dlg.TxtVrcName.Text = "Other";
 						dlg.BtnCancel.PerformClick();
