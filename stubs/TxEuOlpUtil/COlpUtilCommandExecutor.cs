@@ -545,6 +545,11 @@ namespace TxEuOlpUtil
 		/// <summary>A weld: the gun closes for the weld time, then opens.</summary>
 		public virtual EnumOlpUtilSimulationStatus SimulateWeld(COlpUtilLocation loc)
 		{
+			if (m_sim.RobotSystem != null && m_sim.RobotSystem.SimOptionSkipWeldSimulation)
+			{
+				m_sim.Trace("weld " + loc.Name + " skipped (simulation settings)");
+				return EnumOlpUtilSimulationStatus.SUCCESS;
+			}
 			COlpUtilGun gun = GetActiveGun(loc);
 			string name = gun == null ? "(no gun)" : gun.TxGun.Name;
 			COlpUtilPneumaticGun pneum = gun as COlpUtilPneumaticGun;

@@ -74,6 +74,8 @@ namespace TxEuOlpUtil
 
 		#region Robot
 		public TxRobot Robot { get { return m_txRobot; } }
+		/// <summary>The simulation option that skips the weld at weld locations (a package keeps it on its robot).</summary>
+		public virtual bool SimOptionSkipWeldSimulation { get { return false; } set { } }
 		public COlpUtilApplicationLayer App { get { return m_app; } }
 		public string Name { get { return m_txRobot.Name; } }
 		public int NumAxes { get { return m_txRobot.DrivingJoints.Count; } }

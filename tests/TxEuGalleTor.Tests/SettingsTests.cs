@@ -30,7 +30,9 @@ namespace TxEuGalleTor.Tests
 			+ "device Track joints=1 prismatic\ndevice Positioner joints=2\ngun G1 joints=1\ngripper Gr1 joints=1\n"
 			+ "program P1 robot=R1\noperation Op1 via program=P1\n"
 			+ "location L1 via 1000 0 1200 0 180 0 motion=joint config=0,0,0,0 tool=tGun S4_SPEED_NAME=v200 RRS_ZONE_NAME=fine\n"
-			+ "command \"#nCount := 1\"\n";
+			+ "command \"#nCount := 1\"\n"
+			+ "operation W1 weld program=P1\n"
+			+ "location S1 weld 1000 100 1200 0 180 0 motion=linear config=0,0,0,0 tool=tGun S4_SPEED_NAME=v200 RRS_ZONE_NAME=fine\n";
 
 		private static T Find<T>(Control parent, string sName) where T : Control
 		{
@@ -79,6 +81,7 @@ namespace TxEuGalleTor.Tests
 				List<string> trace = SimulateP1(s);
 				Assert.Contains(trace, t => t.Contains("RRS debug mode DebugFormatted"));
 				Assert.Contains(trace, t => t.Contains("RRS cell frame TOOL at (0, 0, 345)"));
+				Assert.Contains(trace, t => t.Contains("weld S1 skipped"));
 			}
 		}
 
@@ -120,7 +123,7 @@ namespace TxEuGalleTor.Tests
 					});
 					Assert.Equal(EnumOlpUtilOnOff.ON, setup.Robot.GunCompensation);
 					Assert.Equal(12.5, setup.Robot.OffsetZ);
-					Assert.Equal(12.5, new CApGalleTorLocation(setup.Robot.GetAllLocations().Single()).GunCompensationOffsetZ);
+					Assert.Equal(12.5, new CApGalleTorLocation(setup.Robot.GetAllLocations().First()).GunCompensationOffsetZ);
 				});
 			}
 		}

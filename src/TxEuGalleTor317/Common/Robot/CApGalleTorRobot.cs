@@ -199,7 +199,7 @@ namespace TxEuGalleTor.Common
 			set { SetIntParameter(C_PARAM_TIP_WEAR_OFFSET, value); }
 		}
 
-		public bool SimOptionSkipWeldSimulation
+		public override bool SimOptionSkipWeldSimulation
 		{
 			get { return GetIntParameter(C_PARAM_SIM_SKIP_WELD) == 1; }
 			set { SetIntParameter(C_PARAM_SIM_SKIP_WELD, value ? 1 : 0); }
