@@ -35,22 +35,22 @@ namespace TxEuGalleTor.RobotSetup
             AddButton("m_btnLoadLocalDataDefinitions", "Load local data definitions...", LoadLocalRobcadDataDefinitionsClickCb, true);
             AddButton("m_btnSaveLocalDataDefinitions", "Save local data definitions...", DownLocalDataDefinitionsClickCb, true);
             AddButton("m_btnControllerVersion", "Controller version...", ControllerVersionClickCb, true);
-            // the dialogs below come into use with their own issues
-            AddButton("m_btnSpeedData", C_STR_SPEED_DATA, OnSpeedDataClickCb, false);
-            AddButton("m_btnLoadData", C_STR_LOAD_DATA, OnLoadDataClickCb, false);
-            AddButton("m_btnToolData", C_STR_TOOL_DATA, OnToolDataClickCb, false);
-            AddButton("m_btnZoneData", C_STR_ZONE_DATA, OnZoneDataClickCb, false);
-            AddButton("m_btnWobjData", C_STR_WOBJ_DATA, OnWobjDataClickCb, false);
-            AddButton("m_btnSpotData", C_STR_SPOT_DATA, OnSpotDataClickCb, false);
-            AddButton("m_btnGunData", C_STR_GUN_DATA, OnGunDataClickCb, false);
-            AddButton("m_btnBeadData", C_STR_BEAD_DATA, OnBeadDataClickCb, false);
-            AddButton("m_btnTriggData", C_STR_TRIGG_DATA, OnTriggDataClickCb, false);
-            AddButton("m_btnRename", C_STR_RENAME, OnRenameClickCb, false);
-            AddButton("m_btnArcDataStructure", C_STR_ARC_DATA_STRUCTURE, OnArcDataStructureClickCb, false);
-            AddButton("m_btnSeamData", C_STR_SEAM_DATA, OnSeamDataClickCb, false);
-            AddButton("m_btnWeldData", C_STR_WELD_DATA, OnWeldDataClickCb, false);
-            AddButton("m_btnWeaveData", C_STR_WEAVE_DATA, OnWeaveDataClickCb, false);
+            AddButton("m_btnSpeedData", C_STR_SPEED_DATA, OnSpeedDataClickCb, true);
+            AddButton("m_btnLoadData", C_STR_LOAD_DATA, OnLoadDataClickCb, true);
+            AddButton("m_btnToolData", C_STR_TOOL_DATA, OnToolDataClickCb, true);
+            AddButton("m_btnZoneData", C_STR_ZONE_DATA, OnZoneDataClickCb, true);
+            AddButton("m_btnWobjData", C_STR_WOBJ_DATA, OnWobjDataClickCb, true);
+            AddButton("m_btnSpotData", C_STR_SPOT_DATA, OnSpotDataClickCb, true);
+            AddButton("m_btnGunData", C_STR_GUN_DATA, OnGunDataClickCb, true);
+            AddButton("m_btnBeadData", C_STR_BEAD_DATA, OnBeadDataClickCb, true);
+            AddButton("m_btnTriggData", C_STR_TRIGG_DATA, OnTriggDataClickCb, true);
+            AddButton("m_btnRename", C_STR_RENAME, OnRenameClickCb, true);
+            AddButton("m_btnArcDataStructure", C_STR_ARC_DATA_STRUCTURE, OnArcDataStructureClickCb, true);
+            AddButton("m_btnSeamData", C_STR_SEAM_DATA, OnSeamDataClickCb, true);
+            AddButton("m_btnWeldData", C_STR_WELD_DATA, OnWeldDataClickCb, true);
+            AddButton("m_btnWeaveData", C_STR_WEAVE_DATA, OnWeaveDataClickCb, true);
             m_btnCustomDataDefinition = AddButton("m_btnCustomDataDefinition", "Custom data...", CustomDataDefinitionMenuCb, false);
+            // the dialogs below come into use with their own issues
             AddButton("m_btnSimulationSettings", "Simulation settings...", SimulationSettingsClickCb, false);
             AddButton("m_btnDownloadSettings", "Download settings...", DownloadSettingsClickCb, false);
             AddButton("m_btnVrcSettings", "VRC settings...", OnVrcSettingsClick, false);

@@ -55,6 +55,8 @@ namespace TxEuGalleTor.Common
 		private const string C_STR_SYSTEM_FILES_FOLDER = "SystemFiles";
 		private const string C_STR_MODULES_FOLDER = "Modules";
 		private const string C_STR_SYS_CFG_FILE = "SYS.CFG";
+		/// <summary>The definitions of the arc data structures and custom data types: in the robot's folder, else the package's.</summary>
+		private const string C_STR_DATA_TYPES_FILE = "GalleTorDataTypes.xml";
 
 		private static readonly Regex C_REGEX_MODULE_NAME = new Regex(@"^\s*MODULE\s+(\w+)", RegexOptions.IgnoreCase);
 		private static readonly Regex C_REGEX_ROUTINE_START = new Regex(@"^\s*(LOCAL\s+)?(PROC|FUNC|TRAP)\b", RegexOptions.IgnoreCase);
@@ -76,6 +78,8 @@ namespace TxEuGalleTor.Common
 		private readonly Dictionary<string, TxFrame> m_userFrames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
 		private readonly Dictionary<string, TxFrame> m_systemFrames = new Dictionary<string, TxFrame>(StringComparer.OrdinalIgnoreCase);
 		private CApGalleTorMechanicalUnitHandler m_mechanicalUnitHandler;
+		private Dictionary<string, Dictionary<string, CApGalleTorCustomDataType>> m_arcDataStructures;
+		private Dictionary<string, CApGalleTorCustomDataType> m_customDataTypes;
 		/// <summary>The robots (of every application) told when the data definitions of their host robot change.</summary>
 		private static readonly List<WeakReference> s_dataDefinitionsReloadListeners = new List<WeakReference>();
 		#endregion
@@ -711,26 +715,68 @@ namespace TxEuGalleTor.Common
 		}
 
 		/// <summary>
-		/// The names of the custom data types the robot supports: the arc data types are the standard ones; no custom
-		/// type is configured for this robot (see GetCustomDataTypeByName).
+		/// The names of the custom data types the robot supports: the arc data types are the standard ones, the custom
+		/// ones are those of the data types file (see GetCustomDataTypeByName).
 		/// </summary>
 		public StringCollection GetSupportedCustomDataTypes(EnumGalleTorCustomDataType type)
 		{
 			StringCollection res = new StringCollection();
 			if (type != EnumGalleTorCustomDataType.CUSTOM) res.AddRange(new[] { SeamDataTypeName, WeldDataTypeName, WeaveDataTypeName });
+			if (type != EnumGalleTorCustomDataType.STANDARD)
+			{
+				EnsureDataTypesRead();
+				foreach (string sName in m_customDataTypes.Keys) res.Add(sName);
+			}
 			return res;
 		}
 
-		/// <summary>The arc data structures the user can select (none is configured for this robot, as custom data types).</summary>
+		/// <summary>The arc data structures the user can select: those of the data types file.</summary>
 		public StringCollection AvailableArcDataStructures
 		{
-			get { return new StringCollection(); }
+			get
+			{
+				EnsureDataTypesRead();
+				StringCollection res = new StringCollection();
+				foreach (string sName in m_arcDataStructures.Keys) res.Add(sName);
+				return res;
+			}
 		}
 
-		/// <summary>The custom data type of that name (none is configured for this robot).</summary>
+		/// <summary>
+		/// The data type of that name: seamdata, welddata and weavedata as the selected arc data structure defines them,
+		/// a custom type as the data types file does; null if there is none.
+		/// </summary>
 		public CApGalleTorCustomDataType GetCustomDataTypeByName(string sName)
 		{
-			return null;
+			if (string.IsNullOrEmpty(sName)) return null;
+			EnsureDataTypesRead();
+			Dictionary<string, CApGalleTorCustomDataType> arcTypes;
+			CApGalleTorCustomDataType type;
+			string sStructure = SelectedArcDataStructure;
+			if (sStructure != null && m_arcDataStructures.TryGetValue(sStructure, out arcTypes) && arcTypes.TryGetValue(sName, out type)) return type;
+			return m_customDataTypes.TryGetValue(sName, out type) ? type : null;
+		}
+
+		/// <summary>Reads the data types file once: the robot's folder's, else the package's (beside its assembly).</summary>
+		private void EnsureDataTypesRead()
+		{
+			if (m_customDataTypes != null) return;
+			m_arcDataStructures = new Dictionary<string, Dictionary<string, CApGalleTorCustomDataType>>(StringComparer.OrdinalIgnoreCase);
+			m_customDataTypes = new Dictionary<string, CApGalleTorCustomDataType>(StringComparer.OrdinalIgnoreCase);
+			string sPackageFolder = Path.GetDirectoryName(new Uri(typeof(CApGalleTorRobot).Assembly.CodeBase).LocalPath);
+			foreach (string sFolder in new[] { PrivateFolder, sPackageFolder })
+			{
+				if (sFolder == null || !File.Exists(Path.Combine(sFolder, C_STR_DATA_TYPES_FILE))) continue;
+				try
+				{
+					CApGalleTorCustomDataType.ReadDefinitionFile(Path.Combine(sFolder, C_STR_DATA_TYPES_FILE), m_arcDataStructures, m_customDataTypes);
+				}
+				catch (System.Xml.XmlException x)
+				{
+					App.ReportError("ABB_INVALID_DATA_TYPES_FILE", Path.Combine(sFolder, C_STR_DATA_TYPES_FILE), x.Message);
+				}
+				return;
+			}
 		}
 
 		/// <summary>The robot's num data that are not LOCAL to their module.</summary>

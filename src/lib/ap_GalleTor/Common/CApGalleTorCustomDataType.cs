@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Xml;
 using TxEuOlpUtil;
 
 namespace TxEuGalleTor.Common
@@ -18,6 +20,9 @@ namespace TxEuGalleTor.Common
 
 		private const string C_STR_IDENT_NAME = "Name";
 		private const string C_STR_VALUETYPE = "ValueType";
+		private const string C_STR_TAG_PARAM = "Param";
+		private const string C_STR_TAG_DATA_TYPE = "DataType";
+		private const string C_STR_USE_BRACKETS = "UseBrackets";
 
 
 		public string Name { get { return m_sName; } }
@@ -135,6 +140,58 @@ namespace TxEuGalleTor.Common
 					break;
 			}
 		}
+		/// <summary>
+		/// Reads a data type definition file. Each ArcData element (attribute Name) is an arc data structure: its
+		/// SeamDataStructure, WeldDataStructure and WeaveDataStructure elements define the standard types seamdata,
+		/// welddata and weavedata. Each DataType element (attributes Name, UseBrackets) of the DataTypes element is a
+		/// custom type. Each Param element is one parameter: its attributes are what Add reads (Name, ValueType, MinVal,
+		/// MaxVal, Default, Unit), its ComboDef elements the values of a combo parameter.
+		/// </summary>
+		public static void ReadDefinitionFile(string sFile,
+			Dictionary<string, Dictionary<string, CApGalleTorCustomDataType>> arcDataStructures,
+			Dictionary<string, CApGalleTorCustomDataType> customDataTypes)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.Load(sFile);
+			foreach (XmlElement arc in doc.DocumentElement.SelectNodes(CGalleTorConst.C_STR_ARCDATA))
+			{
+				Dictionary<string, CApGalleTorCustomDataType> types = new Dictionary<string, CApGalleTorCustomDataType>(StringComparer.OrdinalIgnoreCase);
+				types[CGalleTorConst.C_STR_SEAMDATA] = Read(arc[CGalleTorConst.C_STR_TAG_SEAMDATA_STRUCTURE], CGalleTorConst.C_STR_SEAMDATA, true, true);
+				types[CGalleTorConst.C_STR_WELDDATA] = Read(arc[CGalleTorConst.C_STR_TAG_WELDDATA_STRUCTURE], CGalleTorConst.C_STR_WELDDATA, true, true);
+				types[CGalleTorConst.C_STR_WEAVEDATA] = Read(arc[CGalleTorConst.C_STR_TAG_WEAVEDATA_STRUCTURE], CGalleTorConst.C_STR_WEAVEDATA, true, true);
+				arcDataStructures[arc.GetAttribute(C_STR_IDENT_NAME)] = types;
+			}
+			foreach (XmlElement type in doc.DocumentElement.SelectNodes(CGalleTorConst.C_STR_TAG_CUSTOMDATA_TYPES + "/" + C_STR_TAG_DATA_TYPE))
+			{
+				string sName = type.GetAttribute(C_STR_IDENT_NAME);
+				customDataTypes[sName] = Read(type, sName, false, type.GetAttribute(C_STR_USE_BRACKETS).ToLower() != "false");
+			}
+		}
+
+		/// <summary>The type of one element of a definition file, one parameter per Param element (null: no element).</summary>
+		private static CApGalleTorCustomDataType Read(XmlElement element, string sName, bool bIsStandard, bool bUseBrackets)
+		{
+			if (element == null)
+				return null;
+			CApGalleTorCustomDataType type = new CApGalleTorCustomDataType(sName, bIsStandard, bUseBrackets);
+			foreach (XmlElement param in element.SelectNodes(C_STR_TAG_PARAM))
+			{
+				HybridDictionary hdParam = new HybridDictionary();
+				foreach (XmlAttribute attribute in param.Attributes)
+					hdParam[attribute.Name] = attribute.Value;
+				XmlNodeList comboDef = param.SelectNodes(CGalleTorConst.C_STR_XML_COMBO_DEF);
+				if (comboDef.Count > 0)
+				{
+					StringCollection values = new StringCollection();
+					foreach (XmlElement value in comboDef)
+						values.Add(value.InnerText.Trim());
+					hdParam[CGalleTorConst.C_STR_XML_COMBO_DEF] = values;
+				}
+				type.Add(hdParam);
+			}
+			return type;
+		}
+
 		/// <remarks>
 		/// <returns>The custom data type parameter</returns>
 		/// </remarks>
