@@ -56,5 +56,30 @@ namespace TxEuGalleTor.Tests
 			Assert.True(bDone, typeof(T).Name + " was not shown");
 			if (failure != null) throw failure;
 		}
+
+		/// <summary>The control of that name in a form or control.</summary>
+		public static T Find<T>(Control parent, string sName) where T : Control
+		{
+			return (T)parent.Controls.Find(sName, true).Single();
+		}
+
+		/// <summary>A modeless form of type T the package has shown.</summary>
+		public static T Shown<T>() where T : Form
+		{
+			return Application.OpenForms.OfType<T>().Single(f => f.Visible);
+		}
+
+		/// <summary>Picks the item of a data combo shown as that text (as the user picks it from the list).</summary>
+		public static void Pick(ComboBox combo, string sItem)
+		{
+			combo.SelectedItem = combo.Items.Cast<object>().Single(i => i.ToString() == sItem);
+		}
+
+		/// <summary>Types a value in the row of a parameter of a parameter grid.</summary>
+		public static void SetParameter(CCtrlOlpUtilParametersEditor editor, string sName, string sValue)
+		{
+			DataGridView grid = Find<DataGridView>(editor, "m_grid");
+			grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == sName).Cells[1].Value = sValue;
+		}
 	}
 }

@@ -34,16 +34,11 @@ namespace TxEuGalleTor.Tests
 			+ "operation W1 weld program=P1\n"
 			+ "location S1 weld 1000 100 1200 0 180 0 motion=linear config=0,0,0,0 tool=tGun S4_SPEED_NAME=v200 RRS_ZONE_NAME=fine\n";
 
-		private static T Find<T>(Control parent, string sName) where T : Control
-		{
-			return (T)parent.Controls.Find(sName, true).Single();
-		}
 
 		/// <summary>Picks the item of a combo shown with the given name.</summary>
 		private static void Pick(Control parent, string sCombo, string sItem)
 		{
-			ComboBox cbx = Find<ComboBox>(parent, sCombo);
-			cbx.SelectedItem = cbx.Items.Cast<object>().Single(o => o.ToString() == sItem);
+			CSetupForms.Pick(Find<ComboBox>(parent, sCombo), sItem);
 		}
 
 		private static List<string> SimulateP1(CStudy s)
