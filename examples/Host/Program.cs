@@ -9,6 +9,7 @@ using TxEuGalleTor.Common;
 using TxEuGalleTor.ControllerServices;
 using TxEuGalleTor.Download;
 using TxEuGalleTor.MopSim;
+using TxEuGalleTor.OlpEditor;
 using TxEuGalleTor.RrsSim;
 using TxEuGalleTor.RobotSetup;
 using TxEuGalleTor.Upload;
@@ -32,7 +33,11 @@ verbs:
                                  simulates a robotic program with the RRS or MOP engine and prints its trace
   setup <study> [robot] [saved.study]
                                  opens the robot setup (a window: run under xvfb-run); when it is closed, writes the
-                                 study back (to saved.study, else to standard output)";
+                                 study back (to saved.study, else to standard output)
+  olpedit <study> <program> [saved.study]
+                                 opens the Path Editor of a robotic program with the package's OLP editor (a window:
+                                 run under xvfb-run); when it is closed, writes the study back (to saved.study, else
+                                 to standard output)";
 
 		public static int Main(string[] args)
 		{
@@ -51,6 +56,9 @@ verbs:
 				case "simulate":
 					if (args.Length < 4) break;
 					return RunSimulation(study, args[2], args[3], args.Length > 4 ? double.Parse(args[4], System.Globalization.CultureInfo.InvariantCulture) : 600);
+				case "olpedit":
+					if (args.Length < 3) break;
+					return RunOlpEdit(study, args[2], args.Length > 3 ? args[3] : null);
 				case "upload":
 					if (args.Length < 3) break;
 					return RunUpload(study, args[2], args.Length > 3 ? args[3] : null, args.Length > 4 ? args[4] : null);
@@ -243,6 +251,40 @@ verbs:
 			CheckLicense(setup);
 			System.Windows.Forms.Application.Run(setup.MainForm);
 			SaveStudy(study, setup, savedStudy);
+			return 0;
+		}
+
+		/// <summary>The operations of a robotic program, as the host hands them to the package's editors.</summary>
+		private static TxObjectList ProgramOperations(CStudy study, string programName)
+		{
+			return new TxObjectList(study.Programs[programName].Children.OfType<TxRoboticOperation>());
+		}
+
+		/// <summary>
+		/// Creates the package's OLP editor for a program's operations, as Process Simulate does when the user opens
+		/// the program in the Path Editor.
+		/// </summary>
+		public static CApGalleTorOlpEditor CreateOlpEditor(CStudy study, string programName)
+		{
+			CApGalleTorOlpEditor editor = new CApGalleTorAbbOlpEditor();
+			editor.LoadOperations(ProgramOperations(study, programName));
+			ApplyLocationEdits(study, editor);
+			return editor;
+		}
+
+		/// <summary>The host's Path Editor of the program, its parameter columns filled by the package's OLP editor.</summary>
+		public static CUiOlpUtilPathEditor CreatePathEditor(CStudy study, string programName, CApGalleTorOlpEditor editor)
+		{
+			return new CUiOlpUtilPathEditor(editor, ProgramOperations(study, programName));
+		}
+
+		/// <summary>Shows the Path Editor of a program until the user closes it, then writes the study back.</summary>
+		private static int RunOlpEdit(CStudy study, string programName, string savedStudy)
+		{
+			CApGalleTorOlpEditor editor = CreateOlpEditor(study, programName);
+			CheckLicense(editor);
+			System.Windows.Forms.Application.Run(CreatePathEditor(study, programName, editor));
+			SaveStudy(study, editor, savedStudy);
 			return 0;
 		}
 

@@ -1978,6 +1978,24 @@ namespace TxEuGalleTor.Common
             return str;
         }
 
+        #region OLP editor
+
+        /// <summary>
+        /// The motion types a customized motion of that process type supports: the joint, linear and circular
+        /// moves of RAPID; none without a process type.
+        /// </summary>
+        /// <param name="sCustomProcessType">the customized process type</param>
+        public TxRRSMotionType[] GetSupportedMotionTypes(string sCustomProcessType)
+        {
+            if (string.IsNullOrEmpty(sCustomProcessType))
+            {
+                return new TxRRSMotionType[0];
+            }
+            return new TxRRSMotionType[] { TxRRSMotionType.Joint, TxRRSMotionType.Linear, TxRRSMotionType.Circle };
+        }
+
+        #endregion
+
     }// class
     #endregion
 } // namespace

@@ -98,3 +98,12 @@ namespace Tecnomatix.Engineering
 		}
 	}
 }
+
+namespace Tecnomatix.Engineering.Olp
+{
+	/// <summary>
+	/// How the Path Editor shows a location's data: Default shows plain data names, Command (the same as NOMENCLATURE)
+	/// shows them as the controller's commands name them (with their module).
+	/// </summary>
+	public enum TxOlpCommandLayerRepresentation { Default = 0, Command = 1, NOMENCLATURE = 1 }
+}

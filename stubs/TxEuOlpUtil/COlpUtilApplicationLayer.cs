@@ -154,6 +154,13 @@ namespace TxEuOlpUtil
 	{
 		private readonly COlpUtilApplicationLayer m_app;
 		public COlpUtilJumpToLocEngine(COlpUtilApplicationLayer app) { m_app = app; }
+		/// <summary>Puts the robot at a location: at its pose target when it has one, and its external axes at the location's values.</summary>
+		public void Jump(COlpUtilLocation loc)
+		{
+			if (m_app.RobotSystem == null) return;
+			if (loc.PoseTargetData != null) m_app.RobotSystem.Robot.CurrentPose = loc.PoseTargetData;
+			SetExternalsAndConveyors(loc, true);
+		}
 		public void SetExternalsAndConveyors(COlpUtilLocation loc, bool bSilent)
 		{
 			double[] externals = loc.Externals;

@@ -123,6 +123,20 @@ namespace TxEuOlpUtil
 		public EnumOlpUtilBool GetEnumOlpUtilBoolParameter(Func<COlpUtilLocation, EnumOlpUtilBool> get) { return Common(get, EnumOlpUtilBool.UNDEFINED); }
 		public void SetEnumOlpUtilBoolParameter(Action<COlpUtilLocation, EnumOlpUtilBool> set, EnumOlpUtilBool value) { ForEach(set, value); }
 
+		public bool IsVia { get { return GetBoolParameter(l => l.IsVia); } }
+		public bool IsWeld { get { return GetBoolParameter(l => l.IsWeld); } }
+		public bool IsSeam { get { return GetBoolParameter(l => l.IsSeam); } }
+		public bool IsHandling { get { return GetBoolParameter(l => l.IsHandling); } }
+		public EnumOlpUtilProcess Process { get { return Common(l => l.Process, EnumOlpUtilProcess.Undefined); } }
+		public bool IsCustomized { get { return GetBoolParameter(l => l.IsCustomized); } }
+		public string CustomizedProcessType { get { return GetStringParameter(l => l.CustomizedProcessType); } }
+		public TxRRSMotionType RrsMotionType { get { return Common(l => l.RrsMotionType, TxRRSMotionType.Joint); } set { ForEach((l, v) => l.RrsMotionType = v, value); } }
+		public bool IsRrsMotionTypeDefined { get { return GetBoolParameter(l => l.IsRrsMotionTypeDefined); } }
+		public bool IsViaPaint { get { return GetBoolParameter(l => l.IsViaPaint); } set { SetBoolParameter((l, v) => l.IsViaPaint = v, value); } }
+		public EnumOlpUtilGunType ActiveGunType { get { return Common(l => l.ActiveGunType, EnumOlpUtilGunType.PNEUMATIC); } }
+		public bool IsActiveGunAServoGun { get { return GetBoolParameter(l => l.IsActiveGunAServoGun); } }
+		public TxPose PoseTarget { set { ForEach((l, v) => l.PoseTarget = v, value); } }
+		public EnumOlpUtilContinuousProcessLocType ContinuousProcessLocType { get { return Common(l => l.ContinuousProcessLocType, EnumOlpUtilContinuousProcessLocType.Undefined); } set { ForEach((l, v) => l.ContinuousProcessLocType = v, value); } }
 		public EnumOlpUtilSwGunState SwGunState { get { return Common(l => l.SwGunState, EnumOlpUtilSwGunState.UNDEFINED); } set { ForEach((l, v) => l.SwGunState = v, value); } }
 		public EnumOlpUtilBool SwGunWait { get { return GetEnumOlpUtilBoolParameter(l => l.SwGunWait); } set { SetEnumOlpUtilBoolParameter((l, v) => l.SwGunWait = v, value); } }
 		public int GunNumber { get { return GetIntParameter(l => l.GunNumber); } set { SetIntParameter((l, v) => l.GunNumber = v, value); } }

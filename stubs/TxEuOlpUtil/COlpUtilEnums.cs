@@ -69,8 +69,8 @@ namespace TxEuOlpUtil
 	{
 		[COlpUtilDescription("")] Undefined = 0, COUNT = 0, NO_PROCESS = 0,
 		[COlpUtilDescription("SpotWeld")] SpotWeld = 1, SPOT_WELD = 1, Spot = 1, SPOT_WELDING = 1, RESISTANCE_WELD = 1,
-		[COlpUtilDescription("Seam")] Seam = 2, ARC_WELD = 2, WELD_SEAM = 2,
-		[COlpUtilDescription("ArcWeld")] ArcWeld = 3, SEAM = 3, Arc = 3, ARC = 3, ARC_WELDING = 3,
+		[COlpUtilDescription("Seam")] Seam = 2, ARC_WELD = 2,
+		[COlpUtilDescription("ArcWeld")] ArcWeld = 3, SEAM = 3, Arc = 3, ARC = 3, ARC_WELDING = 3, WELD_SEAM = 3,
 		[COlpUtilDescription("Dispensing")] Dispensing = 4, DISP = 4, DISPENSE = 4, BEAD = 4, ElectricDispenser = 4,
 		[COlpUtilDescription("Paint")] Paint = 5, PAINT = 5,
 		[COlpUtilDescription("LaserWeld")] LaserWeld = 6, LASER_WELDING = 6, LASER_WELD_CUT = 6,

@@ -16,6 +16,22 @@ namespace TxEuOlpUtil
 		int GunNumber { get; set; }
 		/// <summary>Appends an OLP command (a line of text).</summary>
 		COlpUtilRoboticCommand AppendCommand(string text);
+		bool IsVia { get; }
+		bool IsWeld { get; }
+		bool IsSeam { get; }
+		bool IsHandling { get; }
+		EnumOlpUtilProcess Process { get; }
+		bool IsCustomized { get; }
+		string CustomizedProcessType { get; }
+		TxRRSMotionType RrsMotionType { get; set; }
+		bool IsRrsMotionTypeDefined { get; }
+		/// <summary>A via location moved with a paint instruction (PaintL, PaintC).</summary>
+		bool IsViaPaint { get; set; }
+		EnumOlpUtilGunType ActiveGunType { get; }
+		bool IsActiveGunAServoGun { get; }
+		/// <summary>The robot pose the motion goes to (null: the location's position).</summary>
+		TxPose PoseTarget { set; }
+		EnumOlpUtilContinuousProcessLocType ContinuousProcessLocType { get; set; }
 	}
 
 	/// <summary>A robotic location of the host, with its motion and process parameters.</summary>
@@ -252,6 +268,12 @@ namespace TxEuOlpUtil
 				PoseTargetData = value == null ? null : value.PoseData;
 			}
 		}
+		public bool IsViaPaint { get { return GetBoolParameter(C_ATTR_VIA_PAINT); } set { SetBoolParameter(C_ATTR_VIA_PAINT, value); } }
+		private const string C_ATTR_VIA_PAINT = "OLP_IS_VIA_PAINT";
+		/// <summary>Tells the host's Path Editor to show the location's cells again.</summary>
+		public void RefreshPathEditor() { if (PathEditorRefreshRequested != null) PathEditorRefreshRequested(this); }
+		/// <summary>Raised when a location asks the Path Editor to show its cells again.</summary>
+		public static event Action<COlpUtilLocation> PathEditorRefreshRequested;
 		public int NumRoboticTriggers { get { return RoboticTriggers.Count; } }
 		public COlpUtilPaintTrigger CreateAndAppendOpenPaintTrigger(string name, TxTransformation location) { return CreatePaintTrigger(name, EnumOlpUtilPaintAction.OPEN_HEAD, null, location); }
 		public COlpUtilPaintTrigger CreateAndAppendClosePaintTrigger(string name, TxTransformation location) { return CreatePaintTrigger(name, EnumOlpUtilPaintAction.CLOSE_HEAD, null, location); }
@@ -285,6 +307,9 @@ namespace TxEuOlpUtil
 			}
 			set { Obj.SetParameter(C_ATTR_MOTION_TYPE, (int)value); }
 		}
+		/// <summary>The location has a motion type of its own (else the robot's default, joint, applies).</summary>
+		public bool IsRrsMotionTypeDefined { get { return Obj.GetParameter(C_ATTR_MOTION_TYPE) != null; } }
+		public void RemoveRrsMotionType() { Obj.RemoveParameter(C_ATTR_MOTION_TYPE); }
 		/// <summary>The circle point of a circular motion: the first of two consecutive circular locations (the second is the end).</summary>
 		public bool IsCircularVia
 		{
@@ -379,6 +404,21 @@ namespace TxEuOlpUtil
 		public COlpUtilRoboticOperation(TxRoboticOperation op, COlpUtilApplicationLayer app) : base(op, app) { }
 		public COlpUtilRoboticOperation(COlpUtilRoboticOperation op) : base(op.m_op, op.m_app) { }
 
+		#region Motion parameters (none at operation level)
+		public bool IsVia { get { return false; } }
+		public bool IsWeld { get { return false; } }
+		public bool IsSeam { get { return false; } }
+		public bool IsHandling { get { return false; } }
+		public bool IsCustomized { get { return false; } }
+		public string CustomizedProcessType { get { return null; } }
+		public TxRRSMotionType RrsMotionType { get { return TxRRSMotionType.Joint; } set { } }
+		public bool IsRrsMotionTypeDefined { get { return false; } }
+		public bool IsViaPaint { get { return false; } set { } }
+		public EnumOlpUtilGunType ActiveGunType { get { return EnumOlpUtilGunType.PNEUMATIC; } }
+		public bool IsActiveGunAServoGun { get { return false; } }
+		public TxPose PoseTarget { set { } }
+		public EnumOlpUtilContinuousProcessLocType ContinuousProcessLocType { get { return EnumOlpUtilContinuousProcessLocType.Undefined; } set { } }
+		#endregion
 		public EnumOlpUtilSwGunState SwGunState { get { return EnumOlpUtilSwGunState.UNDEFINED; } set { } }
 		public EnumOlpUtilBool SwGunWait { get { return EnumOlpUtilBool.UNDEFINED; } set { } }
 		public int GunNumber { get { return COlpUtilMisc.C_INT_UNINITIALIZED; } set { } }

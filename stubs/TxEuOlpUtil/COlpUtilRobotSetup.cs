@@ -1,4 +1,4 @@
-// Stand-in for the host's OLP framework (TxEuOlpUtil): the application layers of the robot setup and the OLP editor.
+// Stand-in for the host's OLP framework (TxEuOlpUtil): the application layer of the robot setup.
 using System;
 using Tecnomatix.Engineering;
 
@@ -20,17 +20,5 @@ namespace TxEuOlpUtil
 
 		/// <summary>The setup was opened from the teach pendant (not from the host's robot menu).</summary>
 		public bool IsInvokedFromTeachPendant { get { return m_bInvokedFromTeachPendant; } }
-	}
-
-	public abstract class COlpUtilOlpEditor : COlpUtilApplicationLayer
-	{
-		/// <summary>The operation being edited.</summary>
-		protected COlpUtilRoboticOperation m_path;
-
-		protected COlpUtilOlpEditor(EnumOlpUtilSimulationEngine engine) : base(engine) { }
-		/// <summary>Names of the path parameters that set the fly-by of a location (for the Path Editor's Save As Code).</summary>
-		public virtual string[] GetFlybyParametersNames() { return new string[0]; }
-		/// <summary>Values of those parameters that make a location a full arrival (no fly-by).</summary>
-		public virtual string[] GetFullArrivalFlyByParametersValues() { return new string[0]; }
 	}
 }

@@ -493,6 +493,7 @@ namespace TxEuGalleTor.Common
         [COlpUtilDescription("5.0 IRC5")]           RW50 = 50,
         [COlpUtilDescription("5.15 IRC5")]          RW515 = 515,
         [COlpUtilDescription("6.0 RW6")]            RW60  = 600,
+        VERSION_6 = RW60,
         [COlpUtilDescription("6.04 RW6")]           RW604 = 604,
         [COlpUtilDescription("6.11 RW6")]           RW611 = 611,
         [COlpUtilDescription("7.0 RW7")]            RW70  = 700

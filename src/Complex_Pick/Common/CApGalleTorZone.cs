@@ -38,7 +38,7 @@ namespace TxEuGalleTor.Common
             if (m_tcpAccuracy == -999999.270471)
                 text = m_data;
             else if (m_tcpAccuracy != -999999.270471)
-                text = string.Format("{0}\\T:={1}", m_data, COlpUtilMisc.DoubleToString(m_tcpAccuracy));
+                text = string.Format("{0}\\Z:={1}", m_data, COlpUtilMisc.DoubleToString(m_tcpAccuracy));
 
             return text;
         }

@@ -1271,5 +1271,61 @@ namespace TxEuGalleTor.Common
 			SetIntParameter(string.Format(C_PARAM_UPDATE_LOCAL_FMT, sKind), value ? 1 : 0);
 		}
 		#endregion
+
+		#region OLP editor
+		/// <summary>The motion to a robot pose, as the OLP editor names it: "MoveAbsJ : pose".</summary>
+		private static readonly Regex C_REGEX_JOINT_TO_POSE_MOTION = new Regex(@"^\s*MoveAbsJ\s*:");
+
+		/// <summary>The robot's poses (TxPose), the targets of MoveAbsJ motions.</summary>
+		public TxObjectList PoseList
+		{
+			get { return Robot.PoseList; }
+		}
+
+		/// <summary>The highest gun number a location can address (gun 1 and gun 2, see EnumGalleTorGunNo).</summary>
+		public int MaxGunNumber
+		{
+			get { return (int)EnumGalleTorGunNo.GUN2; }
+		}
+
+		/// <summary>A motion type of the OLP editor that moves the robot to a pose ("MoveAbsJ : pose").</summary>
+		public bool IsJointToPoseMotion(string sMotionType)
+		{
+			return sMotionType != null && C_REGEX_JOINT_TO_POSE_MOTION.IsMatch(sMotionType);
+		}
+
+		/// <summary>The decorated names of the robot's tool data held (or not) by the robot.</summary>
+		public StringCollection GetAllAvailableToolDataNamesByRobotHold(bool bRobotHold)
+		{
+			StringCollection res = new StringCollection();
+			foreach (CApGalleTorToolData data in GetAllAvailableToolData())
+			{
+				if (data.RobotHold == bRobotHold) res.Add(data.DecoratedName);
+			}
+			return res;
+		}
+
+		/// <summary>The decorated names of the robot's wobj data held (or not) by the robot.</summary>
+		public StringCollection GetAllAvailableWobjDataNamesByRobotHold(bool bRobotHold)
+		{
+			StringCollection res = new StringCollection();
+			foreach (CApGalleTorWobjData data in GetAllAvailableWobjData())
+			{
+				if (data.RobotHold == bRobotHold) res.Add(data.DecoratedName);
+			}
+			return res;
+		}
+
+		/// <summary>The robot's custom data of a data type.</summary>
+		public CApGalleTorCustomData[] GetCustomDataByDataTypeName(string sDataType)
+		{
+			List<CApGalleTorCustomData> res = new List<CApGalleTorCustomData>();
+			foreach (CApGalleTorData data in GetAllAvailableData<CApGalleTorCustomData>())
+			{
+				if (string.Equals(data.DataType, sDataType, StringComparison.OrdinalIgnoreCase)) res.Add((CApGalleTorCustomData)data);
+			}
+			return res.ToArray();
+		}
+		#endregion
 	}
 }

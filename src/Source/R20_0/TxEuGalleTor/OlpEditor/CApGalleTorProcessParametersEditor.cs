@@ -172,7 +172,7 @@ namespace TxEuGalleTor.OlpEditor
                 return "             "; // placeholder for our column
             }
 
-            else if (this.Robot.ControllerVersion < CGalleTorVersions.RW_VERSION_50)
+            else if (this.Robot.ControllerVersion < EnumGalleTorControllerVersion.RW50)
             {
                 return "             ";
             }
@@ -434,7 +434,7 @@ namespace TxEuGalleTor.OlpEditor
                     }
 
                     // Weave is optional for RW5
-                    if (Robot.ControllerVersion >= CGalleTorVersions.RW_VERSION_50)
+                    if (Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW50)
                     {
                         items.Add(String.Empty);
                     }
