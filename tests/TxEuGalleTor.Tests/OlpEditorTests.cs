@@ -182,5 +182,122 @@ namespace TxEuGalleTor.Tests
 				Assert.Contains(@"   ArcLStart S1,v200,seam1,weld1,z10,gun1\Wobj:=table;", lines);
 			}
 		}
+
+		[Fact]
+		public void TheMotionTypesOfferedFollowTheKindOfLocationAndTheControllerVersion()
+		{
+			using (CTestStudy study = new CTestStudy())
+			{
+				WithPathEditor(study, "6.0 RW6", C_PROGRAM, (editor, form) =>
+				{
+					Assert.Equal(new[] { "MoveJ", "MoveL", "MoveC", "MoveAbsJ : Home" }, Items(form, "A", "Motion Type"));
+					Assert.Equal(new[] { "SpotJ", "SpotL" }, Items(form, "W1", "Motion Type"));
+					Assert.Equal(new[] { "MoveL", "MoveC", "ArcL", "ArcLStart", "ArcLEnd", "ArcC", "ArcCStart", "ArcCEnd" }, Items(form, "S1", "Motion Type"));
+					Assert.Empty(Items(form, "Op1", "Motion Type"));
+					// what the editor writes the location reads back: the seam's part and the motion type
+					Edit(form, "S2", "Motion Type", "ArcL");
+					Assert.Equal("ArcL", Text(form, "S2", "Motion Type"));
+					Edit(form, "S1", "Motion Type", "MoveL");
+					Assert.Equal("MoveL", Text(form, "S1", "Motion Type"));
+					// load data from RobotWare 5.15
+					Assert.Equal(new[] { "", "part1" }, Items(form, "A", "Load Data"));
+				});
+				WithPathEditor(study, "4.0 S4C+", C_PROGRAM, (editor, form) =>
+				{
+					Assert.Equal(new[] { "MoveL", "MoveC", "ArcL", "ArcL\\On", "ArcL\\Off", "ArcC", "ArcC\\On", "ArcC\\Off" }, Items(form, "S1", "Motion Type"));
+					Assert.True(Cell(form, "A", "Load Data").ReadOnly);
+				});
+			}
+		}
+
+		[Fact]
+		public void ToolAndWobjChoicesAreThoseOfTheOtherRobotHold()
+		{
+			using (CTestStudy study = new CTestStudy())
+			{
+				WithPathEditor(study, "6.0 RW6", C_PROGRAM, (editor, form) =>
+				{
+					// the robot holds gun1 and the table stands in the cell: only robot-held tools, only cell wobjs
+					Assert.Equal(new[] { "", "gun1" }, Items(form, "A", "Tool Data"));
+					Assert.Equal(new[] { "", "table" }, Items(form, "A", "Wobj Data"));
+					Edit(form, "A", "Wobj Data", "");
+					Assert.Equal(new[] { "", "gun1", "tStand" }, Items(form, "A", "Tool Data"));
+					// a stationary tool: the robot holds the part
+					Edit(form, "A", "Tool Data", "tStand");
+					Assert.Equal(new[] { "", "wPart" }, Items(form, "A", "Wobj Data"));
+				});
+			}
+		}
+
+		[Fact]
+		public void MoveAbsJSetsThePoseTargetAndJumpsTheRobotThere()
+		{
+			using (CTestStudy study = new CTestStudy())
+			{
+				CApGalleTorOlpEditor olpEditor = null;
+				CStudy s = WithPathEditor(study, "6.0 RW6", C_PROGRAM, (editor, form) =>
+				{
+					olpEditor = editor;
+					Control<CheckBox>(form, "m_chbJumpToLoc").Checked = true;
+					Edit(form, "B", "Motion Type", "MoveAbsJ : Home");
+					Assert.Equal(new[] { "MoveAbsJ : Home", "Home" }, new[] { Text(form, "B", "Motion Type"), Text(form, "B", "Pose Target") });
+					Assert.Equal(Math.PI / 2, Convert.ToDouble(editor.Robot.Robot.CurrentPose.JointValues[4]), 6);
+					Edit(form, "A", "Motion Type", "MoveAbsJ : Home");
+					Edit(form, "A", "Motion Type", "MoveL");
+					Assert.Equal(new[] { "MoveL", "" }, new[] { Text(form, "A", "Motion Type"), Text(form, "A", "Pose Target") });
+				});
+				string[] lines = SaveAndDownload(study, s, olpEditor);
+				Assert.Contains(@"   MoveAbsJ Home,v200,z10,gun1\Wobj:=table;", lines);
+				Assert.Contains(@"   MoveL A,v200,z10,gun1\Wobj:=table;", lines);
+			}
+		}
+
+		[Fact]
+		public void AnUnknownSpeedShowsAStarAndTheSpeedDialogSetsATcpSpeed()
+		{
+			using (CTestStudy study = new CTestStudy())
+			{
+				string program = "operation Op1 via program=P1\n"
+					+ "location \"2nd pt\" via 1000 0 1200 0 180 0 config=0,0,0,0 tool=gun1 S4_SPEED_NAME=vNone RRS_ZONE_NAME=z10\n";
+				WithPathEditor(study, "6.0 RW6", program, (editor, form) =>
+				{
+					// a location name RAPID refuses is shown as the download names it
+					DataGridViewRow row = form.Grid.Rows[1];
+					Assert.Equal("p2nd_pt", row.Cells["Location"].Value);
+					Assert.Contains("ABB_LOCATION_NAME_MODIFIED", CTestStudy.Keys(editor));
+					Assert.Equal("vNone*", row.Cells["Speed Data"].Value);
+					WhileShown<CUiGalleTorSpeedEditor>(() => row.Cells["Speed Data"].Value = "More...", dlg =>
+					{
+						Control<ComboBox>(dlg, "m_cbxSpeedData").SelectedItem = "vFast";
+						Control<RadioButton>(dlg, "m_rbnTcpSpeed").Checked = true;
+						Control<NumericUpDown>(dlg, "m_numValue").Value = 300;
+						Control<Button>(dlg, "m_btnOk").PerformClick();
+					});
+					Assert.Equal(@"vFast\V:=300", row.Cells["Speed Data"].Value);
+				});
+			}
+		}
+
+		[Fact]
+		public void StorageTypesAreOfferedForLocationsAndOperations()
+		{
+			using (CTestStudy study = new CTestStudy())
+			{
+				CApGalleTorOlpEditor olpEditor = null;
+				CStudy s = WithPathEditor(study, "6.0 RW6", C_PROGRAM, (editor, form) =>
+				{
+					olpEditor = editor;
+					Assert.Equal(new[] { "", "LOCAL PROC", "PROC" }, Items(form, "Op1", "Storage Type"));
+					Assert.Equal(new[] { "", "INLINE", "CONST", "LOCAL CONST" }, Items(form, "A", "Storage Type").Take(4));
+					Edit(form, "Op1", "Storage Type", "LOCAL PROC");
+					Edit(form, "A", "Storage Type", "INLINE");
+					Assert.StartsWith("[[-200.00,0.00,600.00],", (string)form.Grid.Rows[1].Cells["Location"].Value); // in the table's frame
+				});
+				string[] lines = SaveAndDownload(study, s, olpEditor);
+				Assert.Contains("LOCAL PROC Op1()", lines);
+				Assert.Contains(lines, l => l.StartsWith("   MoveJ [[-200.00,0.00,600.00],"));
+				Assert.DoesNotContain(lines, l => l.Contains("robtarget A:="));
+			}
+		}
 	}
 }
