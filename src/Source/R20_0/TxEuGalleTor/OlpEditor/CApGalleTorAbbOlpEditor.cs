@@ -41,21 +41,33 @@ namespace TxEuGalleTor.OlpEditor
             return true;
         }
 
+        /// <summary>
+        /// The headers of the motion parameter columns (CApGalleTorMotionParametersEditor).
+        /// </summary>
         public override string[] MotionParametersColumns
         {
             get { return C_MOTION_PARAMETERS_COLUMNS; }
         }
 
+        /// <summary>
+        /// The headers of the process parameter columns (CApGalleTorProcessParametersEditor).
+        /// </summary>
         public override string[] ProcessParametersColumns
         {
             get { return C_PROCESS_PARAMETERS_COLUMNS; }
         }
 
+        /// <summary>
+        /// The back end of the motion parameter columns.
+        /// </summary>
         public override COlpUtilMotionParametersEditor CreateMotionParametersEditor()
         {
             return new CApGalleTorMotionParametersEditor(this);
         }
 
+        /// <summary>
+        /// The back end of the process parameter columns.
+        /// </summary>
         public override COlpUtilProcessParametersEditor CreateProcessParametersEditor()
         {
             return new CApGalleTorProcessParametersEditor(this);
