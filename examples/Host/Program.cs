@@ -12,6 +12,7 @@ using TxEuGalleTor.MopSim;
 using TxEuGalleTor.OlpEditor;
 using TxEuGalleTor.RrsSim;
 using TxEuGalleTor.RobotSetup;
+using TxEuGalleTor.TeachPendant;
 using TxEuGalleTor.Upload;
 using TxEuOlpUtil;
 using TxEuOlpUtil.Download;
@@ -37,7 +38,10 @@ verbs:
   olpedit <study> <program> [saved.study]
                                  opens the Path Editor of a robotic program with the package's OLP editor (a window:
                                  run under xvfb-run); when it is closed, writes the study back (to saved.study, else
-                                 to standard output)";
+                                 to standard output)
+  teachpendant <study> <operation> [saved.study]
+                                 opens the teach pendant on a robotic operation (a window: run under xvfb-run); when it
+                                 is closed, writes the study back (to saved.study, else to standard output)";
 
 		public static int Main(string[] args)
 		{
@@ -59,6 +63,9 @@ verbs:
 				case "olpedit":
 					if (args.Length < 3) break;
 					return RunOlpEdit(study, args[2], args.Length > 3 ? args[3] : null);
+				case "teachpendant":
+					if (args.Length < 3) break;
+					return RunTeachPendant(study, args[2], args.Length > 3 ? args[3] : null);
 				case "upload":
 					if (args.Length < 3) break;
 					return RunUpload(study, args[2], args.Length > 3 ? args[3] : null, args.Length > 4 ? args[4] : null);
@@ -285,6 +292,28 @@ verbs:
 			CheckLicense(editor);
 			System.Windows.Forms.Application.Run(CreatePathEditor(study, programName, editor));
 			SaveStudy(study, editor, savedStudy);
+			return 0;
+		}
+
+		/// <summary>
+		/// Creates the package's teach pendant on an operation, as Process Simulate does when the user opens it: its form
+		/// first, then the teach pendant with the form, which loads the operation.
+		/// </summary>
+		public static CApGalleTorTeachPendant CreateTeachPendant(CStudy study, string operationName)
+		{
+			CApGalleTorTeachPendant teachPendant = new CApGalleTorAbbTeachPendant(new CUiOlpUtilTeachPendant());
+			teachPendant.LoadOperations(new TxObjectList { study.Operations[operationName] });
+			ApplyLocationEdits(study, teachPendant);
+			return teachPendant;
+		}
+
+		/// <summary>Shows the teach pendant of an operation until the user closes it, then writes the study back.</summary>
+		private static int RunTeachPendant(CStudy study, string operationName, string savedStudy)
+		{
+			CApGalleTorTeachPendant teachPendant = CreateTeachPendant(study, operationName);
+			CheckLicense(teachPendant);
+			System.Windows.Forms.Application.Run(teachPendant.MainForm);
+			SaveStudy(study, teachPendant, savedStudy);
 			return 0;
 		}
 

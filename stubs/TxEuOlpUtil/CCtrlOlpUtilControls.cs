@@ -127,6 +127,12 @@ namespace TxEuOlpUtil
 			Add(name, EnumParamKind.Int64, unit, min, max, valueChanged, description);
 		}
 
+		/// <summary>A text parameter the user cannot edit.</summary>
+		public void AddReadOnlyStringParameter(string name)
+		{
+			Add(name, EnumParamKind.String, "", 0, 0, null, null).Row.Cells[C_COL_VALUE].ReadOnly = true;
+		}
+
 		/// <summary>A parameter chosen among values, shown as a combo.</summary>
 		public void AddEnumParameter(string name, StringCollection values, OlpUtilParametersEditorStringValueChangedDelegate valueChanged)
 		{

@@ -140,6 +140,9 @@ namespace TxEuOlpUtil
 		public EnumOlpUtilSwGunState SwGunState { get { return Common(l => l.SwGunState, EnumOlpUtilSwGunState.UNDEFINED); } set { ForEach((l, v) => l.SwGunState = v, value); } }
 		public EnumOlpUtilBool SwGunWait { get { return GetEnumOlpUtilBoolParameter(l => l.SwGunWait); } set { SetEnumOlpUtilBoolParameter((l, v) => l.SwGunWait = v, value); } }
 		public int GunNumber { get { return GetIntParameter(l => l.GunNumber); } set { SetIntParameter((l, v) => l.GunNumber = v, value); } }
+		public double RrsOverrideSpeed { get { return GetDoubleParameter(l => l.RrsOverrideSpeed); } set { SetDoubleParameter((l, v) => l.RrsOverrideSpeed = v, value); } }
+		public double RrsOverrideAcceleration { get { return GetDoubleParameter(l => l.RrsOverrideAcceleration); } set { SetDoubleParameter((l, v) => l.RrsOverrideAcceleration = v, value); } }
+		public EnumOlpUtilRrsOrientationInterpolationMode RrsOrientationInterpolationMode { get { return Common(l => l.RrsOrientationInterpolationMode, EnumOlpUtilRrsOrientationInterpolationMode.UNDEFINED); } set { ForEach((l, v) => l.RrsOrientationInterpolationMode = v, value); } }
 		/// <summary>Appends the command to each location; returns the last one's.</summary>
 		public COlpUtilRoboticCommand AppendCommand(string text)
 		{

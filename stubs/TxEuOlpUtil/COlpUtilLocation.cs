@@ -32,6 +32,12 @@ namespace TxEuOlpUtil
 		/// <summary>The robot pose the motion goes to (null: the location's position).</summary>
 		TxPose PoseTarget { set; }
 		EnumOlpUtilContinuousProcessLocType ContinuousProcessLocType { get; set; }
+		/// <summary>The speed override (VelSet's percentage; undefined: none).</summary>
+		double RrsOverrideSpeed { get; set; }
+		/// <summary>The acceleration override (AccSet's percentage; undefined: none).</summary>
+		double RrsOverrideAcceleration { get; set; }
+		/// <summary>How the orientation is interpolated (SingArea; UNDEFINED: not set).</summary>
+		EnumOlpUtilRrsOrientationInterpolationMode RrsOrientationInterpolationMode { get; set; }
 	}
 
 	/// <summary>A robotic location of the host, with its motion and process parameters.</summary>
@@ -225,7 +231,7 @@ namespace TxEuOlpUtil
 		public string CustomizedProcessType { get { return GetStringParameter(C_ATTR_CUSTOMIZED_PROCESS_TYPE); } set { SetStringParameter(C_ATTR_CUSTOMIZED_PROCESS_TYPE, value); } }
 		public List<TxRoboticParam> Parameters { get { return new List<TxRoboticParam>(); } }
 		/// <summary>The paint triggers of the location, each as the package's trigger class.</summary>
-		public List<COlpUtilRoboticTrigger> RoboticTriggers
+		public COlpUtilRoboticTrigger[] RoboticTriggers
 		{
 			get
 			{
@@ -235,7 +241,7 @@ namespace TxEuOlpUtil
 					COlpUtilPaintTrigger t = new COlpUtilPaintTrigger(f, this, m_app);
 					res.Add(m_app.RobotSystem == null ? t : m_app.RobotSystem.WrapTrigger(t));
 				}
-				return res;
+				return res.ToArray();
 			}
 		}
 		/// <summary>The OLP commands on the location.</summary>
@@ -274,7 +280,7 @@ namespace TxEuOlpUtil
 		public void RefreshPathEditor() { if (PathEditorRefreshRequested != null) PathEditorRefreshRequested(this); }
 		/// <summary>Raised when a location asks the Path Editor to show its cells again.</summary>
 		public static event Action<COlpUtilLocation> PathEditorRefreshRequested;
-		public int NumRoboticTriggers { get { return RoboticTriggers.Count; } }
+		public int NumRoboticTriggers { get { return RoboticTriggers.Length; } }
 		public COlpUtilPaintTrigger CreateAndAppendOpenPaintTrigger(string name, TxTransformation location) { return CreatePaintTrigger(name, EnumOlpUtilPaintAction.OPEN_HEAD, null, location); }
 		public COlpUtilPaintTrigger CreateAndAppendClosePaintTrigger(string name, TxTransformation location) { return CreatePaintTrigger(name, EnumOlpUtilPaintAction.CLOSE_HEAD, null, location); }
 		public COlpUtilPaintTrigger CreateAndAppendChangeBrushPaintTrigger(string name, string brush, TxTransformation location) { return CreatePaintTrigger(name, EnumOlpUtilPaintAction.SET_BRUSH, brush, location); }
@@ -418,6 +424,9 @@ namespace TxEuOlpUtil
 		public bool IsActiveGunAServoGun { get { return false; } }
 		public TxPose PoseTarget { set { } }
 		public EnumOlpUtilContinuousProcessLocType ContinuousProcessLocType { get { return EnumOlpUtilContinuousProcessLocType.Undefined; } set { } }
+		public double RrsOverrideSpeed { get { return COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE; } set { } }
+		public double RrsOverrideAcceleration { get { return COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE; } set { } }
+		public EnumOlpUtilRrsOrientationInterpolationMode RrsOrientationInterpolationMode { get { return EnumOlpUtilRrsOrientationInterpolationMode.UNDEFINED; } set { } }
 		#endregion
 		public EnumOlpUtilSwGunState SwGunState { get { return EnumOlpUtilSwGunState.UNDEFINED; } set { } }
 		public EnumOlpUtilBool SwGunWait { get { return EnumOlpUtilBool.UNDEFINED; } set { } }

@@ -40,6 +40,13 @@ namespace TxEuOlpUtil
 
 		/// <summary>How the host shows data names: Default (plain names) or as commands (with their modules).</summary>
 		public TxOlpCommandLayerRepresentation LayerRepresentation { get; set; }
+
+		/// <summary>The headers of the package's motion parameters (the Path Editor's columns, the teach pendant's rows).</summary>
+		public virtual string[] MotionParametersColumns { get { return new string[0]; } }
+		/// <summary>The back end of the motion parameter columns.</summary>
+		public virtual COlpUtilMotionParametersEditor CreateMotionParametersEditor() { return new COlpUtilMotionParametersEditor(this); }
+		/// <summary>The back end of the process parameter columns.</summary>
+		public virtual COlpUtilProcessParametersEditor CreateProcessParametersEditor() { return new COlpUtilProcessParametersEditor(this); }
 	}
 
 	/// <summary>The package's part of the host's Path Editor: it creates the back ends of the parameter columns.</summary>
@@ -51,14 +58,8 @@ namespace TxEuOlpUtil
 		/// <summary>Values of those parameters that make a location a full arrival (no fly-by).</summary>
 		public virtual string[] GetFullArrivalFlyByParametersValues() { return new string[0]; }
 
-		/// <summary>The headers of the package's motion parameter columns.</summary>
-		public virtual string[] MotionParametersColumns { get { return new string[0]; } }
 		/// <summary>The headers of the package's process parameter columns.</summary>
 		public virtual string[] ProcessParametersColumns { get { return new string[0]; } }
-		/// <summary>The back end of the motion parameter columns.</summary>
-		public virtual COlpUtilMotionParametersEditor CreateMotionParametersEditor() { return new COlpUtilMotionParametersEditor(this); }
-		/// <summary>The back end of the process parameter columns.</summary>
-		public virtual COlpUtilProcessParametersEditor CreateProcessParametersEditor() { return new COlpUtilProcessParametersEditor(this); }
 	}
 
 	/// <summary>
