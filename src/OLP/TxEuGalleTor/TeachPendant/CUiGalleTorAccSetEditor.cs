@@ -30,7 +30,7 @@ namespace TxEuGalleTor.TeachPendant
         /// Constructor: shows the location's AccSet (null: none yet, the controller's defaults are shown).
         /// </summary>
         public CUiGalleTorAccSetEditor(CApGalleTorTeachPendant app, CApGalleTorAccSet accSet)
-            : base("AccSet", null)
+            : base(CGalleTorConst.C_STR_ACCSET_PROPERTY, null)
         {
             m_accSet = accSet;
             m_numAcc = AddRow("m_numAcc", "Acceleration (%):", CreateNumber(20, 100, 1, null == accSet ? C_DOUBLE_DEFAULT : accSet.OverAcc));

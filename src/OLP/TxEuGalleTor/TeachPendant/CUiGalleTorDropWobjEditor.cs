@@ -35,7 +35,7 @@ namespace TxEuGalleTor.TeachPendant
         /// Constructor of a command edited again: the work object it names.
         /// </summary>
         public CUiGalleTorDropWobjEditor(COlpUtilOperationEditor app, string sWobj, OlpUtilVoidDelegate callback)
-            : base("DropWObj", callback)
+            : base(CGalleTorConst.C_STR_DROP_WOBJ, callback)
         {
             CApGalleTorRobot robot = app.RobotSystem as CApGalleTorRobot;
             m_cbxWobjData = AddRow("m_cbxWobjData", "Work object:", CreateDataCombo(robot.GetAllAvailableWobjDataNames(), sWobj));
@@ -62,7 +62,7 @@ namespace TxEuGalleTor.TeachPendant
             {
                 return false;
             }
-            m_sCommand = string.Format("DropWObj {0}", m_cbxWobjData.SelectedItem);
+            m_sCommand = string.Format(CGalleTorConst.C_STR_DROP_WOBJ_FMT, m_cbxWobjData.SelectedItem);
             return true;
         }
 

@@ -34,7 +34,7 @@ namespace TxEuGalleTor.TeachPendant
         /// Constructor: shows the location's PathAccLim (null: none yet, no limit shown).
         /// </summary>
         public CUiGalleTorPathAccLimEditor(CApGalleTorTeachPendant app, CApGalleTorPathAccLim pathAccLim)
-            : base("PathAccLim", null)
+            : base(CGalleTorConst.C_STR_PATH_ACC_LIM_PROPERTY, null)
         {
             m_pathAccLim = pathAccLim;
             bool bAccLim = (null != pathAccLim) && (pathAccLim.AccLim == EnumOlpUtilBool.TRUE);

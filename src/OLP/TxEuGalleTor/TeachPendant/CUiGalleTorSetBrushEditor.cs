@@ -35,7 +35,7 @@ namespace TxEuGalleTor.TeachPendant
         /// Constructor of a command edited again: its brush number (undefined: none).
         /// </summary>
         public CUiGalleTorSetBrushEditor(COlpUtilOperationEditor app, int iBrush, OlpUtilVoidDelegate callback)
-            : base("SetBrush", callback)
+            : base(CGalleTorConst.C_STR_SET_BRUSH, callback)
         {
             m_numBrush = AddRow("m_numBrush", "Brush number:", CreateNumber(1, 9999, 0, iBrush));
             AddButtons();
@@ -57,7 +57,7 @@ namespace TxEuGalleTor.TeachPendant
 
         protected override bool ReadUi()
         {
-            m_sCommand = string.Format("SetBrush {0}", (int)m_numBrush.Value);
+            m_sCommand = string.Format(CGalleTorConst.C_STR_SET_BRUSH_FMT, (int)m_numBrush.Value);
             return true;
         }
 

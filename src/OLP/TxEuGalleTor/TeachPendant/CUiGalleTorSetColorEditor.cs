@@ -35,7 +35,7 @@ namespace TxEuGalleTor.TeachPendant
         /// Constructor of a command edited again: the colour it names.
         /// </summary>
         public CUiGalleTorSetColorEditor(COlpUtilOperationEditor app, string sColor, OlpUtilVoidDelegate callback)
-            : base("SetColor", callback)
+            : base(CGalleTorConst.C_STR_SET_COLOR, callback)
         {
             m_tbxColor = AddRow("m_tbxColor", "Colour:", new TextBox());
             m_tbxColor.Text = sColor;
@@ -66,7 +66,7 @@ namespace TxEuGalleTor.TeachPendant
             {
                 return false;
             }
-            m_sCommand = string.Format("SetColor '{0}'", sColor);
+            m_sCommand = string.Format(CGalleTorConst.C_STR_SET_COLOR_FMT, sColor);
             return true;
         }
 

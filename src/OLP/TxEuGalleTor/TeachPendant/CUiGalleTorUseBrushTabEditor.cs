@@ -37,7 +37,7 @@ namespace TxEuGalleTor.TeachPendant
         /// Constructor of a command edited again: the brush table it names.
         /// </summary>
         public CUiGalleTorUseBrushTabEditor(COlpUtilOperationEditor app, string sBrushTable, OlpUtilVoidDelegate callback)
-            : base("UseBrushTab", callback)
+            : base(CGalleTorConst.C_STR_USE_BRUSH_TAB, callback)
         {
             CApGalleTorRobot robot = app.RobotSystem as CApGalleTorRobot;
             m_cbxBrushTable = AddRow("m_cbxBrushTable", "Brush table:", CreateDataCombo(robot.GetAllAvailableCustomDataNames(C_STR_BRUSH_DATA), sBrushTable));
@@ -69,7 +69,7 @@ namespace TxEuGalleTor.TeachPendant
             {
                 return false;
             }
-            m_sCommand = string.Format("UseBrushTab {0}", sBrushTable);
+            m_sCommand = string.Format(CGalleTorConst.C_STR_USE_BRUSH_TAB_FMT, sBrushTable);
             return true;
         }
 

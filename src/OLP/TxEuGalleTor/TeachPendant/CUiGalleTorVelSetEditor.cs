@@ -31,11 +31,11 @@ namespace TxEuGalleTor.TeachPendant
         /// Constructor: shows the location's VelSet (null: none yet, the controller's defaults are shown).
         /// </summary>
         public CUiGalleTorVelSetEditor(CApGalleTorTeachPendant app, CApGalleTorVelSet velSet)
-            : base("VelSet", null)
+            : base(CGalleTorConst.C_STR_VELSET_PROPERTY, null)
         {
             m_velSet = velSet;
             m_numOverride = AddRow("m_numOverride", "Override (%):", CreateNumber(0, 100, 1, null == velSet ? C_DOUBLE_DEFAULT_OVERRIDE : velSet.OverSpeed));
-            m_numMaxSpeed = AddRow("m_numMaxSpeed", "Max TCP speed (mm/s):", CreateNumber(0, 100000, 1, null == velSet ? C_DOUBLE_DEFAULT_MAX_SPEED : velSet.MaxSpeed));
+            m_numMaxSpeed = AddRow("m_numMaxSpeed", "Max speed (mm/s):", CreateNumber(0, 100000, 1, null == velSet ? C_DOUBLE_DEFAULT_MAX_SPEED : velSet.MaxSpeed));
             AddButtons();
         }
 

@@ -38,7 +38,7 @@ namespace TxEuGalleTor.TeachPendant
         /// Constructor of a command edited again: the work object it names and its distance (0: none).
         /// </summary>
         public CUiGalleTorWaitWobjEditor(COlpUtilOperationEditor app, string sWobj, double dRelDist, OlpUtilVoidDelegate callback)
-            : base("WaitWObj", callback)
+            : base(CGalleTorConst.C_STR_WAIT_WOBJ, callback)
         {
             CApGalleTorRobot robot = app.RobotSystem as CApGalleTorRobot;
             m_cbxWobjData = AddRow("m_cbxWobjData", "Work object:", CreateDataCombo(robot.GetAllAvailableWobjDataNames(), sWobj));
@@ -75,7 +75,7 @@ namespace TxEuGalleTor.TeachPendant
             {
                 return false;
             }
-            m_sCommand = string.Format("WaitWObj {0}", m_cbxWobjData.SelectedItem);
+            m_sCommand = string.Format(CGalleTorConst.C_STR_WAIT_WOBJ_FMT, m_cbxWobjData.SelectedItem);
             if (m_chbRelDist.Checked)
             {
                 m_sCommand += "\\RelDist:=" + COlpUtilMisc.DoubleToString((double)m_numRelDist.Value);

@@ -30,7 +30,7 @@ namespace TxEuGalleTor.TeachPendant
         /// Constructor: shows the location's WorldAccLim (null: none yet, \Off shown).
         /// </summary>
         public CUiGalleTorWorldAccLimEditor(CApGalleTorTeachPendant app, CApGalleTorWorldAccLim worldAccLim)
-            : base("WorldAccLim", null)
+            : base(CGalleTorConst.C_STR_WORLD_ACC_LIM_PROPERTY, null)
         {
             m_worldAccLim = worldAccLim;
             bool bOn = (null != worldAccLim) && (worldAccLim.Active == EnumOlpUtilOnOff.ON);
