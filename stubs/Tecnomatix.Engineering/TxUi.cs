@@ -26,17 +26,16 @@ namespace Tecnomatix.Engineering.Ui
 		public Tx3DVectorCtrl()
 		{
 			string[] names = { "X", "Y", "Z" };
-			TableLayoutPanel table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 6, RowCount = 1 };
+			// three fields side by side; the form that holds the control labels them
+			TableLayoutPanel table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 3, RowCount = 1 };
 			for (int i = 0; i < 3; i++)
 			{
-				table.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
 				table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 33.3f));
 				NumericUpDown n = new NumericUpDown { Name = "m_num" + names[i], Dock = DockStyle.Fill, Minimum = -1000000, Maximum = 1000000, DecimalPlaces = 2 };
 				int axis = i;
 				n.ValueChanged += (s, e) => OnValueChanged(axis, e);
 				m_fields[i] = n;
-				table.Controls.Add(new Label { Text = names[i], AutoSize = true, Anchor = AnchorStyles.Left }, 2 * i, 0);
-				table.Controls.Add(n, 2 * i + 1, 0);
+				table.Controls.Add(n, i, 0);
 			}
 			Controls.Add(table);
 			Size = new System.Drawing.Size(300, 28);
