@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
+using Tecnomatix.Engineering;
 using TxEuOlpUtil;
 using Xunit;
 
@@ -30,6 +31,32 @@ namespace TxEuGalleTor.Tests
 		public CStudy Load(string studyText) { return CStudy.Load(Write("test.study", studyText)); }
 
 		public static List<string> Keys(COlpUtilApplicationLayer app) { return app.ReportedMessages.Select(m => m.Key).ToList(); }
+
+		/// <summary>
+		/// Simulates program P of a study with the engine given for at most maxTime s and returns its trace, without the
+		/// times; reported gets the messages reported meanwhile.
+		/// </summary>
+		public static List<string> Simulate(CStudy s, string engine, double maxTime, Action<COlpUtilMessage> reported, out TxRobotSimulationEngineServicesProvider services)
+		{
+			COlpUtilApplicationLayer.MessageReported += reported;
+			try
+			{
+				services = Program.Simulate(s, "P", engine, maxTime, null);
+				return services.TraceLines.Select(l => l.Substring(l.IndexOf('s') + 2)).ToList();
+			}
+			finally
+			{
+				COlpUtilApplicationLayer.MessageReported -= reported;
+			}
+		}
+
+		/// <summary>The index of the first trace line that starts with the text, after a given index.</summary>
+		public static int After(List<string> trace, int from, string start)
+		{
+			int i = trace.FindIndex(Math.Max(from, 0), l => l.StartsWith(start, StringComparison.Ordinal));
+			Assert.True(i >= 0, "not in the trace after line " + from + ": " + start + "\n" + string.Join("\n", trace));
+			return i;
+		}
 
 		public void Dispose()
 		{

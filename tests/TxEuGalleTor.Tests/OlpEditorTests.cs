@@ -8,6 +8,7 @@ using TxEuGalleTor.OlpEditor;
 using TxEuGalleTor.TeachPendant;
 using TxEuOlpUtil;
 using Xunit;
+using static TxEuGalleTor.Tests.CSetupForms;
 
 namespace TxEuGalleTor.Tests
 {
@@ -102,31 +103,6 @@ namespace TxEuGalleTor.Tests
 			cell.Value = value;
 		}
 
-		/// <summary>Has open show a modal dialog of type T, and the user work on it once it is shown.</summary>
-		private static void WhileShown<T>(Action open, Action<T> user) where T : Form
-		{
-			bool bDone = false;
-			Exception failure = null;
-			EventHandler idle = (s, e) =>
-			{
-				T dlg = bDone ? null : Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-				if (dlg == null) return;
-				bDone = true;
-				try { user(dlg); }
-				catch (Exception x) { failure = x; dlg.Close(); }
-			};
-			Application.Idle += idle;
-			try { open(); }
-			finally { Application.Idle -= idle; }
-			Assert.True(bDone, typeof(T).Name + " was not shown");
-			if (failure != null) throw failure;
-		}
-
-		private static T Control<T>(Control parent, string sName) where T : Control
-		{
-			return (T)parent.Controls.Find(sName, true).Single();
-		}
-
 		/// <summary>Writes the study back as the olpedit verb does, loads it again and downloads P1 from it.</summary>
 		private static string[] SaveAndDownload(CTestStudy study, CStudy s, CApGalleTorOlpEditor editor)
 		{
@@ -154,10 +130,10 @@ namespace TxEuGalleTor.Tests
 					Edit(form, "B", "Speed Data", "vFast");
 					WhileShown<CUiGalleTorZoneEditor>(() => Edit(form, "B", "Zone Data", "More..."), dlg =>
 					{
-						Assert.Equal("z10", Control<ComboBox>(dlg, "m_cbxZoneData").SelectedItem);
-						Control<CheckBox>(dlg, "m_chbTcpZone").Checked = true;
-						Control<NumericUpDown>(dlg, "m_numTcpZone").Value = 5;
-						Control<Button>(dlg, "m_btnOk").PerformClick();
+						Assert.Equal("z10", Find<ComboBox>(dlg, "m_cbxZoneData").SelectedItem);
+						Find<CheckBox>(dlg, "m_chbTcpZone").Checked = true;
+						Find<NumericUpDown>(dlg, "m_numTcpZone").Value = 5;
+						Find<Button>(dlg, "m_btnOk").PerformClick();
 					});
 					Assert.Equal(new[] { "MoveL", "vFast", @"z10\Z:=5" }, new[] { "Motion Type", "Speed Data", "Zone Data" }.Select(c => Text(form, "B", c)));
 
@@ -238,7 +214,7 @@ namespace TxEuGalleTor.Tests
 				CStudy s = WithPathEditor(study, "6.0 RW6", C_PROGRAM, (editor, form) =>
 				{
 					olpEditor = editor;
-					Control<CheckBox>(form, "m_chbJumpToLoc").Checked = true;
+					Find<CheckBox>(form, "m_chbJumpToLoc").Checked = true;
 					Edit(form, "B", "Motion Type", "MoveAbsJ : Home");
 					Assert.Equal(new[] { "MoveAbsJ : Home", "Home" }, new[] { Text(form, "B", "Motion Type"), Text(form, "B", "Pose Target") });
 					Assert.Equal(Math.PI / 2, Convert.ToDouble(editor.Robot.Robot.CurrentPose.JointValues[4]), 6);
@@ -268,10 +244,10 @@ namespace TxEuGalleTor.Tests
 					Assert.Equal("vNone*", row.Cells["Speed Data"].Value);
 					WhileShown<CUiGalleTorSpeedEditor>(() => row.Cells["Speed Data"].Value = "More...", dlg =>
 					{
-						Control<ComboBox>(dlg, "m_cbxSpeedData").SelectedItem = "vFast";
-						Control<RadioButton>(dlg, "m_rbnTcpSpeed").Checked = true;
-						Control<NumericUpDown>(dlg, "m_numValue").Value = 300;
-						Control<Button>(dlg, "m_btnOk").PerformClick();
+						Find<ComboBox>(dlg, "m_cbxSpeedData").SelectedItem = "vFast";
+						Find<RadioButton>(dlg, "m_rbnTcpSpeed").Checked = true;
+						Find<NumericUpDown>(dlg, "m_numValue").Value = 300;
+						Find<Button>(dlg, "m_btnOk").PerformClick();
 					});
 					Assert.Equal(@"vFast\V:=300", row.Cells["Speed Data"].Value);
 				});

@@ -5,6 +5,7 @@ using Host;
 using Tecnomatix.Engineering;
 using TxEuOlpUtil;
 using Xunit;
+using static TxEuGalleTor.Tests.CTestStudy;
 
 namespace TxEuGalleTor.Tests
 {
@@ -50,26 +51,10 @@ namespace TxEuGalleTor.Tests
 			study.Write("R1/user.sys", C_SYSTEM_MODULE);
 			study.Write("R1/Gripper.mod", C_GRIPPER_MODULE);
 			CStudy s = study.Load(C_ROBOT + extra + "operation Op via program=P\n" + program);
-			Action<COlpUtilMessage> reported = m => { if (keys != null && m.Severity != "Debug" && m.Severity != "Internal error") keys.Add(m.Key); };
-			COlpUtilApplicationLayer.MessageReported += reported;
-			try
-			{
-				TxRobotSimulationEngineServicesProvider services = Program.Simulate(s, "P", engine, 120, null);
-				Assert.False(services.IsRunning, "the simulation did not end");
-				return services.TraceLines.Select(l => l.Substring(l.IndexOf('s') + 2)).ToList();
-			}
-			finally
-			{
-				COlpUtilApplicationLayer.MessageReported -= reported;
-			}
-		}
-
-		/// <summary>The index of the first trace line that starts with the text, after a given index.</summary>
-		private static int After(List<string> trace, int from, string start)
-		{
-			int i = trace.FindIndex(Math.Max(from, 0), l => l.StartsWith(start, StringComparison.Ordinal));
-			Assert.True(i >= 0, "not in the trace after line " + from + ": " + start + "\n" + string.Join("\n", trace));
-			return i;
+			TxRobotSimulationEngineServicesProvider services;
+			List<string> trace = CTestStudy.Simulate(s, engine, 120, m => { if (keys != null && m.Severity != "Debug" && m.Severity != "Internal error") keys.Add(m.Key); }, out services);
+			Assert.False(services.IsRunning, "the simulation did not end");
+			return trace;
 		}
 
 		[Fact]

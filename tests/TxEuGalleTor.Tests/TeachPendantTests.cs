@@ -5,9 +5,11 @@ using System.Reflection;
 using System.Windows.Forms;
 using Host;
 using Tecnomatix.Engineering;
+using TxEuGalleTor.Common;
 using TxEuGalleTor.TeachPendant;
 using TxEuOlpUtil;
 using Xunit;
+using static TxEuGalleTor.Tests.CSetupForms;
 
 namespace TxEuGalleTor.Tests
 {
@@ -52,20 +54,10 @@ namespace TxEuGalleTor.Tests
 			}
 			finally
 			{
-				foreach (Form f in Application.OpenForms.OfType<CUiGalleTorTeachPendantDialog>().ToList()) f.Close();
+				foreach (Form f in Application.OpenForms.OfType<CUiGalleTorDialog>().ToList()) f.Close();
 				form.Close();
 			}
 			return s;
-		}
-
-		private static T Find<T>(Control parent, string sName) where T : Control
-		{
-			return (T)parent.Controls.Find(sName, true).Single();
-		}
-
-		private static void Click(Control parent, string sButton)
-		{
-			Find<Button>(parent, sButton).PerformClick();
 		}
 
 		/// <summary>The item of a menu at the path given (submenus first).</summary>
@@ -73,32 +65,6 @@ namespace TxEuGalleTor.Tests
 		{
 			foreach (string s in path) menu = menu.MenuItems.Cast<MenuItem>().Single(m => m.Text == s);
 			return (MenuItem)menu;
-		}
-
-		/// <summary>The modeless dialog of type T that the commands editor shows.</summary>
-		private static T Shown<T>() where T : Form
-		{
-			return Application.OpenForms.OfType<T>().Single(f => f.Visible);
-		}
-
-		/// <summary>Has open show a modal dialog of type T, and the user work on it once it is shown.</summary>
-		private static void WhileShown<T>(Action open, Action<T> user) where T : Form
-		{
-			bool bDone = false;
-			Exception failure = null;
-			EventHandler idle = (s, e) =>
-			{
-				T dlg = bDone ? null : Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-				if (dlg == null) return;
-				bDone = true;
-				try { user(dlg); }
-				catch (Exception x) { failure = x; dlg.Close(); }
-			};
-			Application.Idle += idle;
-			try { open(); }
-			finally { Application.Idle -= idle; }
-			Assert.True(bDone, typeof(T).Name + " was not shown");
-			if (failure != null) throw failure;
 		}
 
 		private static CCtrlOlpUtilCommandsEditor Commands(Form form) { return Find<CCtrlOlpUtilCommandsEditor>(form, "m_commandsEditor"); }
@@ -174,7 +140,7 @@ namespace TxEuGalleTor.Tests
 					Action<string[], Action<Form>> add = (path, user) =>
 					{
 						Item(commands.AddMenu, path).PerformClick();
-						Form dlg = Application.OpenForms.OfType<CUiGalleTorTeachPendantDialog>().Single(f => f.Visible);
+						Form dlg = Application.OpenForms.OfType<CUiGalleTorDialog>().Single(f => f.Visible);
 						user(dlg);
 						Click(dlg, "m_btnOk");
 					};
@@ -198,7 +164,7 @@ namespace TxEuGalleTor.Tests
 					{
 						list.SelectedIndex = idx;
 						Click(commands, "m_btnEdit");
-						Form dlg = Application.OpenForms.OfType<CUiGalleTorTeachPendantDialog>().Single(f => f.Visible);
+						Form dlg = Application.OpenForms.OfType<CUiGalleTorDialog>().Single(f => f.Visible);
 						user(dlg);
 						Click(dlg, "m_btnOk");
 					};

@@ -10,6 +10,7 @@ using Tecnomatix.Engineering;
 using TxEuGalleTor.ControllerVersions;
 using TxEuOlpUtil;
 using Xunit;
+using static TxEuGalleTor.Tests.CTestStudy;
 
 namespace TxEuGalleTor.Tests
 {
@@ -59,24 +60,7 @@ namespace TxEuGalleTor.Tests
 		/// <summary>Simulates program P through the VRC for the time given: the trace without the times; keys gets the message keys.</summary>
 		private static List<string> Simulate(CStudy s, double maxTime, List<string> keys, out TxRobotSimulationEngineServicesProvider services)
 		{
-			Action<COlpUtilMessage> reported = m => { if (m.Severity != "Debug") keys.Add(m.Key); };
-			COlpUtilApplicationLayer.MessageReported += reported;
-			try
-			{
-				services = Program.Simulate(s, "P", "vrc", maxTime, null);
-				return services.TraceLines.Select(l => l.Substring(l.IndexOf('s') + 2)).ToList();
-			}
-			finally
-			{
-				COlpUtilApplicationLayer.MessageReported -= reported;
-			}
-		}
-
-		private static int After(List<string> trace, int from, string start)
-		{
-			int i = trace.FindIndex(Math.Max(from, 0), l => l.StartsWith(start, StringComparison.Ordinal));
-			Assert.True(i >= 0, "not in the trace after line " + from + ": " + start + "\n" + string.Join("\n", trace));
-			return i;
+			return CTestStudy.Simulate(s, "vrc", maxTime, m => { if (m.Severity != "Debug") keys.Add(m.Key); }, out services);
 		}
 
 		[Fact]

@@ -2,7 +2,6 @@ namespace TxEuGalleTor.TeachPendant
 {
     #region Namespaces
     using System;
-    using System.Drawing;
     using System.Windows.Forms;
 
     using TxEuOlpUtil;
@@ -13,21 +12,18 @@ namespace TxEuGalleTor.TeachPendant
     /// Edits the speed of a motion: the speed data, and optionally the TCP speed (\V) or the motion time (\T)
     /// that override it. Modal; OK gives the new speed in Speed. The form lays its controls out in code.
     /// </summary>
-    public class CUiGalleTorSpeedEditor : CUiOlpUtilTxForm
+    public class CUiGalleTorSpeedEditor : CUiGalleTorDialog
     {
         #region Members
 
         private COlpUtilOperationEditor m_app;
         private CApGalleTorSpeed m_speed;
 
-        private Label m_lblSpeedData;
         private ComboBox m_cbxSpeedData;
         private RadioButton m_rbnNone;
         private RadioButton m_rbnTcpSpeed;
         private RadioButton m_rbnMotionTime;
         private NumericUpDown m_numValue;
-        private Button m_btnOk;
-        private Button m_btnCancel;
 
         #endregion
 
@@ -39,10 +35,24 @@ namespace TxEuGalleTor.TeachPendant
         /// <param name="app">the operation editor</param>
         /// <param name="speed">the speed of the motion</param>
         public CUiGalleTorSpeedEditor(COlpUtilOperationEditor app, CApGalleTorSpeed speed)
+            : base("Speed", null)
         {
             m_app = app;
             m_speed = speed;
-            InitializeComponent();
+            m_cbxSpeedData = AddRow("m_cbxSpeedData", "Speed data:", new ComboBox());
+            m_cbxSpeedData.DropDownStyle = ComboBoxStyle.DropDownList;
+            m_rbnNone = AddRow("m_rbnNone", null, new RadioButton());
+            m_rbnNone.Text = "Speed data only";
+            m_rbnTcpSpeed = AddRow("m_rbnTcpSpeed", null, new RadioButton());
+            m_rbnTcpSpeed.Text = "TCP speed \\V (mm/s)";
+            m_rbnMotionTime = AddRow("m_rbnMotionTime", null, new RadioButton());
+            m_rbnMotionTime.Text = "Motion time \\T (s)";
+            m_numValue = AddRow("m_numValue", "", CreateNumber(0, 100000, 2, 0));
+            AddButtons();
+            m_cbxSpeedData.SelectedIndexChanged += new EventHandler(UpdateUi);
+            m_rbnNone.CheckedChanged += new EventHandler(UpdateUi);
+            m_rbnTcpSpeed.CheckedChanged += new EventHandler(UpdateUi);
+            m_rbnMotionTime.CheckedChanged += new EventHandler(UpdateUi);
             InitUi();
         }
 
@@ -102,12 +112,15 @@ namespace TxEuGalleTor.TeachPendant
             m_btnOk.Enabled = null != m_cbxSpeedData.SelectedItem;
         }
 
-        private void OkClickCb(object sender, EventArgs e)
+        /// <summary>
+        /// OK: the speed confirmed.
+        /// </summary>
+        protected override bool ReadUi()
         {
             string sData = m_cbxSpeedData.SelectedItem as string;
             if (null == sData)
             {
-                return;
+                return false;
             }
             if (m_rbnTcpSpeed.Checked)
             {
@@ -121,119 +134,7 @@ namespace TxEuGalleTor.TeachPendant
             {
                 m_speed = new CApGalleTorSpeed(sData);
             }
-            DialogResult = DialogResult.OK;
-            Close();
-        }
-
-        private void CancelClickCb(object sender, EventArgs e)
-        {
-            DialogResult = DialogResult.Cancel;
-            Close();
-        }
-
-        private void InitializeComponent()
-        {
-            m_lblSpeedData = new Label();
-            m_cbxSpeedData = new ComboBox();
-            m_rbnNone = new RadioButton();
-            m_rbnTcpSpeed = new RadioButton();
-            m_rbnMotionTime = new RadioButton();
-            m_numValue = new NumericUpDown();
-            m_btnOk = new Button();
-            m_btnCancel = new Button();
-            SuspendLayout();
-            // 
-            // m_lblSpeedData
-            // 
-            m_lblSpeedData.Name = "m_lblSpeedData";
-            m_lblSpeedData.Text = "Speed data:";
-            m_lblSpeedData.Location = new Point(12, 15);
-            m_lblSpeedData.Size = new Size(80, 20);
-            // 
-            // m_cbxSpeedData
-            // 
-            m_cbxSpeedData.Name = "m_cbxSpeedData";
-            m_cbxSpeedData.DropDownStyle = ComboBoxStyle.DropDownList;
-            m_cbxSpeedData.Location = new Point(95, 12);
-            m_cbxSpeedData.Size = new Size(170, 21);
-            m_cbxSpeedData.TabIndex = 0;
-            m_cbxSpeedData.SelectedIndexChanged += new EventHandler(UpdateUi);
-            // 
-            // m_rbnNone
-            // 
-            m_rbnNone.Name = "m_rbnNone";
-            m_rbnNone.Text = "Speed data only";
-            m_rbnNone.Location = new Point(12, 45);
-            m_rbnNone.Size = new Size(250, 20);
-            m_rbnNone.TabIndex = 1;
-            m_rbnNone.CheckedChanged += new EventHandler(UpdateUi);
-            // 
-            // m_rbnTcpSpeed
-            // 
-            m_rbnTcpSpeed.Name = "m_rbnTcpSpeed";
-            m_rbnTcpSpeed.Text = "TCP speed \\V (mm/s)";
-            m_rbnTcpSpeed.Location = new Point(12, 68);
-            m_rbnTcpSpeed.Size = new Size(250, 20);
-            m_rbnTcpSpeed.TabIndex = 2;
-            m_rbnTcpSpeed.CheckedChanged += new EventHandler(UpdateUi);
-            // 
-            // m_rbnMotionTime
-            // 
-            m_rbnMotionTime.Name = "m_rbnMotionTime";
-            m_rbnMotionTime.Text = "Motion time \\T (s)";
-            m_rbnMotionTime.Location = new Point(12, 91);
-            m_rbnMotionTime.Size = new Size(250, 20);
-            m_rbnMotionTime.TabIndex = 3;
-            m_rbnMotionTime.CheckedChanged += new EventHandler(UpdateUi);
-            // 
-            // m_numValue
-            // 
-            m_numValue.Name = "m_numValue";
-            m_numValue.DecimalPlaces = 2;
-            m_numValue.Maximum = 100000;
-            m_numValue.Location = new Point(95, 118);
-            m_numValue.Size = new Size(170, 20);
-            m_numValue.TabIndex = 4;
-            // 
-            // m_btnOk
-            // 
-            m_btnOk.Name = "m_btnOk";
-            m_btnOk.Text = "OK";
-            m_btnOk.Location = new Point(109, 152);
-            m_btnOk.Size = new Size(75, 23);
-            m_btnOk.TabIndex = 5;
-            m_btnOk.Click += new EventHandler(OkClickCb);
-            // 
-            // m_btnCancel
-            // 
-            m_btnCancel.Name = "m_btnCancel";
-            m_btnCancel.Text = "Cancel";
-            m_btnCancel.Location = new Point(190, 152);
-            m_btnCancel.Size = new Size(75, 23);
-            m_btnCancel.TabIndex = 6;
-            m_btnCancel.Click += new EventHandler(CancelClickCb);
-            // 
-            // CUiGalleTorSpeedEditor
-            // 
-            AcceptButton = m_btnOk;
-            CancelButton = m_btnCancel;
-            ClientSize = new Size(280, 187);
-            Controls.Add(m_lblSpeedData);
-            Controls.Add(m_cbxSpeedData);
-            Controls.Add(m_rbnNone);
-            Controls.Add(m_rbnTcpSpeed);
-            Controls.Add(m_rbnMotionTime);
-            Controls.Add(m_numValue);
-            Controls.Add(m_btnOk);
-            Controls.Add(m_btnCancel);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            Name = "CUiGalleTorSpeedEditor";
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            Text = "Speed";
-            ResumeLayout(false);
+            return true;
         }
 
         #endregion

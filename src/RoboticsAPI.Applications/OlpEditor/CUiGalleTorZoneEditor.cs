@@ -2,7 +2,6 @@ namespace TxEuGalleTor.TeachPendant
 {
     #region Namespaces
     using System;
-    using System.Drawing;
     using System.Windows.Forms;
 
     using TxEuOlpUtil;
@@ -13,19 +12,16 @@ namespace TxEuGalleTor.TeachPendant
     /// Edits the zone of a motion: the zone data, and optionally the TCP zone size that overrides it.
     /// Modal; OK gives the new zone in Zone. The form lays its controls out in code.
     /// </summary>
-    public class CUiGalleTorZoneEditor : CUiOlpUtilTxForm
+    public class CUiGalleTorZoneEditor : CUiGalleTorDialog
     {
         #region Members
 
         private COlpUtilOperationEditor m_app;
         private CApGalleTorZone m_zone;
 
-        private Label m_lblZoneData;
         private ComboBox m_cbxZoneData;
         private CheckBox m_chbTcpZone;
         private NumericUpDown m_numTcpZone;
-        private Button m_btnOk;
-        private Button m_btnCancel;
 
         #endregion
 
@@ -37,10 +33,18 @@ namespace TxEuGalleTor.TeachPendant
         /// <param name="app">the operation editor</param>
         /// <param name="zone">the zone of the motion</param>
         public CUiGalleTorZoneEditor(COlpUtilOperationEditor app, CApGalleTorZone zone)
+            : base("Zone", null)
         {
             m_app = app;
             m_zone = zone;
-            InitializeComponent();
+            m_cbxZoneData = AddRow("m_cbxZoneData", "Zone data:", new ComboBox());
+            m_cbxZoneData.DropDownStyle = ComboBoxStyle.DropDownList;
+            m_chbTcpZone = AddRow("m_chbTcpZone", null, new CheckBox());
+            m_chbTcpZone.Text = "TCP zone \\Z (mm)";
+            m_numTcpZone = AddRow("m_numTcpZone", "", CreateNumber(0, 10000, 2, 0));
+            AddButtons();
+            m_cbxZoneData.SelectedIndexChanged += new EventHandler(UpdateUi);
+            m_chbTcpZone.CheckedChanged += new EventHandler(UpdateUi);
             InitUi();
         }
 
@@ -94,12 +98,15 @@ namespace TxEuGalleTor.TeachPendant
             m_btnOk.Enabled = null != m_cbxZoneData.SelectedItem;
         }
 
-        private void OkClickCb(object sender, EventArgs e)
+        /// <summary>
+        /// OK: the zone confirmed.
+        /// </summary>
+        protected override bool ReadUi()
         {
             string sData = m_cbxZoneData.SelectedItem as string;
             if (null == sData)
             {
-                return;
+                return false;
             }
             if (m_chbTcpZone.Checked)
             {
@@ -109,97 +116,7 @@ namespace TxEuGalleTor.TeachPendant
             {
                 m_zone = new CApGalleTorZone(sData);
             }
-            DialogResult = DialogResult.OK;
-            Close();
-        }
-
-        private void CancelClickCb(object sender, EventArgs e)
-        {
-            DialogResult = DialogResult.Cancel;
-            Close();
-        }
-
-        private void InitializeComponent()
-        {
-            m_lblZoneData = new Label();
-            m_cbxZoneData = new ComboBox();
-            m_chbTcpZone = new CheckBox();
-            m_numTcpZone = new NumericUpDown();
-            m_btnOk = new Button();
-            m_btnCancel = new Button();
-            SuspendLayout();
-            // 
-            // m_lblZoneData
-            // 
-            m_lblZoneData.Name = "m_lblZoneData";
-            m_lblZoneData.Text = "Zone data:";
-            m_lblZoneData.Location = new Point(12, 15);
-            m_lblZoneData.Size = new Size(80, 20);
-            // 
-            // m_cbxZoneData
-            // 
-            m_cbxZoneData.Name = "m_cbxZoneData";
-            m_cbxZoneData.DropDownStyle = ComboBoxStyle.DropDownList;
-            m_cbxZoneData.Location = new Point(95, 12);
-            m_cbxZoneData.Size = new Size(170, 21);
-            m_cbxZoneData.TabIndex = 0;
-            m_cbxZoneData.SelectedIndexChanged += new EventHandler(UpdateUi);
-            // 
-            // m_chbTcpZone
-            // 
-            m_chbTcpZone.Name = "m_chbTcpZone";
-            m_chbTcpZone.Text = "TCP zone \\Z (mm)";
-            m_chbTcpZone.Location = new Point(12, 45);
-            m_chbTcpZone.Size = new Size(250, 20);
-            m_chbTcpZone.TabIndex = 1;
-            m_chbTcpZone.CheckedChanged += new EventHandler(UpdateUi);
-            // 
-            // m_numTcpZone
-            // 
-            m_numTcpZone.Name = "m_numTcpZone";
-            m_numTcpZone.DecimalPlaces = 2;
-            m_numTcpZone.Maximum = 10000;
-            m_numTcpZone.Location = new Point(95, 72);
-            m_numTcpZone.Size = new Size(170, 20);
-            m_numTcpZone.TabIndex = 2;
-            // 
-            // m_btnOk
-            // 
-            m_btnOk.Name = "m_btnOk";
-            m_btnOk.Text = "OK";
-            m_btnOk.Location = new Point(109, 106);
-            m_btnOk.Size = new Size(75, 23);
-            m_btnOk.TabIndex = 3;
-            m_btnOk.Click += new EventHandler(OkClickCb);
-            // 
-            // m_btnCancel
-            // 
-            m_btnCancel.Name = "m_btnCancel";
-            m_btnCancel.Text = "Cancel";
-            m_btnCancel.Location = new Point(190, 106);
-            m_btnCancel.Size = new Size(75, 23);
-            m_btnCancel.TabIndex = 4;
-            m_btnCancel.Click += new EventHandler(CancelClickCb);
-            // 
-            // CUiGalleTorZoneEditor
-            // 
-            AcceptButton = m_btnOk;
-            CancelButton = m_btnCancel;
-            ClientSize = new Size(280, 141);
-            Controls.Add(m_lblZoneData);
-            Controls.Add(m_cbxZoneData);
-            Controls.Add(m_chbTcpZone);
-            Controls.Add(m_numTcpZone);
-            Controls.Add(m_btnOk);
-            Controls.Add(m_btnCancel);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            Name = "CUiGalleTorZoneEditor";
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.CenterParent;
-            Text = "Zone";
-            ResumeLayout(false);
+            return true;
         }
 
         #endregion

@@ -12,7 +12,7 @@ namespace TxEuGalleTor.TeachPendant
     /// Edits the AccSet motion property of a location: the acceleration (% of the normal value, 20 at least) and
     /// its ramp (% of the normal jerk, 10 at least). Modal; OK gives the new value in AccSet.
     /// </summary>
-    public class CUiGalleTorAccSetEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorAccSetEditor : CUiGalleTorDialog
     {
         #region Members
 

@@ -12,7 +12,7 @@ namespace TxEuGalleTor.TeachPendant
     /// Adds or edits a DropWObj command (line tracking): the work object on the conveyor the robot drops. Shown
     /// modeless; OK hands the command (DropWObj wobj) to the commands editor through the callback.
     /// </summary>
-    public class CUiGalleTorDropWobjEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorDropWobjEditor : CUiGalleTorDialog
     {
         #region Members
 

@@ -12,7 +12,7 @@ namespace TxEuGalleTor.TeachPendant
     /// Adds or edits a GripLoad command: the load data the robot grips. Shown modeless; OK hands the command
     /// (GripLoad load;) to the commands editor through the callback.
     /// </summary>
-    public class CUiGalleTorGripLoadEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorGripLoadEditor : CUiGalleTorDialog
     {
         #region Members
 

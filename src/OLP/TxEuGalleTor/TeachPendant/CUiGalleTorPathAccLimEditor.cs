@@ -12,7 +12,7 @@ namespace TxEuGalleTor.TeachPendant
     /// Edits the PathAccLim motion property of a location: whether the TCP acceleration and deceleration along the
     /// path are limited, and optionally to which values (m/s2). Modal; OK gives the new value in PathAccLim.
     /// </summary>
-    public class CUiGalleTorPathAccLimEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorPathAccLimEditor : CUiGalleTorDialog
     {
         #region Members
 

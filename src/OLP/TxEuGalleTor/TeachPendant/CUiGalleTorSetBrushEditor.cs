@@ -12,7 +12,7 @@ namespace TxEuGalleTor.TeachPendant
     /// Adds or edits a SetBrush command (paint): the number of the brush of the active brush table. Shown modeless;
     /// OK hands the command (SetBrush n) to the commands editor through the callback.
     /// </summary>
-    public class CUiGalleTorSetBrushEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorSetBrushEditor : CUiGalleTorDialog
     {
         #region Members
 

@@ -12,7 +12,7 @@ namespace TxEuGalleTor.TeachPendant
     /// Adds or edits a SetColor command (paint): the name of the colour. Shown modeless; OK hands the command
     /// (SetColor 'name') to the commands editor through the callback.
     /// </summary>
-    public class CUiGalleTorSetColorEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorSetColorEditor : CUiGalleTorDialog
     {
         #region Members
 

@@ -12,7 +12,7 @@ namespace TxEuGalleTor.TeachPendant
     /// Adds or edits a UseBrushTab command (paint): the brush table (brushdata array) to use. Shown modeless; OK
     /// hands the command (UseBrushTab name) to the commands editor through the callback.
     /// </summary>
-    public class CUiGalleTorUseBrushTabEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorUseBrushTabEditor : CUiGalleTorDialog
     {
         #region Members
 

@@ -12,7 +12,7 @@ namespace TxEuGalleTor.TeachPendant
     /// Edits the VelSet motion property of a location: the speed override (% of the programmed speed) and the
     /// maximum TCP speed (mm/s). Modal; OK gives the new value in VelSet.
     /// </summary>
-    public class CUiGalleTorVelSetEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorVelSetEditor : CUiGalleTorDialog
     {
         #region Members
 

@@ -13,7 +13,7 @@ namespace TxEuGalleTor.TeachPendant
     /// optionally the distance it must have gone (\RelDist). Shown modeless; OK hands the command (WaitWObj wobj,
     /// WaitWObj wobj\RelDist:=d) to the commands editor through the callback.
     /// </summary>
-    public class CUiGalleTorWaitWobjEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorWaitWobjEditor : CUiGalleTorDialog
     {
         #region Members
 

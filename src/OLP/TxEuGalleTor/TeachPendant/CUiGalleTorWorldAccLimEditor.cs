@@ -12,7 +12,7 @@ namespace TxEuGalleTor.TeachPendant
     /// Edits the WorldAccLim motion property of a location: whether the acceleration in the world frame is limited
     /// (\On, to a value in m/s2) or not (\Off). Modal; OK gives the new value in WorldAccLim.
     /// </summary>
-    public class CUiGalleTorWorldAccLimEditor : CUiGalleTorTeachPendantDialog
+    public class CUiGalleTorWorldAccLimEditor : CUiGalleTorDialog
     {
         #region Members
 

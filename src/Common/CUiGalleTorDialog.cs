@@ -1,4 +1,4 @@
-namespace TxEuGalleTor.TeachPendant
+namespace TxEuGalleTor.Common
 {
     #region Namespaces
     using System;
@@ -7,15 +7,14 @@ namespace TxEuGalleTor.TeachPendant
     using System.Windows.Forms;
 
     using TxEuOlpUtil;
-    using TxEuGalleTor.Common;
     #endregion
 
     /// <summary>
-    /// The layout the teach pendant's small dialogs share: rows of a label and a field, OK and Cancel below. A command
-    /// dialog is shown modeless and hands its command to the commands editor through its callback on OK; a motion
-    /// property dialog is shown modally and gives its value once OK is clicked.
+    /// The layout the package's small dialogs share (robot setup, OLP editor, teach pendant): rows of a label and a
+    /// field, OK and Cancel below. A dialog shown modeless hands its result on through its callback on OK; a dialog
+    /// shown modally gives its result once OK is clicked.
     /// </summary>
-    public abstract class CUiGalleTorTeachPendantDialog : CUiOlpUtilTxForm
+    public abstract class CUiGalleTorDialog : CUiOlpUtilTxForm
     {
         #region Members
 
@@ -34,15 +33,32 @@ namespace TxEuGalleTor.TeachPendant
         /// <summary>
         /// Constructor: the dialog's title and what to call when OK is clicked (null: none).
         /// </summary>
-        protected CUiGalleTorTeachPendantDialog(string sTitle, OlpUtilVoidDelegate callback)
+        protected CUiGalleTorDialog(string sTitle, OlpUtilVoidDelegate callback)
         {
             m_callback = callback;
+            Name = GetType().Name;
             Text = sTitle;
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
+        }
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>OK: reads the fields and closes.</summary>
+        public Button BtnOk
+        {
+            get { return m_btnOk; }
+        }
+
+        /// <summary>Cancel: closes without change.</summary>
+        public Button BtnCancel
+        {
+            get { return m_btnCancel; }
         }
 
         #endregion
@@ -55,20 +71,24 @@ namespace TxEuGalleTor.TeachPendant
         protected abstract bool ReadUi();
 
         /// <summary>
-        /// Adds a row: a label and its field, named sName.
+        /// Adds a row: a label (m_lbl and the field's name without its m_ and type prefix) and its field, named sName;
+        /// without a label (null), the field fills the row.
         /// </summary>
         protected T AddRow<T>(string sName, string sLabel, T field) where T : Control
         {
-            Label lbl = new Label();
-            lbl.Name = sName + "Label";
-            lbl.Text = sLabel;
-            lbl.Location = new Point(12, m_iNextRowY + 3);
-            lbl.Size = new Size(130, 20);
             field.Name = sName;
-            field.Location = new Point(145, m_iNextRowY);
-            field.Width = 170;
+            field.Location = new Point(null == sLabel ? 12 : 145, m_iNextRowY);
+            field.Width = null == sLabel ? 303 : 170;
             field.TabIndex = Controls.Count;
-            Controls.Add(lbl);
+            if (null != sLabel)
+            {
+                Label lbl = new Label();
+                lbl.Name = "m_lbl" + sName.Substring(5);
+                lbl.Text = sLabel;
+                lbl.Location = new Point(12, m_iNextRowY + 3);
+                lbl.Size = new Size(130, 20);
+                Controls.Add(lbl);
+            }
             Controls.Add(field);
             m_iNextRowY += C_INT_ROW_HEIGHT;
             return field;
