@@ -76,6 +76,8 @@ namespace TxEuOlpUtil
 		public TxRobot Robot { get { return m_txRobot; } }
 		/// <summary>The simulation option that skips the weld at weld locations (a package keeps it on its robot).</summary>
 		public virtual bool SimOptionSkipWeldSimulation { get { return false; } set { } }
+		/// <summary>The data files uploaded explicitly, besides the robot's own system modules (a package keeps them on its robot).</summary>
+		public virtual System.Collections.Specialized.StringCollection ExplicitelyUploadedDataDefinitionFiles { get { return null; } set { } }
 		public COlpUtilApplicationLayer App { get { return m_app; } }
 		public string Name { get { return m_txRobot.Name; } }
 		public int NumAxes { get { return m_txRobot.DrivingJoints.Count; } }

@@ -1,20 +1,17 @@
 // Stand-in for the host's OLP framework (TxEuOlpUtil): the dialog that edits the robot's list of data files uploaded
-// explicitly (read besides the robot's own system modules), plain WinForms. The package's robot system keeps the list
-// as its property ExplicitelyUploadedDataDefinitionFiles (a StringCollection of paths); OK writes it back there. Hosts
+// explicitly (read besides the robot's own system modules), plain WinForms. The robot system keeps the list as its
+// property ExplicitelyUploadedDataDefinitionFiles (a StringCollection of paths); OK writes it back there. Hosts
 // and tests drive it through DialogShown, its public controls and methods, and CUiOlpUtilOpenFileDialog.UserChoice.
 using System;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 
 namespace TxEuOlpUtil
 {
 	public class CUiOlpUtilExplicitelyUploadedDataFilesEditor : CUiOlpUtilTxForm
 	{
-		private const string C_STR_FILES_PROPERTY = "ExplicitelyUploadedDataDefinitionFiles";
-
 		/// <summary>Raised when the dialog is shown, for a host that scripts its user.</summary>
 		public static event Action<CUiOlpUtilExplicitelyUploadedDataFilesEditor> DialogShown;
 
@@ -58,7 +55,7 @@ namespace TxEuOlpUtil
 			CancelButton = m_btnCancel;
 			Shown += (s, e) => { if (DialogShown != null) DialogShown(this); };
 
-			StringCollection files = FilesProperty == null ? null : FilesProperty.GetValue(m_app.RobotSystem, null) as StringCollection;
+			StringCollection files = m_app.RobotSystem == null ? null : m_app.RobotSystem.ExplicitelyUploadedDataDefinitionFiles;
 			if (files != null)
 			{
 				foreach (string file in files) m_lbxFiles.Items.Add(file);
@@ -97,20 +94,14 @@ namespace TxEuOlpUtil
 		/// <summary>The OK button: writes the list to the robot and closes.</summary>
 		public void Confirm()
 		{
-			if (FilesProperty != null && FilesProperty.CanWrite)
+			if (m_app.RobotSystem != null)
 			{
 				StringCollection files = new StringCollection();
 				foreach (string file in m_lbxFiles.Items) files.Add(file);
-				FilesProperty.SetValue(m_app.RobotSystem, files, null);
+				m_app.RobotSystem.ExplicitelyUploadedDataDefinitionFiles = files;
 			}
 			DialogResult = DialogResult.OK;
 			Close();
-		}
-
-		/// <summary>The robot system's list of files (null: the robot system keeps none).</summary>
-		private PropertyInfo FilesProperty
-		{
-			get { return m_app.RobotSystem == null ? null : m_app.RobotSystem.GetType().GetProperty(C_STR_FILES_PROPERTY, typeof(StringCollection)); }
 		}
 
 		private void UpdateUi()

@@ -276,7 +276,7 @@ namespace TxEuGalleTor.Common
 		}
 
 		/// <summary>The data files the user uploaded explicitly, besides those of the robot's folder.</summary>
-		public StringCollection ExplicitelyUploadedDataDefinitionFiles
+		public override StringCollection ExplicitelyUploadedDataDefinitionFiles
 		{
 			get
 			{
