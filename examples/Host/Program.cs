@@ -287,10 +287,7 @@ verbs:
 		private static int RunSetup(CStudy study, TxRobot robot, string savedStudy)
 		{
 			CApGalleTorRobotSetup setup = CreateRobotSetup(study, robot);
-			CheckLicense(setup);
-			System.Windows.Forms.Application.Run(setup.MainForm);
-			SaveStudy(study, setup, savedStudy);
-			return 0;
+			return ShowAndSave(study, setup, setup.MainForm, savedStudy);
 		}
 
 		/// <summary>The operations of a robotic program, as the host hands them to the package's editors.</summary>
@@ -321,10 +318,7 @@ verbs:
 		private static int RunOlpEdit(CStudy study, string programName, string savedStudy)
 		{
 			CApGalleTorOlpEditor editor = CreateOlpEditor(study, programName);
-			CheckLicense(editor);
-			System.Windows.Forms.Application.Run(CreatePathEditor(study, programName, editor));
-			SaveStudy(study, editor, savedStudy);
-			return 0;
+			return ShowAndSave(study, editor, CreatePathEditor(study, programName, editor), savedStudy);
 		}
 
 		/// <summary>
@@ -343,9 +337,17 @@ verbs:
 		private static int RunTeachPendant(CStudy study, string operationName, string savedStudy)
 		{
 			CApGalleTorTeachPendant teachPendant = CreateTeachPendant(study, operationName);
-			CheckLicense(teachPendant);
-			System.Windows.Forms.Application.Run(teachPendant.MainForm);
-			SaveStudy(study, teachPendant, savedStudy);
+			return ShowAndSave(study, teachPendant, teachPendant.MainForm, savedStudy);
+		}
+
+		/// <summary>
+		/// Shows an interactive job's form behind the licence check until the user closes it, then writes the study back.
+		/// </summary>
+		private static int ShowAndSave(CStudy study, COlpUtilApplicationLayer app, System.Windows.Forms.Form form, string savedStudy)
+		{
+			CheckLicense(app);
+			System.Windows.Forms.Application.Run(form);
+			SaveStudy(study, app, savedStudy);
 			return 0;
 		}
 
