@@ -10,6 +10,7 @@
 //   operation Op1 via program=P1 [parent=Op0] [KEY=value ...]
 //                                                     kinds: via weld continuous seam scheduler pickandplace;
 //                                                     attributes, e.g. ABB_OPERATION_STORAGE_TYPE=1 (LOCAL PROC)
+//                                                     or CustomData:glueparam=gMy (a custom datum the operation names)
 //   location L1 via x y z rx ry rz [motion=joint|linear|circular] [config=c1,c4,c6,cx] [tool=t] [wobj=w]
 //            [KEY=value ...]                           attributes, e.g. S4_SPEED_NAME=v100 RRS_ZONE_NAME=z10;
 //                                                     tool and wobj are set as the OLP editor sets them;
@@ -34,7 +35,7 @@
 //                                                     (gun and gripper mappings of data, devices of mechanical units)
 //   motion is joint, linear or circular (or another name of TxRRSMotionType)
 //
-// Paths are relative to the study file.
+// Paths are relative to the study file (Save writes them relative to the folder it writes to).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -210,15 +211,15 @@ namespace Host
 		}
 
 		/// <summary>
-		/// Writes the study in the form Load reads; extra gives the attributes of a location that the package keeps
-		/// elsewhere than in its parameters (its tool and wobj).
+		/// Writes the study in the form Load reads, its paths relative to folder (where it is written); extra gives the
+		/// attributes of a location that the package keeps elsewhere than in its parameters (its tool and wobj).
 		/// </summary>
-		public void Save(TextWriter w, Func<TxRoboticLocationOperation, IEnumerable<KeyValuePair<string, string>>> extra)
+		public void Save(TextWriter w, Func<TxRoboticLocationOperation, IEnumerable<KeyValuePair<string, string>>> extra, string folder)
 		{
 			foreach (TxRobot robot in Robots.Values)
 			{
-				w.WriteLine("robot {0}{1}{2} joints={3}", Quote(robot.Name), robot.RobotPathName == null ? "" : " folder=" + Quote(robot.RobotPathName),
-					robot.RrsModulePathName == null ? "" : " rcs=" + Quote(robot.RrsModulePathName), robot.DrivingJoints.Count);
+				w.WriteLine("robot {0}{1}{2} joints={3}", Quote(robot.Name), robot.RobotPathName == null ? "" : " folder=" + Quote(RelativePath(folder, robot.RobotPathName)),
+					robot.RrsModulePathName == null ? "" : " rcs=" + Quote(RelativePath(folder, robot.RrsModulePathName)), robot.DrivingJoints.Count);
 				foreach (KeyValuePair<string, object> p in robot.Parameters)
 				{
 					if (p.Key == "ABB_LOCAL_DATA_DEFINITIONS")
@@ -226,7 +227,7 @@ namespace Host
 						foreach (string line in ((string)p.Value).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
 							w.WriteLine("localdata {0}", Quote(line));
 					}
-					else if (p.Value is string || p.Value is int || p.Value is double) w.WriteLine("param {0} {1}", p.Key, Quote(Convert.ToString(p.Value, C)));
+					else if (p.Value is string || p.Value is int || p.Value is double) w.WriteLine("param {0} {1}", Quote(p.Key), Quote(Convert.ToString(p.Value, C)));
 					else if (p.Value is ITxObject) w.WriteLine("link {0} {1}", p.Key, Quote(((ITxObject)p.Value).Name));
 				}
 				foreach (TxPose pose in robot.PoseList)
@@ -303,9 +304,16 @@ namespace Host
 
 		private static string Quote(string s) { return s != null && (s.Length == 0 || s.IndexOfAny(new[] { ' ', '#', '"', '=' }) >= 0) ? "\"" + s.Replace("\"", "\\\"") + "\"" : s; }
 
-		private static bool IsKeyValue(string token) { return Regex.IsMatch(token, @"^[A-Za-z_]\w*="); }
+		private static bool IsKeyValue(string token) { return Regex.IsMatch(token, @"^[A-Za-z_]\w*(:\w+)?="); }
 
 		private string PathOf(string relative) { return Path.GetFullPath(Path.Combine(Folder, relative)); }
+
+		/// <summary>A path relative to a folder (the folder of the study written), as Load reads it.</summary>
+		private static string RelativePath(string folder, string path)
+		{
+			Uri relative = new Uri(Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar).MakeRelativeUri(new Uri(Path.GetFullPath(path)));
+			return Uri.UnescapeDataString(relative.ToString()).Replace('/', Path.DirectorySeparatorChar);
+		}
 
 		private static T ParseKind<T>(string s) { return (T)Enum.Parse(typeof(T), s, true); }
 

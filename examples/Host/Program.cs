@@ -48,12 +48,30 @@ verbs:
 
 		public static int Main(string[] args)
 		{
+			try
+			{
+				return Run(args);
+			}
+			catch (KeyNotFoundException e)
+			{
+				Console.Error.WriteLine(e.Message);
+				return 1;
+			}
+		}
+
+		private static int Run(string[] args)
+		{
 			if (args.Length < 2)
 			{
 				Console.Error.WriteLine(C_STR_USAGE);
 				return 2;
 			}
 			COlpUtilApplicationLayer.MessageReported += m => { if (m.Severity != "Debug") Console.WriteLine("  [" + m + "]"); };
+			if (!System.IO.File.Exists(args[1]))
+			{
+				Console.Error.WriteLine("Cannot open the study " + args[1] + " for reading.");
+				return 1;
+			}
 			CStudy study = CStudy.Load(args[1]);
 			switch (args[0].ToLowerInvariant())
 			{
@@ -61,7 +79,7 @@ verbs:
 					if (args.Length < 4) break;
 					return RunDownload(study, args[2], args[3], args.Length > 4 ? args[4] : null);
 				case "simulate":
-					if (args.Length < 4) break;
+					if (args.Length < 4 || !new[] { "rrs", "mop", "vrc" }.Contains(args[3].ToLowerInvariant())) break;
 					return RunSimulation(study, args[2], args[3], args.Length > 4 ? double.Parse(args[4], System.Globalization.CultureInfo.InvariantCulture) : 600);
 				case "olpedit":
 					if (args.Length < 3) break;
@@ -73,19 +91,32 @@ verbs:
 					if (args.Length < 3) break;
 					return RunUpload(study, args[2], args.Length > 3 ? args[3] : null, args.Length > 4 ? args[4] : null);
 			}
-			TxRobot robot = args.Length > 2 ? study.Robots[args[2]] : study.Robots.Values.FirstOrDefault();
 			switch (args[0].ToLowerInvariant())
 			{
 				case "versions":
 				case "manipulators":
 				case "validate":
-					return RunControllerServices(args[0].ToLowerInvariant(), robot);
+					return RunControllerServices(args[0].ToLowerInvariant(), RobotOf(study, args));
 				case "setup":
-					return RunSetup(study, robot, args.Length > 3 ? args[3] : null);
+					return RunSetup(study, RobotOf(study, args), args.Length > 3 ? args[3] : null);
 				default:
 					Console.Error.WriteLine(C_STR_USAGE);
 					return 2;
 			}
+		}
+
+		/// <summary>The robot named on the command line (after the study), else the study's first.</summary>
+		private static TxRobot RobotOf(CStudy study, string[] args)
+		{
+			return args.Length > 2 ? Find(study.Robots, args[2], "robot") : study.Robots.Values.FirstOrDefault();
+		}
+
+		/// <summary>The study's object of a kind and name; one the study doesn't hold is reported in one line.</summary>
+		private static T Find<T>(Dictionary<string, T> objects, string name, string kind)
+		{
+			T o;
+			if (!objects.TryGetValue(name, out o)) throw new KeyNotFoundException(string.Format("The study has no {0} named {1}.", kind, name));
+			return o;
 		}
 
 		/// <summary>Creates the package's controller services for the robot, as the robot's properties dialog does.</summary>
@@ -125,7 +156,7 @@ verbs:
 			UiOlpUtilProgramTemplateMerger.DialogShown += user;
 			try
 			{
-				download.Init(new TxObjectList { study.Programs[programName] });
+				download.Init(new TxObjectList { Find(study.Programs, programName, "program") });
 			}
 			finally
 			{
@@ -189,11 +220,11 @@ verbs:
 
 		private static int RunUpload(CStudy study, string file, string robotName, string savedStudy)
 		{
-			TxRobot robot = robotName == null ? study.Robots.Values.First() : study.Robots[robotName];
+			TxRobot robot = robotName == null ? study.Robots.Values.First() : Find(study.Robots, robotName, "robot");
 			CApGalleTorUpload upload = Upload(study, robot, file);
 			ApplyLocationEdits(study, upload);
 			Console.WriteLine("operations created:");
-			study.Save(Console.Out, l => PackageAttributes(upload, l));
+			study.Save(Console.Out, l => PackageAttributes(upload, l), Environment.CurrentDirectory);
 			if (savedStudy != null) SaveStudy(study, upload, savedStudy);
 			return 0;
 		}
@@ -202,7 +233,7 @@ verbs:
 		private static void SaveStudy(CStudy study, COlpUtilApplicationLayer app, string savedStudy)
 		{
 			using (System.IO.TextWriter w = savedStudy == null ? null : new System.IO.StreamWriter(savedStudy))
-				study.Save(w ?? Console.Out, l => PackageAttributes(app, l));
+				study.Save(w ?? Console.Out, l => PackageAttributes(app, l), savedStudy == null ? Environment.CurrentDirectory : System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(savedStudy)));
 			if (savedStudy != null) Console.WriteLine("study saved: " + savedStudy);
 		}
 
@@ -215,7 +246,7 @@ verbs:
 		/// </summary>
 		public static TxRobotSimulationEngineServicesProvider Simulate(CStudy study, string programName, string engine, double maxTime, Action<string> trace)
 		{
-			TxRoboticProgram program = study.Programs[programName];
+			TxRoboticProgram program = Find(study.Programs, programName, "program");
 			if (engine.ToLowerInvariant() == "vrc") return SimulateVrc(study, program, maxTime, trace);
 			COlpUtilMopSim sim = engine.ToLowerInvariant() == "mop" ? (COlpUtilMopSim)new CApGalleTorAbbMopSim() : new CApGalleTorAbbRrsSim();
 			TxRobotSimulationEngineServicesProvider services = new TxRobotSimulationEngineServicesProvider(program.Robot);
@@ -293,7 +324,7 @@ verbs:
 		/// <summary>The operations of a robotic program, as the host hands them to the package's editors.</summary>
 		private static TxObjectList ProgramOperations(CStudy study, string programName)
 		{
-			return new TxObjectList(study.Programs[programName].Children.OfType<TxRoboticOperation>());
+			return new TxObjectList(Find(study.Programs, programName, "program").Children.OfType<TxRoboticOperation>());
 		}
 
 		/// <summary>
@@ -328,7 +359,7 @@ verbs:
 		public static CApGalleTorTeachPendant CreateTeachPendant(CStudy study, string operationName)
 		{
 			CApGalleTorTeachPendant teachPendant = new CApGalleTorAbbTeachPendant(new CUiOlpUtilTeachPendant());
-			teachPendant.LoadOperations(new TxObjectList { study.Operations[operationName] });
+			teachPendant.LoadOperations(new TxObjectList { Find(study.Operations, operationName, "operation") });
 			ApplyLocationEdits(study, teachPendant);
 			return teachPendant;
 		}

@@ -70,7 +70,6 @@ namespace Tecnomatix.Engineering
 			get { return m_parent == null ? new TxTransformation(m_location) : m_parent.AbsoluteLocation * m_location; }
 			set { m_location = m_parent == null ? new TxTransformation(value) : m_parent.AbsoluteLocation.Inverse * value; }
 		}
-		public TxTransformation LocationRelativeToAttachmentParent { get { return new TxTransformation(m_location); } }
 		public ITxLocatableObject AttachmentParent { get { return m_parent; } }
 		public void AttachTo(ITxLocatableObject parent)
 		{
@@ -205,7 +204,6 @@ namespace Tecnomatix.Engineering
 		}
 		/// <summary>Folder of the robot's controller module; its name ends with .(controller), e.g. abb.irc5</summary>
 		public string RrsModulePathName { get; set; }
-		public string ControllerName { get; set; }
 		public TxFrame Baseframe { get; set; }
 		public TxFrame Toolframe { get; set; }
 		public TxFrame TCPF { get; set; }

@@ -1,5 +1,5 @@
 // Stand-in for the host's OLP framework (TxEuOlpUtil): the download of robotic programs. The base class drives the
-// package's overrides in order: Init (robot system), the licence check, then for each program the file name,
+// package's overrides in order: Init (robot system), the host's licence check, then for each program the file name,
 // PerformPreDownloadActions, each operation's path information and each of its locations' information,
 // PerformPostDownloadActions and WriteProgramFilesToDisk; it returns the files generated.
 using System;
@@ -56,14 +56,6 @@ namespace TxEuOlpUtil
 		/// <summary>The files written by the download.</summary>
 		public List<string> GeneratedFiles { get { return m_generatedTabsAndFiles.ConvertAll(t => t.File); } }
 		#endregion
-
-		/// <summary>Init, the licence check, then the download; nothing is downloaded without the licence.</summary>
-		public List<string> Download(TxObjectList roboticPrograms, string outputFolder)
-		{
-			Init(roboticPrograms);
-			if (!CheckLicense()) return new List<string>();
-			return DownloadPrograms(outputFolder);
-		}
 
 		/// <summary>The download, behind the licence check: each program to a file of the output folder.</summary>
 		public List<string> DownloadPrograms(string outputFolder)

@@ -10,16 +10,6 @@ namespace TxEuOlpUtil
 		ADD_LOC_TO_UPDATE_CONC_TARGET = 2,
 	}
 
-	/// <summary>Controller software versions; the value is the version number without its dot (6.04 -> 604).</summary>
-	public enum EnumOlpUtilRobotControllerVersion
-	{
-		UNDEFINED = 0,
-		ROBOT_CONTROLLER_515_XX = 515,
-		ROBOT_CONTROLLER_600_XX = 600,
-		ROBOT_CONTROLLER_604_XX = 604,
-		ROBOT_CONTROLLER_700_XX = 700,
-	}
-
 	public enum EnumOlpUtilOnOff
 	{
 		[COlpUtilDescription("")] UNDEFINED = -1, Undefined = -1, None = -1,

@@ -229,7 +229,15 @@ namespace TxEuOlpUtil
 		}
 		/// <summary>The process type of a location created by a customized motion command (null: none).</summary>
 		public string CustomizedProcessType { get { return GetStringParameter(C_ATTR_CUSTOMIZED_PROCESS_TYPE); } set { SetStringParameter(C_ATTR_CUSTOMIZED_PROCESS_TYPE, value); } }
-		public List<TxRoboticParam> Parameters { get { return new List<TxRoboticParam>(); } }
+		/// <summary>The parameters of a customized location: its own string parameters (name as type).</summary>
+		public List<TxRoboticParam> Parameters { get { return StringParameters(Obj); } }
+		internal static List<TxRoboticParam> StringParameters(TxObject o)
+		{
+			List<TxRoboticParam> res = new List<TxRoboticParam>();
+			foreach (KeyValuePair<string, object> p in o.Parameters)
+				if (p.Value is string) res.Add(new TxRoboticStringParam { Type = p.Key, Value = (string)p.Value });
+			return res;
+		}
 		/// <summary>The paint triggers of the location, each as the package's trigger class.</summary>
 		public COlpUtilRoboticTrigger[] RoboticTriggers
 		{
@@ -476,8 +484,8 @@ namespace TxEuOlpUtil
 			get { List<COlpUtilLocation> locs = Locations; return locs.Count == 0 ? null : locs[locs.Count - 1]; }
 		}
 
-		/// <summary>The parameters of a customized operation (none on this host).</summary>
-		public List<TxRoboticParam> Parameters { get { return new List<TxRoboticParam>(); } }
+		/// <summary>The parameters of a customized (seam) operation: its own string parameters (name as type).</summary>
+		public List<TxRoboticParam> Parameters { get { return COlpUtilLocation.StringParameters(m_op); } }
 		public EnumOlpUtilProcess Process
 		{
 			get { object o = m_op.GetParameter("OLP_PROCESS"); return o == null ? EnumOlpUtilProcess.Undefined : (EnumOlpUtilProcess)Convert.ToInt32(o); }
@@ -531,7 +539,7 @@ namespace TxEuOlpUtil
 				if (seam != null && seam.Kind == TxRoboticOperationKind.Seam) { Collect(seam, res); continue; }
 				ITxRoboticLocationOperation l = o as ITxRoboticLocationOperation;
 				if (l == null) continue;
-				COlpUtilLocation loc = new COlpUtilLocation(l, m_app, this);
+				COlpUtilLocation loc = new COlpUtilLocation(l, m_app, op == m_op ? this : new COlpUtilRoboticOperation(op, m_app));
 				if (m_app.RobotSystem != null) m_app.RobotSystem.WrapLocation(ref loc);
 				res.Add(loc);
 			}

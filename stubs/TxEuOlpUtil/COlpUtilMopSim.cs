@@ -124,8 +124,6 @@ namespace TxEuOlpUtil
 		public bool IsMotionToSingleLocation { get { return m_simulationRoot is ITxRoboticLocationOperation; } }
 		public TxRobotSimulationEngineServicesProvider EngineServices { get { return m_engineServices; } }
 		public TxRobotSimulationMopServiceProvider MopEngineServices { get { return m_engineServices == null ? null : m_engineServices.MopEngineServices; } }
-		public COlpUtilDefaultCommandExecutor CommandExecutorBase { get { return m_commandExecutor; } }
-		public COlpUtilLocation CurrentSimulatedLocation { get { return m_currentSimulatedLoc; } }
 		public COlpUtilRoboticOperation CurrentSimulatedOperation
 		{
 			get { return m_stepIndex >= 0 && m_stepIndex < m_steps.Count ? m_steps[m_stepIndex].Operation : null; }

@@ -29,7 +29,6 @@ namespace TxEuOlpUtil
 		}
 		protected COlpUtilPaintTrigger(COlpUtilPaintTrigger trigger) : this(trigger.m_trigger, trigger.m_parent, trigger.m_app) { }
 
-		public TxFrame TxTrigger { get { return m_trigger; } }
 		public string Name { get { return m_trigger.Name; } set { m_trigger.Name = value; } }
 		public COlpUtilLocation ParentLocation { get { return m_parent; } }
 		public TxTransformation AbsoluteLocation { get { return m_trigger.AbsoluteLocation; } set { m_trigger.AbsoluteLocation = value; } }

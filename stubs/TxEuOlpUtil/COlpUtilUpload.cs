@@ -1,5 +1,5 @@
 // Stand-in for the host's OLP framework (TxEuOlpUtil): the upload of a robot program into robotic operations. The
-// base class drives the package's overrides in order: the licence check, the robot system, the file
+// base class drives the package's overrides in order, behind the host's licence check: the robot system, the file
 // (MainProgramFileName, CurrentUploadedFile), the root compound operation, UploadProgram(), then
 // GenerateRoboticProgramForUpload; it creates the host's operations and locations the package asks for.
 using System;
@@ -44,18 +44,9 @@ namespace TxEuOlpUtil
 		public string CurrentUploadedFile { get; private set; }
 		public COlpUtilRoboticOperation CurrentUploadedOperation { get; set; }
 		public COlpUtilLocation CurrentUploadedLocation { get; set; }
-		/// <summary>The operations created, under the compound operation named after the file.</summary>
-		public TxCompoundOperation RootOperation { get { return m_rootUploadCompoundOperation == null ? null : m_rootUploadCompoundOperation.TxOperation; } }
 		/// <summary>The program generated from the upload.</summary>
 		public COlpUtilRoboticProgram UploadedProgram { get; private set; }
 		#endregion
-
-		/// <summary>The licence check, then the upload; nothing is uploaded without the licence.</summary>
-		public COlpUtilRoboticProgram Upload(TxRobot robot, TxOperation parent, string file)
-		{
-			if (!CheckLicense()) return null;
-			return UploadFile(robot, parent, file);
-		}
 
 		/// <summary>The upload, behind the licence check: the file's procedures become operations under parent.</summary>
 		public COlpUtilRoboticProgram UploadFile(TxRobot robot, TxOperation parent, string file)

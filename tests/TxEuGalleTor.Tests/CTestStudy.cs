@@ -30,6 +30,21 @@ namespace TxEuGalleTor.Tests
 
 		public CStudy Load(string studyText) { return CStudy.Load(Write("test.study", studyText)); }
 
+		/// <summary>
+		/// Writes the study back as the interactive verbs do (into a folder of its own), loads it again and downloads P1
+		/// from it; the lines of the module.
+		/// </summary>
+		public string[] SaveAndDownload(CStudy s, COlpUtilApplicationLayer app)
+		{
+			string saved = Write("saved/saved.study", "");
+			using (StreamWriter w = new StreamWriter(saved))
+				s.Save(w, l => Program.PackageAttributes(app, l), Path.GetDirectoryName(saved));
+			CStudy reloaded = CStudy.Load(saved);
+			string output = Path.Combine(Folder, "out");
+			Directory.CreateDirectory(output);
+			return File.ReadAllLines(Assert.Single(Program.CreateDownload(reloaded, "P1", null).DownloadPrograms(output)));
+		}
+
 		public static List<string> Keys(COlpUtilApplicationLayer app) { return app.ReportedMessages.Select(m => m.Key).ToList(); }
 
 		/// <summary>

@@ -103,18 +103,6 @@ namespace TxEuGalleTor.Tests
 			cell.Value = value;
 		}
 
-		/// <summary>Writes the study back as the olpedit verb does, loads it again and downloads P1 from it.</summary>
-		private static string[] SaveAndDownload(CTestStudy study, CStudy s, CApGalleTorOlpEditor editor)
-		{
-			string saved = Path.Combine(study.Folder, "saved.study");
-			using (StreamWriter w = new StreamWriter(saved))
-				s.Save(w, l => Program.PackageAttributes(editor, l));
-			CStudy reloaded = CStudy.Load(saved);
-			string output = Path.Combine(study.Folder, "out");
-			Directory.CreateDirectory(output);
-			return File.ReadAllLines(Assert.Single(Program.CreateDownload(reloaded, "P1", null).DownloadPrograms(output)));
-		}
-
 		[Fact]
 		public void MotionAndProcessEditsReachTheSavedStudyAndTheDownload()
 		{
@@ -151,7 +139,7 @@ namespace TxEuGalleTor.Tests
 					Assert.True(Cell(form, "B", "Spot Data").ReadOnly);
 				});
 
-				string[] lines = SaveAndDownload(study, s, olpEditor);
+				string[] lines = study.SaveAndDownload(s, olpEditor);
 				Assert.Contains(@"   MoveL B,vFast,z10\Z:=5,gun1\Wobj:=table;", lines);
 				Assert.Contains("   ! GunBackup Open,No Wait,2;", lines);
 				Assert.Contains(@"   SpotL W1,v200,gunA,spot2,gun1\Wobj:=table;", lines);
@@ -222,7 +210,7 @@ namespace TxEuGalleTor.Tests
 					Edit(form, "A", "Motion Type", "MoveL");
 					Assert.Equal(new[] { "MoveL", "" }, new[] { Text(form, "A", "Motion Type"), Text(form, "A", "Pose Target") });
 				});
-				string[] lines = SaveAndDownload(study, s, olpEditor);
+				string[] lines = study.SaveAndDownload(s, olpEditor);
 				Assert.Contains(@"   MoveAbsJ Home,v200,z10,gun1\Wobj:=table;", lines);
 				Assert.Contains(@"   MoveL A,v200,z10,gun1\Wobj:=table;", lines);
 			}
@@ -269,7 +257,7 @@ namespace TxEuGalleTor.Tests
 					Edit(form, "A", "Storage Type", "INLINE");
 					Assert.StartsWith("[[-200.00,0.00,600.00],", (string)form.Grid.Rows[1].Cells["Location"].Value); // in the table's frame
 				});
-				string[] lines = SaveAndDownload(study, s, olpEditor);
+				string[] lines = study.SaveAndDownload(s, olpEditor);
 				Assert.Contains("LOCAL PROC Op1()", lines);
 				Assert.Contains(lines, l => l.StartsWith("   MoveJ [[-200.00,0.00,600.00],"));
 				Assert.DoesNotContain(lines, l => l.Contains("robtarget A:="));

@@ -89,8 +89,10 @@ namespace TxEuGalleTor.Tests
 			{
 				string template = study.Write("mine.tmod", "MODULE <FileName>\n! my template\n<MoveBlockBody>\nENDMODULE\n");
 				string studyText = C_ROBOT + "program P1 robot=R1\noperation Op1 via program=P1\nlocation L1 via 1000 0 1000 0 180 0 motion=joint config=0,0,0,0\n";
+				CApGalleTorRobotSetup robotSetup = null;
 				CStudy s = WithSetupForm(study, studyText, (setup, form) =>
 				{
+					robotSetup = setup;
 					CUiOlpUtilOpenFileDialog.UserChoice = dlg => template;
 					Action<CUiOlpUtilProgramTemplatesEditor> edit = dlg => { dlg.AddTemplate(); dlg.Close(); };
 					Action<CUiOlpUtilProgramTemplatesSelector> select = dlg => { dlg.TemplateCombos[0].SelectedItem = "mine.tmod"; dlg.Confirm(); };
@@ -108,10 +110,8 @@ namespace TxEuGalleTor.Tests
 					}
 					Assert.True(File.Exists(Path.Combine(study.Folder, "R1", "mine.tmod")));
 				});
-				Download.CApGalleTorDownload download = Program.CreateDownload(s, "P1", null);
-				string output = Path.Combine(study.Folder, "out");
-				Directory.CreateDirectory(output);
-				Assert.Contains("! my template", File.ReadAllText(download.DownloadPrograms(output).Single()));
+				// the study the setup verb writes back keeps the choice
+				Assert.Contains("! my template", study.SaveAndDownload(s, robotSetup));
 			}
 		}
 
