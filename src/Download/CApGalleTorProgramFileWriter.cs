@@ -1285,8 +1285,9 @@ namespace TxEuGalleTor.Download
 
         if (sFlagsStr != "")
         {
-          sMotionLine = sMotionLine.TrimEnd();
-          sMotionLine += string.Format(@"{0},", sFlagsStr);
+          // the flags follow the instruction word (MoveAbsJ's motion type string holds its target too)
+          string[] sMotionWords = sMotionLine.Split(new char[] { ' ' }, 2);
+          sMotionLine = string.Format(@"{0}{1},{2}", sMotionWords[0], sFlagsStr, sMotionWords.Length > 1 ? sMotionWords[1] : "");
         }
 
         if (m_currLoc.PoseTargetName != null)

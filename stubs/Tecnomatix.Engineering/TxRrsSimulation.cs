@@ -151,8 +151,12 @@ namespace Tecnomatix.Engineering
 			OrientationInterpolationMode = mode;
 			Trace("orientation interpolation " + (mode == TxRRSInterpolationMode.TxRRSInterpolationModeJoint ? "joint (wrist)" : "var"));
 		}
-		/// <summary>mapping[i]: the controller axis (1-based) of the robot's external axis i.</summary>
-		public void SetExternalsMapping(int[] mapping) { ExternalsMapping = mapping; Trace("externals mapping " + string.Join(",", mapping)); }
+		/// <summary>mapping[i]: the controller axis (1-based) of the robot's external axis i (traced with their joints).</summary>
+		public void SetExternalsMapping(int[] mapping)
+		{
+			ExternalsMapping = mapping;
+			Trace("externals mapping " + string.Join(",", mapping) + " (" + string.Join(", ", m_services.Robot.ExternalAxes.Select(a => a.Joint.Device.Name + "." + a.Joint.Name)) + ")");
+		}
 		/// <summary>Moves a frame of the controller module's cell (TxRRSException for an unknown frame).</summary>
 		public void ModifyCellFrame(TxRRSStorageType storage, string id, TxTransformation position)
 		{

@@ -7,6 +7,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Linq;
 using Tecnomatix.Engineering;
 
 namespace TxEuOlpUtil
@@ -91,15 +92,19 @@ namespace TxEuOlpUtil
 		#endregion
 
 		#region External axes
-		/// <summary>Joints that become external axes of the robot (ActUnit).</summary>
+		/// <summary>
+		/// Joints that become external axes of the robot (ActUnit), each at the index it asks among the axes before the
+		/// call (else at the end), in the order given.
+		/// </summary>
 		public void AddRobotExternalJoints(ArrayList joints)
 		{
 			List<TxRobotExternalAxisData> axes = m_robotSystem.Robot.ExternalAxes;
-			foreach (tOlpUtilJointIdAndExtAxisIndex j in joints)
+			int count = axes.Count, added = 0;
+			Func<tOlpUtilJointIdAndExtAxisIndex, int> index = j => j.ExtAxisIndex >= 0 && j.ExtAxisIndex <= count ? j.ExtAxisIndex : count;
+			foreach (tOlpUtilJointIdAndExtAxisIndex j in joints.Cast<tOlpUtilJointIdAndExtAxisIndex>().OrderBy(index).ToList())
 			{
 				if (axes.Exists(a => a.Joint == j.Joint)) continue;
-				TxRobotExternalAxisData d = new TxRobotExternalAxisData(j.Joint);
-				if (j.ExtAxisIndex >= 0 && j.ExtAxisIndex <= axes.Count) axes.Insert(j.ExtAxisIndex, d); else axes.Add(d);
+				axes.Insert(index(j) + added++, new TxRobotExternalAxisData(j.Joint));
 			}
 		}
 

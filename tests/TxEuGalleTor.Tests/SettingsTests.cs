@@ -76,6 +76,7 @@ namespace TxEuGalleTor.Tests
 				List<string> trace = SimulateP1(s);
 				Assert.Contains(trace, t => t.Contains("RRS debug mode DebugFormatted"));
 				Assert.Contains(trace, t => t.Contains("RRS cell frame TOOL at (0, 0, 345)"));
+				Assert.DoesNotContain(trace, t => t.Contains("RRS cell frame TOOL at (0, 0, 350)"));
 				Assert.Contains(trace, t => t.Contains("weld S1 skipped"));
 			}
 		}
@@ -128,7 +129,7 @@ namespace TxEuGalleTor.Tests
 		{
 			using (CTestStudy study = new CTestStudy())
 			{
-				CStudy s = WithSetupForm(study, C_STUDY + "command \"ActUnit TRACK\"\n", (setup, form) =>
+				CStudy s = WithSetupForm(study, C_STUDY + "command \"ActUnit TRACK\"\ncommand \"ActUnit STN1\"\n", (setup, form) =>
 				{
 					WhileShown<CUiGalleTorMechUnitExtAxisMapSetup>(() => Click(form, "m_btnExtAxisMapping"), dlg =>
 					{
@@ -137,18 +138,18 @@ namespace TxEuGalleTor.Tests
 						Pick(track, "m_cbxJoint0", "j1");
 						Assert.False(Find<Button>(dlg, "m_btnOk").Enabled);
 						Pick(stn, "m_cbxDevice", "Positioner");
-						Pick(stn, "m_cbxJoint0", "j1");
-						Pick(stn, "m_cbxJoint1", "j2");
+						Pick(stn, "m_cbxJoint0", "j2");
+						Pick(stn, "m_cbxJoint1", "j1");
 						Click(dlg, "m_btnOk");
 					});
 					CApGalleTorMechanicalUnitHandler units = setup.Robot.MechanicalUnitHandler;
 					Assert.Equal("Track", units.GetMechanicalUnitDevice("TRACK").Name);
 					Assert.Equal("j1", units.GetMechanicalUnitDeviceJoint("TRACK", 7).Name);
 					Assert.Equal("Positioner", units.GetMechanicalUnitDevice("STN1").Name);
-					Assert.Equal("j2", units.GetMechanicalUnitDeviceJoint("STN1", 9).Name);
+					Assert.Equal("j1", units.GetMechanicalUnitDeviceJoint("STN1", 9).Name);
 				});
-				SimulateP1(s);
-				Assert.Equal("Track", s.Robots["R1"].ExternalAxes.Single().Device.Name);
+				// each joint driven by the controller axis of the logical axis it was mapped to (TRACK 7 -> 7, STN1 8, 9 -> 8, 9)
+				Assert.Contains(SimulateP1(s), t => t.EndsWith("RRS externals mapping 7,8,9 (Track.j1, Positioner.j2, Positioner.j1)"));
 			}
 		}
 

@@ -65,7 +65,7 @@ namespace TxEuGalleTor.Tests
 				string program = Loc("Home", "joint", 1000, 0, 1200, "v200", "z10")
 					+ Command("SetDO do1, 1")
 					+ Command("VelSet 50, 800")
-					+ Loc("Above", "linear", 1200, 100, 800, "v200", "z10")
+					+ Loc("Above", "linear", 1200, 100, 800, "v200", "z10", "\"ABB_PATH_ACC_LIM=PathAccLim TRUE, FALSE\"")
 					+ Command("WaitDI di1, 1 \\MaxTime:=20")
 					+ Command("n := n + 1")
 					+ Command("IF n > 1 THEN") + Command("TPWrite \"Many\"") + Command("ELSE") + Command("TPWrite \"Part \" \\Num:=n") + Command("ENDIF")
@@ -88,6 +88,8 @@ namespace TxEuGalleTor.Tests
 				Assert.True(end > After(trace, n4, "RRS target 4 reached"), "the circle point is passed before the end point");
 				// VelSet 50: the v200 locations that follow move at 100 mm/s
 				After(trace, do1, "RRS speed 100 mm/s");
+				// PathAccLim without \AccMax sends no acceleration
+				Assert.DoesNotContain(trace, t => t.StartsWith("RRS path acceleration"));
 			}
 		}
 

@@ -414,11 +414,11 @@ namespace TxEuGalleTor.RrsSim {
             0.0);
           break;
         case EnumOlpUtilBool.True:
-          double accMax = COlpUtilMath.MToMm(pathAccLim.AccMax);
+          double accMax = pathAccLim.AccMax;
           if (accMax != -999999.270471) {
             SetCartesianPositionAcceleration(
                 EnumGalleTorCartesianPositionAccelerationType.C_RRS_CART_POS_ACC_PATH_ACCELERATION,
-                accMax);
+                COlpUtilMath.MToMm(accMax));
           }
           break;
         default:
@@ -432,11 +432,11 @@ namespace TxEuGalleTor.RrsSim {
             0.0);
           break;
         case EnumOlpUtilBool.True:
-          double decelMax = COlpUtilMath.MToMm(pathAccLim.DecelMax);
+          double decelMax = pathAccLim.DecelMax;
           if (decelMax != -999999.270471) {
             SetCartesianPositionAcceleration(
                 EnumGalleTorCartesianPositionAccelerationType.C_RRS_CART_POS_ACC_PATH_DECELERATION,
-                decelMax);
+                COlpUtilMath.MToMm(decelMax));
           }
           break;
         default:
@@ -658,6 +658,7 @@ namespace TxEuGalleTor.RrsSim {
             if (tmpTool != null) {
                 toolData.Tcp = new TxTransformation(tmpTool);
                 tcpFrame = m_app.Robot.GetCreateToolFrame(toolData);
+                m_toolDataChanged = false;
             }
           }
       // TIP WEAR CODE END
