@@ -100,6 +100,49 @@ namespace TxEuGalleTor.Tests
 			}
 		}
 
+		/// <summary>
+		/// In the editor the button opens, OK makes the local data sName and sOther, Delete removes sOther; a data of a
+		/// module can't be deleted.
+		/// </summary>
+		private static void MakeAndDeleteData<T>(Form form, string sButton, string sCombo, string sName, string sOther, string sModuleData) where T : Form
+		{
+			WhileShown<T>(() => Click(form, sButton), dlg =>
+			{
+				ComboBox names = Find<ComboBox>(dlg, sCombo);
+				foreach (string sNew in new[] { sName, sOther })
+				{
+					names.Text = sNew;
+					Click(dlg, "m_btnOk");
+				}
+				Pick(names, sModuleData + " (user)");
+				Assert.False(Find<Button>(dlg, "m_btnDelete").Enabled);
+				Pick(names, sOther);
+				Click(dlg, "m_btnDelete");
+				Assert.Equal(new[] { "Default value", sName, sModuleData + " (user)" }, names.Items.Cast<object>().Select(i => i.ToString()));
+				dlg.Close();
+			});
+		}
+
+		[Fact]
+		public void BeadAndTriggDataMadeInTheirEditorsAreLocalDataTheDownloadDeclares()
+		{
+			using (CTestStudy study = new CTestStudy())
+			{
+				study.Write("R1/user.sys", "MODULE user(SYSMODULE)\n  PERS beaddata bMod:=[\"Mod\",1,1,0,0,1,1];\n  VAR triggdata trMod;\nENDMODULE\n");
+				CStudy s = WithSetupForm(study, C_ROBOT + "localdata \"CONST speeddata v100:=[100,500,5000,1000];\"\n"
+					+ "program P1 robot=R1\noperation Op1 via program=P1\n"
+					+ "location L1 via 1000 0 1200" + C_LOC + "motion=linear S4_SPEED_NAME=v100 RRS_ZONE_NAME=fine S4_BEAD=b1 S4_TRIGG=tr1\n", (setup, form) =>
+				{
+					MakeAndDeleteData<CUiGalleTorBeadDataEditor>(form, "m_btnBeadData", "m_cbxBead", "b1", "bOther", "bMod");
+					MakeAndDeleteData<CUiGalleTorTriggDataEditor>(form, "m_btnTriggData", "m_cbxTrigg", "tr1", "trOther", "trMod");
+				});
+				string[] lines = Download(study, s);
+				Assert.Contains(lines, l => l.StartsWith("PERS beaddata b1:=", StringComparison.Ordinal));
+				Assert.Contains("VAR triggdata tr1;", lines);
+				Assert.DoesNotContain(lines, l => l.Contains("bOther") || l.Contains("trOther") || l.Contains("bMod") || l.Contains("trMod"));
+			}
+		}
+
 		/// <summary>Makes a data of a custom (or arc) type in the custom data editor the button opens.</summary>
 		private static void MakeCustomData(Form form, string sButton, string sName, params string[] paramsAndValues)
 		{
@@ -237,6 +280,8 @@ namespace TxEuGalleTor.Tests
 				string loc = "location {0} via {1} 0 1200" + C_LOC + "motion=joint tool={2} S4_SPEED_NAME=v100 RRS_ZONE_NAME=fine\n";
 				WithSetupForm(study, C_ROBOT + "localdata \"PERS tooldata tOld:=[TRUE,[[0,0,200],[1,0,0,0]],[5,[0,0,80],[1,0,0,0],0,0,0]];\"\n"
 					+ "localdata \"PERS tooldata tOther:=[TRUE,[[0,0,100],[1,0,0,0]],[5,[0,0,80],[1,0,0,0],0,0,0]];\"\n"
+					// the frame of tOld in a study saved earlier
+					+ "frame tOld 0 0 200 0 0 0\n"
 					+ "program P1 robot=R1\noperation Op1 via program=P1\n"
 					+ string.Format(loc, "L1", 1000, "tOld") + string.Format(loc, "L2", 1100, "tOld") + string.Format(loc, "L3", 1200, "tOther"), (setup, form) =>
 				{
@@ -252,7 +297,7 @@ namespace TxEuGalleTor.Tests
 					Assert.Equal(new[] { "tGrip", "tGrip", "tOther" }, setup.Robot.GetAllLocations().Cast<CApGalleTorLocation>().Select(l => l.ToolDataName));
 					Assert.Null(setup.Robot.GetToolDataByName("tOld"));
 					Assert.Equal(200, setup.Robot.GetToolDataByName("tGrip").Tcp.Translation.Z, 3);
-					Assert.False(ToolFrame("tOld").IsValid());
+					Assert.DoesNotContain(TxApplication.ActiveDocument.Objects.OfType<TxFrame>(), f => f.IsValid() && f.Name == "tOld");
 				});
 			}
 		}
@@ -264,7 +309,8 @@ namespace TxEuGalleTor.Tests
 			{
 				study.Write("R1/GalleTorDataTypes.xml", "<GalleTorDataTypes>\n"
 					+ "  <ArcData Name=\"Mine\">\n"
-					+ "    <SeamDataStructure><Param Name=\"purge_time\" ValueType=\"double\" MinVal=\"0\" MaxVal=\"10\" Default=\"0.5\" Unit=\"s\" /></SeamDataStructure>\n"
+					+ "    <SeamDataStructure><Param Name=\"purge_time\" ValueType=\"double\" MinVal=\"0\" MaxVal=\"10\" Default=\"0.5\" Unit=\"s\" />"
+					+ "<Param Name=\"note\" ValueType=\"string\" /></SeamDataStructure>\n"
 					+ "    <WeldDataStructure><Param Name=\"sched\" ValueType=\"int\" MinVal=\"1\" MaxVal=\"99\" Default=\"1\" /></WeldDataStructure>\n"
 					+ "  </ArcData>\n"
 					+ "  <DataTypes>\n"
@@ -300,6 +346,11 @@ namespace TxEuGalleTor.Tests
 					CApGalleTorCustomData g1 = (CApGalleTorCustomData)robot.GetDataByName("g1");
 					Assert.Equal("3", g1.GetParamValueAsString("count"));
 					Assert.Equal("PERS grp_pos g1:=LEFT,\"top\",3;", g1.ToString());
+
+					// a string parameter keeps one pair of quotes however often its datum is applied
+					MakeCustomData(form, "m_btnSeamData", "sm1", "note", "seal");
+					MakeCustomData(form, "m_btnSeamData", "sm1");
+					Assert.Equal("PERS seamdata sm1:=[0.5,\"seal\"];", robot.GetDataByName("sm1").ToString());
 				});
 			}
 		}

@@ -82,6 +82,35 @@ namespace TxEuGalleTor.Tests
 		}
 
 		[Fact]
+		public void TheTipWearTypedIsTheOneSavedAndUncheckingItAloneIsConfirmed()
+		{
+			using (CTestStudy study = new CTestStudy())
+			{
+				study.Write("R1/abb.irc5/RcsVersion.rcs", "6.04");
+				WithSetupForm(study, C_STUDY.Replace("joints=6\n", "joints=6\nparam ABB_SIM_TIP_WEAR_OFFSET 5\n"), (setup, form) =>
+				{
+					Click(form, "m_btnSimulationSettings");
+					CUiGalleTorSimulationSettings dlg = Application.OpenForms.OfType<CUiGalleTorSimulationSettings>().Single();
+					// the user selects the field's text and types 12: each key is pressed before its character is in the text
+					NumericUpDown tipWear = Find<NumericUpDown>(dlg, "m_numTipWearOffset");
+					foreach (string typed in new[] { "1", "12" })
+					{
+						typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tipWear, new object[] { new KeyPressEventArgs(typed.Last()) });
+						tipWear.Controls.OfType<TextBox>().Single().Text = typed;
+					}
+					Click(dlg, "m_btnOK");
+					Assert.Equal(12, setup.Robot.TipWearOffset);
+
+					Click(form, "m_btnSimulationSettings");
+					dlg = Application.OpenForms.OfType<CUiGalleTorSimulationSettings>().Single();
+					Find<CheckBox>(dlg, "m_chkTipWear").Checked = false;
+					Click(dlg, "m_btnOK");
+					Assert.Equal(0, setup.Robot.TipWearOffset);
+				});
+			}
+		}
+
+		[Fact]
 		public void DownloadSettingsChooseTheProgramTypeAndHowSimulationCommandsAreDownloaded()
 		{
 			using (CTestStudy study = new CTestStudy())

@@ -424,7 +424,8 @@ namespace TxEuGalleTor.RobotSetup
                 }
                 else if (m_aDataParam[i] is CApGalleTorCustomDataType.CGalleTorCustomDataParamString)
                 {
-                    m_dicoValues[sParamName] = m_customData.GetParam(i);
+                    // the value without its quotes, which the declaration adds back
+                    m_dicoValues[sParamName] = m_customData.GetParam(i)?.Trim('\"');
                 }
                 else if (m_aDataParam[i] is CApGalleTorCustomDataType.CGalleTorCustomDataParamCombo)
                 {

@@ -263,8 +263,8 @@ namespace TxEuGalleTor.RobotSetup
             {
                 m_chkLoadInWrist.Checked = (m_app.Robot.SimOptionPayloadInWristCoords == EnumOlpUtilBool.TRUE);
             }
-            m_btnOK.Enabled = false;	
             EnableDisableUI();
+            m_btnOK.Enabled = false;	
         }
 
         private void EnableDisableUI()
@@ -379,7 +379,7 @@ namespace TxEuGalleTor.RobotSetup
             {
                 m_numTipWearOffset.Enabled = false;
             }
-
+            m_btnOK.Enabled = true;
         }
 
         private void TipWearOffsetValueChangedCb(object sender, System.EventArgs e)
@@ -389,10 +389,8 @@ namespace TxEuGalleTor.RobotSetup
 
         private void m_numTipWearOffset_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            if (m_numTipWearOffset.Value >= 0)
-            {
-                m_btnOK.Enabled = true;
-            }
+            // the value is not read while it is typed: reading it would take the half-typed text (the field's minimum is 0)
+            m_btnOK.Enabled = true;
         }
 
         private void DeviceMappingCb(object sender, EventArgs e)

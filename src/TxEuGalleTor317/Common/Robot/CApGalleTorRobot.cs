@@ -948,8 +948,8 @@ namespace TxEuGalleTor.Common
 		public COlpUtilWorkToolOrFrame GetCreateToolFrame(CApGalleTorToolData toolData)
 		{
 			if (toolData == null) return null;
-			TxFrame frame;
-			if (!m_toolFrames.TryGetValue(toolData.Name, out frame))
+			TxFrame frame = FindDataFrame(m_toolFrames, toolData.Name, toolData.Name);
+			if (frame == null)
 			{
 				frame = new TxFrame(toolData.Name);
 				m_toolFrames[toolData.Name] = frame;
@@ -964,8 +964,8 @@ namespace TxEuGalleTor.Common
 		/// <summary>The frame of a tool data as it stands; created (at the data's value) when missing.</summary>
 		public COlpUtilWorkToolOrFrame GetToolFrame(CApGalleTorToolData toolData)
 		{
-			TxFrame frame;
-			if (toolData != null && m_toolFrames.TryGetValue(toolData.Name, out frame) && frame.IsValid()) return new COlpUtilWorkToolOrFrame(this, frame);
+			TxFrame frame = toolData == null ? null : FindDataFrame(m_toolFrames, toolData.Name, toolData.Name);
+			if (frame != null && frame.IsValid()) return new COlpUtilWorkToolOrFrame(this, frame);
 			return GetCreateToolFrame(toolData);
 		}
 
@@ -979,8 +979,8 @@ namespace TxEuGalleTor.Common
 		public TxFrame GetCreateUserFrame(CApGalleTorWobjData wobjData)
 		{
 			if (wobjData == null) return null;
-			TxFrame frame;
-			if (!m_userFrames.TryGetValue(wobjData.Name, out frame))
+			TxFrame frame = FindDataFrame(m_userFrames, wobjData.Name, wobjData.Name + "_uframe");
+			if (frame == null)
 			{
 				frame = new TxFrame(wobjData.Name + "_uframe");
 				m_userFrames[wobjData.Name] = frame;
@@ -997,8 +997,8 @@ namespace TxEuGalleTor.Common
 		{
 			if (wobjData == null) return null;
 			TxFrame userFrame = GetCreateUserFrame(wobjData);
-			TxFrame frame;
-			if (!m_objectFrames.TryGetValue(wobjData.Name, out frame))
+			TxFrame frame = FindDataFrame(m_objectFrames, wobjData.Name, wobjData.Name);
+			if (frame == null)
 			{
 				frame = new TxFrame(wobjData.Name);
 				m_objectFrames[wobjData.Name] = frame;
@@ -1037,20 +1037,40 @@ namespace TxEuGalleTor.Common
 			foreach (CApGalleTorToolData toolData in GetAllAvailableToolData())
 			{
 				if (GetToolDataByName(toolData.Name) != toolData) continue;
-				if (bCreate || HasValidFrame(m_toolFrames, toolData.Name)) GetCreateToolFrame(toolData);
+				if (bCreate || HasValidFrame(m_toolFrames, toolData.Name, toolData.Name)) GetCreateToolFrame(toolData);
 			}
 			foreach (CApGalleTorWobjData wobjData in GetAllAvailableWobjData())
 			{
 				if (GetWobjDataByName(wobjData.Name) != wobjData) continue;
-				if (bCreate || HasValidFrame(m_objectFrames, wobjData.Name)) GetCreateObjectFrame(wobjData);
-				else if (HasValidFrame(m_userFrames, wobjData.Name)) GetCreateUserFrame(wobjData);
+				if (bCreate || HasValidFrame(m_objectFrames, wobjData.Name, wobjData.Name)) GetCreateObjectFrame(wobjData);
+				else if (HasValidFrame(m_userFrames, wobjData.Name, wobjData.Name + "_uframe")) GetCreateUserFrame(wobjData);
 			}
 		}
 
-		private static bool HasValidFrame(Dictionary<string, TxFrame> frames, string sName)
+		private static bool HasValidFrame(Dictionary<string, TxFrame> frames, string sName, string sFrameName)
+		{
+			TxFrame frame = FindDataFrame(frames, sName, sFrameName);
+			return frame != null && frame.IsValid();
+		}
+
+		/// <summary>
+		/// The frame of a data: the one made for it, else the study's frame of that name (a study saved earlier holds
+		/// it), which becomes the data's frame; null when there is none.
+		/// </summary>
+		private static TxFrame FindDataFrame(Dictionary<string, TxFrame> frames, string sName, string sFrameName)
 		{
 			TxFrame frame;
-			return frames.TryGetValue(sName, out frame) && frame.IsValid();
+			if (frames.TryGetValue(sName, out frame)) return frame;
+			foreach (ITxObject o in TxApplication.ActiveDocument.Objects)
+			{
+				frame = o as TxFrame;
+				if (frame != null && frame.IsValid() && string.Equals(frame.Name, sFrameName, StringComparison.OrdinalIgnoreCase))
+				{
+					frames[sName] = frame;
+					return frame;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>A frame of the study that is none of the robot's (the editors show the frame being edited with it).</summary>
