@@ -59,6 +59,7 @@ namespace TxEuGalleTor.Common
 		private const string C_STR_MECH_UNIT_OBJECT_FRAME_FMT = "{0}_OBJECT";
 		private const string C_STR_MADA_BASE_FRAME = "MADA_BASE";
 		private const string C_STR_DUMMY_FRAME = "DUMMY_FRAME";
+		private const string C_STR_USER_FRAME_FMT = "{0}_uframe";
 		// folders and files of the robot's folder
 		private const string C_STR_SYSTEM_FILES_FOLDER = "SystemFiles";
 		private const string C_STR_MODULES_FOLDER = "Modules";
@@ -979,10 +980,10 @@ namespace TxEuGalleTor.Common
 		public TxFrame GetCreateUserFrame(CApGalleTorWobjData wobjData)
 		{
 			if (wobjData == null) return null;
-			TxFrame frame = FindDataFrame(m_userFrames, wobjData.Name, wobjData.Name + "_uframe");
+			TxFrame frame = FindDataFrame(m_userFrames, wobjData.Name, string.Format(C_STR_USER_FRAME_FMT, wobjData.Name));
 			if (frame == null)
 			{
-				frame = new TxFrame(wobjData.Name + "_uframe");
+				frame = new TxFrame(string.Format(C_STR_USER_FRAME_FMT, wobjData.Name));
 				m_userFrames[wobjData.Name] = frame;
 			}
 			ITxLocatableObject reference = wobjData.RobotHold ? Robot.Flange : RrsWorldFrame;
@@ -1043,7 +1044,7 @@ namespace TxEuGalleTor.Common
 			{
 				if (GetWobjDataByName(wobjData.Name) != wobjData) continue;
 				if (bCreate || HasValidFrame(m_objectFrames, wobjData.Name, wobjData.Name)) GetCreateObjectFrame(wobjData);
-				else if (HasValidFrame(m_userFrames, wobjData.Name, wobjData.Name + "_uframe")) GetCreateUserFrame(wobjData);
+				else if (HasValidFrame(m_userFrames, wobjData.Name, string.Format(C_STR_USER_FRAME_FMT, wobjData.Name))) GetCreateUserFrame(wobjData);
 			}
 		}
 
