@@ -81,8 +81,9 @@ namespace Host
 				lineNo++;
 				List<string> t = Tokenize(raw);
 				if (t.Count == 0) continue;
-				Dictionary<string, string> kv = t.Where(IsKeyValue).ToDictionary(s => s.Substring(0, s.IndexOf('=')), s => s.Substring(s.IndexOf('=') + 1), StringComparer.OrdinalIgnoreCase);
-				List<string> pos = t.Where(s => !IsKeyValue(s)).ToList();
+				bool text = t[0].ToLowerInvariant() == "command" || t[0].ToLowerInvariant() == "answer";
+				Dictionary<string, string> kv = t.Where(s => !text && IsKeyValue(s)).ToDictionary(s => s.Substring(0, s.IndexOf('=')), s => s.Substring(s.IndexOf('=') + 1), StringComparer.OrdinalIgnoreCase);
+				List<string> pos = t.Where(s => text || !IsKeyValue(s)).ToList();
 				switch (pos[0].ToLowerInvariant())
 				{
 					case "robot":
