@@ -422,7 +422,7 @@ namespace TxEuGalleTor.Common
             string sCmd = String.Format("SetBrush {0}", iBrushNumber);
 
             // event axis & pos
-            sCmd += String.Format(C_STR_EVENT_AXIS_AND_POSITION_FMT, axis.ToString(),
+            sCmd += String.Format(C_STR_EVENT_AXIS_AND_POSITION_FMT, COlpUtilMisc.GetDescription(axis),
                 COlpUtilMisc.DoubleToString(dPos));
 
             if (COlpUtilMisc.C_INT_UNINITIALIZED != iApplicator)
