@@ -94,6 +94,9 @@ namespace TxEuGalleTor.RobotSetup
 
 			m_bRobotSetup        = false;
 
+			m_sCustomName        = sName;
+			m_sCustomDataType    = sTypeName;
+
 			m_customData         = Robot.GetDataByName(sName) as CApGalleTorCustomData;
 
 			m_isStandardCustomDataType = bIsStandard;
