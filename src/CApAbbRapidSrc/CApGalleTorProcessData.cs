@@ -185,7 +185,7 @@ namespace TxEuGalleTor.Common
                 }
                 foreach (int i in GetIndexesOfQuotedParameters())
                 {
-                    if ((i > 0) && (i < strings.Length))
+                    if ((i >= 0) && (i < strings.Length))
                     {
                         strings[i] = "\"" + strings[i] + "\"";
                     }
@@ -208,6 +208,7 @@ namespace TxEuGalleTor.Common
             }
 
             m_params = processData.AllParams;
+            BuildFlatParametersList();
             m_decl = refData.DeclRange;
             return true;
         }
