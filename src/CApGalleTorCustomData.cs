@@ -75,6 +75,8 @@ namespace TxEuGalleTor.Common
 		public Type GetType( string sParamName )
 		{
 			CApGalleTorCustomDataType.CGalleTorCustomDataParam param = GetCustomDataType( sParamName );
+			if ( param == null )
+				return null;
 			if ( param.GetType() == typeof( CApGalleTorCustomDataType.CGalleTorCustomDataParamInt ))
 				return typeof(int);
 			else if ( param.GetType() == typeof( CApGalleTorCustomDataType.CGalleTorCustomDataParamInt64 ))
@@ -91,7 +93,10 @@ namespace TxEuGalleTor.Common
 		public CApGalleTorCustomDataType.CGalleTorCustomDataParam GetCustomDataType( string sParamName )
 		{ 
 			if ( m_dataType == null ) // standard type
-				return Robot.GetCustomDataTypeByName( m_sDataType ).GetCustomDataParam( sParamName );
+			{
+				CApGalleTorCustomDataType standardType = Robot.GetCustomDataTypeByName( m_sDataType );
+				return standardType == null ? null : standardType.GetCustomDataParam( sParamName );
+			}
 			else
 				return m_dataType.GetCustomDataParam( sParamName );
 		}
