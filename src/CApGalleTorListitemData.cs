@@ -114,7 +114,7 @@ namespace TxEuGalleTor.Common
 		/// <returns>true if copy is successful</returns>
 		public override bool CopyFields( CApGalleTorData refData )
 		{
-			CApGalleTorStringData stringData = refData as CApGalleTorStringData;
+			CApGalleTorListitemData stringData = refData as CApGalleTorListitemData;
 			if ( stringData == null ) return false;
 			m_sVal				= stringData.Value;
 
