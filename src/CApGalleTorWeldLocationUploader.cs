@@ -75,11 +75,12 @@ namespace TxEuGalleTor.Upload
             var parms = COlpUtilMisc.LineToStringCollection(sLine.TrimEnd(';'), ',', '[', ']', '"');
 
             string sParam = COlpUtilMisc.PopStringCollection(ref parms);
-            if (C_REGEX_SPOTJ.IsMatch(sParam))
+            string sMotion = C_REGEX_WELD_MOTION_LINE.Match(sParam).Groups[1].Value.ToUpperInvariant();
+            if (C_REGEX_SPOTJ.IsMatch(sParam) || sMotion.EndsWith("J"))
             {
                 m_motionType = Tecnomatix.Engineering.TxRRSMotionType.Joint;
             }
-            else if (C_REGEX_SPOTL.IsMatch(sParam) || C_REGEX_STUDL.IsMatch(sParam))
+            else if (C_REGEX_SPOTL.IsMatch(sParam) || C_REGEX_STUDL.IsMatch(sParam) || sMotion.EndsWith("L"))
             {
                 m_motionType = Tecnomatix.Engineering.TxRRSMotionType.Linear;
             }

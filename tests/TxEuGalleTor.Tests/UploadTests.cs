@@ -282,14 +282,14 @@ namespace TxEuGalleTor.Tests
 			using (CTestStudy study = new CTestStudy())
 			{
 				CResult r = Upload(study, "", "MODULE Cell\n" + C_PROCESS_DATA + Target("w1", "1000,0,800") + Target("w2", "1000,100,800")
-					+ "  PROC Spots()\n    SpotL w1,v200,gunA,spA,gun1;\n    NutL w2,v200,gunA,spA,gun1;\n    SpotJ w2,v200,gunA,spA,gun1;\n  ENDPROC\n"
+					+ "  PROC Spots()\n    SpotL w1,v200,gunA,spA,gun1;\n    NutL w2,v200,5,gun1;\n    SpotJ w2,v200,gunA,spA,gun1;\n  ENDPROC\n"
 					+ "  PROC Path()\n    MoveL pNowhere,v200,z10,gun1;\n    MoveL w1,v200,z10,gun1;\n  ENDPROC\n"
 					+ "  PROC Mixed()\n    SpotL w1,v200,gunA,spA,gun1;\n    ArcL w2,v200,smA,wdA,z10,gun1;\n  ENDPROC\nENDMODULE\n");
 
-				// an unknown motion instruction in a spot procedure: reported, its line dropped, the others uploaded
-				Assert.True(r.Has("ABB_UP_UNKNOWN_MOTION_TYPE", "NutL"));
-				Assert.Equal(new[] { "w1", "w2" }, Locs(r.Op("Spots")).Select(l => l.Name));
-				Assert.Equal(Motion(TxRRSMotionType.Joint), Attr(Locs(r.Op("Spots"))[1], "RRS_MOTION_TYPE"));
+				// a nut weld line in a spot procedure: a linear weld location with its weld program number
+				Assert.Equal(new[] { "w1", "w2", "w2" }, Locs(r.Op("Spots")).Select(l => l.Name));
+				Assert.Equal(new[] { Motion(TxRRSMotionType.Linear), "5" }, new[] { "RRS_MOTION_TYPE", "S4_WELD_PROGRAM_NUMBER" }.Select(k => Attr(Locs(r.Op("Spots"))[1], k)));
+				Assert.Equal(Motion(TxRRSMotionType.Joint), Attr(Locs(r.Op("Spots"))[2], "RRS_MOTION_TYPE"));
 				// a robtarget declared nowhere: reported, the location still made
 				Assert.True(r.Has("UP_LOCATION_COORDINATES_NOT_FOUND", "pNowhere"));
 				Assert.Equal(new[] { "pNowhere", "w1" }, Locs(r.Op("Path")).Select(l => l.Name));
