@@ -90,7 +90,7 @@ namespace TxEuGalleTor.Common
 			templateModule.Procedures.Add(strFindProc);
 
 			strProcContent.Clear();
-			strProcContent.Add("FUNC num StrToVal(INOUT string _dTxDst, string _sTxSrc)");
+			strProcContent.Add("FUNC num StrToVal(INOUT num _dTxDst, string _sTxSrc)");
 			strProcContent.Add("VAR num _bTxRet:=0;");
 			strProcContent.Add("# STRTOREAL _bTxRet _dTxDst _sTxSrc");
 			strProcContent.Add("RETURN _bTxRet;");
@@ -101,6 +101,7 @@ namespace TxEuGalleTor.Common
 
 			strProcContent.Clear();
 			strProcContent.Add("FUNC string ValToStr(num _dTxSrc)");
+			strProcContent.Add("VAR string _sTxDst;");
 			strProcContent.Add("# STRFROMREAL _sTxDst _dTxSrc");
 			strProcContent.Add("RETURN _sTxDst;");
 			strProcContent.Add("ENDFUNC");
