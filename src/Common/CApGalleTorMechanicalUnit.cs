@@ -76,6 +76,8 @@ namespace TxEuGalleTor.Common
         {
             get
             {
+                if (m_axes == null)
+                    return false;
                 foreach (tApGalleTorMechUnitAxis axis in m_axes)
                 {
                     if (axis.Joint == null)
@@ -129,6 +131,8 @@ namespace TxEuGalleTor.Common
         public void SetLogicalToTuneExternalAxisMap(int logicalAxisNumber, int robotExternalJointIndex)
         {
             // get the axis which corresponds to the logical axis number and set the external joint index
+            if (m_axes == null)
+                return;
             for (int i = 0; i < m_axes.Length; ++i)
             {
                 if (m_axes[i].LogicalAxisNumber == logicalAxisNumber)
@@ -148,6 +152,8 @@ namespace TxEuGalleTor.Common
 
         public void ComputeTuneDevice() // RS or Conveyor
         {
+            if (m_axes == null)
+                return;
             foreach (tApGalleTorMechUnitAxis axis in m_axes)
             {
                 if (axis.Joint != null)
@@ -195,7 +201,7 @@ namespace TxEuGalleTor.Common
             // - no more frame ids exist
             // - base frame id or world frame id is equal to the robot frame ids
             TxRRSCellFrame cellFrame = null;
-            string targetFrameName = m_name; // Cell_Object or Rail0_1_Object
+            string targetFrameName = RrsObjectFrameName; // Cell_Object or Rail0_1_Object
             if (m_name == null)
                 return;
             do
