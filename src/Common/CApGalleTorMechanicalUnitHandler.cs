@@ -179,8 +179,12 @@ namespace TxEuGalleTor.Common
         public int GetExternalIndexByLogicalAxisNumberToBeMounted(int logicalAxe)
         {
             int externalAxisIndex = m_robot.NumExtAxes;
+            if (m_mechUnitList == null)
+                return externalAxisIndex;
             foreach (CApGalleTorMechanicalUnit unit in m_mechUnitList)
             {
+                if (unit.MechUnitAxis == null)
+                    continue;
                 foreach (CApGalleTorMechanicalUnit.tApGalleTorMechUnitAxis mechUnitAxis in unit.MechUnitAxis)
                 {
                     if (logicalAxe < mechUnitAxis.LogicalAxisNumber)
@@ -198,7 +202,7 @@ namespace TxEuGalleTor.Common
                 return null;
             foreach (CApGalleTorMechanicalUnit mechUnit in m_mechUnitList)
             {
-                if (mechUnit.DeviceOrConveyor.TxObject == deviceOrConveyor)
+                if (mechUnit.DeviceOrConveyor != null && mechUnit.DeviceOrConveyor.TxObject == deviceOrConveyor)
                     return mechUnit;
             }
             return null;
@@ -389,7 +393,7 @@ namespace TxEuGalleTor.Common
                 return c_INVALID_INT;
             foreach (CApGalleTorMechanicalUnit mechUnit in m_mechUnitList)
             {
-                if (mechUnit.DeviceOrConveyor.Equals(conveyor))
+                if (mechUnit.DeviceOrConveyor != null && mechUnit.DeviceOrConveyor.Equals(conveyor) && mechUnit.MechUnitAxis != null)
                     return mechUnit.MechUnitAxis[0].LogicalAxisNumber;
             }
             return c_INVALID_INT;
@@ -463,6 +467,8 @@ namespace TxEuGalleTor.Common
                 }
 
                 // check the mech unit axes and see if the corresponding joint has been mapped
+                if (m_mechUnitList[i].MechUnitAxis == null)
+                    continue;
                 int axisIndex = 0;
                 foreach (CApGalleTorMechanicalUnit.tApGalleTorMechUnitAxis axis in m_mechUnitList[i].MechUnitAxis)
                 {
@@ -481,6 +487,8 @@ namespace TxEuGalleTor.Common
                 TxJoint externalJoint = m_robot.ExternalAxes[i] as TxJoint;
                 for (int j = 0; j < m_mechUnitList.Length; ++j)
                 {
+                    if (m_mechUnitList[j].MechUnitAxis == null)
+                        continue;
                     for (int k = 0; k < m_mechUnitList[j].MechUnitAxis.Length; ++k)
                     {
                         if (m_mechUnitList[j].MechUnitAxis[k].Joint == externalJoint)
