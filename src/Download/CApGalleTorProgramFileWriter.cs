@@ -1761,7 +1761,7 @@ namespace TxEuGalleTor.Download
               }
               else
               {
-                isMissing = false;
+                isMissing = (sSeamDataName == C_STR_MISSING_PARAM) && (sWeldDataName == C_STR_MISSING_PARAM);
               }
             }
             else
