@@ -466,7 +466,7 @@ namespace TxEuGalleTor.RobotSetup
             StringCollection sc =
                m_ctrlZipTreeViewer.PathTreeView[zone].UserSelectedFiles;
 
-            alreadyUploadedFiles.Clear();
+            alreadyUploadedFiles = new StringCollection();
 
             switch (zone)
             {
