@@ -215,8 +215,12 @@ namespace TxEuGalleTor.Tests
 					WhileShown<CUiGalleTorRenameDataName>(() => Click(form, "m_btnRename"), dlg =>
 					{
 						Find<ComboBox>(dlg, "m_cbxDataType").SelectedItem = "Speed Data";
-						Find<ComboBox>(dlg, "m_cbxDataName").SelectedItem = "v1";
+						// a new name typed before the data is picked
 						TextBox newName = Find<TextBox>(dlg, "m_tbxNewName");
+						newName.Text = "vNew";
+						Assert.False(Find<Button>(dlg, "m_btnOk").Enabled);
+						Find<ComboBox>(dlg, "m_cbxDataName").SelectedItem = "v1";
+						Assert.True(Find<Button>(dlg, "m_btnOk").Enabled);
 						newName.Text = "9v";
 						Assert.False(Find<Button>(dlg, "m_btnOk").Enabled);
 						newName.Text = "v1";

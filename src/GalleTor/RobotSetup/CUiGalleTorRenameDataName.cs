@@ -168,6 +168,7 @@ namespace TxEuGalleTor.RobotSetup
          this.m_cbxDataName.FormattingEnabled = true;
          resources.ApplyResources(this.m_cbxDataName, "m_cbxDataName");
          this.m_cbxDataName.Name = "m_cbxDataName";
+         this.m_cbxDataName.SelectedIndexChanged += new System.EventHandler(this.m_tbxNewName_TextChanged);
          // 
          // m_lblDataType
          // 
