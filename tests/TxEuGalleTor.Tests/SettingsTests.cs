@@ -266,6 +266,10 @@ namespace TxEuGalleTor.Tests
 					Assert.Equal(new[] { "gunA G1 ", "tGun  Gr1" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value + " " + r.Cells[2].Value + " " + r.Cells[3].Value));
 					grid.CurrentCell = grid.Rows[0].Cells[1];
 					typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new KeyEventArgs(Keys.Delete) });
+					// a deleted row's data can be added again
+					ContextMenu menu = (ContextMenu)typeof(CUiGalleTorDeviceMapping).GetField("m_cmnPopUpDataTypes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dlg);
+					menu.MenuItems[1].MenuItems.Cast<MenuItem>().Single(m => m.Text == "Gun data").MenuItems.Cast<MenuItem>().Single(m => m.Text == "gunA").PerformClick();
+					Assert.Equal(new[] { "gunA", "tGun" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value));
 					Click(dlg, "m_btnOK");
 					Assert.Null(setup.Robot.GetGunMappedToData(setup.Robot.GetDataByName("gunA")));
 					Assert.Equal("Gr1", setup.Robot.GetGripperMappedToData(setup.Robot.GetDataByName("tGun")).Name);

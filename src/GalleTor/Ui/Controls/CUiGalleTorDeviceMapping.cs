@@ -459,7 +459,12 @@ namespace TxEuGalleTor.RobotSetup
       {
         int row = m_ctrlDeviceMapping.Row;
         if ( row > 0)
+        {
+          string inst = (string) m_ctrlDeviceMapping.Rows[row][2];
+          m_selectedGuns.Remove(inst);
+          m_selectedGrippers.Remove(inst);
           m_ctrlDeviceMapping.Rows.Remove(row);
+        }
       }
     }
 
