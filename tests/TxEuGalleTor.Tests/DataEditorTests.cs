@@ -100,6 +100,30 @@ namespace TxEuGalleTor.Tests
 			}
 		}
 
+		[Fact]
+		public void AWobjsObjectFrameStaysOnItsUserFrameWhenTheUserFrameMoves()
+		{
+			using (CTestStudy study = new CTestStudy())
+			{
+				// the user frame turned 90 degrees about z, the object frame 90 degrees about x on it
+				WithSetupForm(study, C_ROBOT + "localdata \"PERS wobjdata wRot:=[FALSE,TRUE,\\\"\\\",[[1000,0,0],[0.707107,0,0,0.707107]],[[100,0,0],[0.707107,0.707107,0,0]]];\"\n", (setup, form) =>
+				{
+					Click(form, "m_btnWobjData");
+					CUiGalleTorWobjDataEditor dlg = Shown<CUiGalleTorWobjDataEditor>();
+					Pick(Find<ComboBox>(dlg, "m_cbxWobj"), "wRot");
+					Click(Find<CCtrlGalleTorAbbFrameEditor>(dlg, "m_ctrlUserFrame"), "m_btnEdit");
+					CUiOlpUtilTxTransformationSelector edit = Shown<CUiOlpUtilTxTransformationSelector>();
+					Find<NumericUpDown>(edit, "m_numX").Value = 2000;
+					Click(edit, "m_btnOk");
+					Click(dlg, "m_btnOk");
+					CApGalleTorWobjData wobj = setup.Robot.GetWobjDataByName("wRot");
+					Assert.Equal(2000, wobj.UFrame.Translation.X, 3);
+					Assert.Equal(new[] { 100.0, 0, 0 }, new[] { wobj.OFrame.Translation.X, wobj.OFrame.Translation.Y, wobj.OFrame.Translation.Z }.Select(v => Math.Round(v, 3)));
+					dlg.Close();
+				});
+			}
+		}
+
 		/// <summary>
 		/// In the editor the button opens, OK makes the local data sName and sOther, Delete removes sOther; a data of a
 		/// module can't be deleted.

@@ -487,8 +487,8 @@ namespace TxEuGalleTor.RobotSetup
 
         private void UserFrameCoordinatesChanged()
         {
-            m_ctrlObjectFrame.DisplayFrame(m_ctrlObjectFrame.AbsoluteLocation *
-                m_UserFrameAbsoluteLocation.Inverse * m_ctrlUserFrame.DummyFrame.AbsoluteLocation,
+            m_ctrlObjectFrame.DisplayFrame(m_ctrlUserFrame.DummyFrame.AbsoluteLocation *
+                m_UserFrameAbsoluteLocation.Inverse * m_ctrlObjectFrame.AbsoluteLocation,
                 m_ctrlUserFrame.DummyFrame);
             m_UserFrameAbsoluteLocation = m_ctrlUserFrame.DummyFrame.AbsoluteLocation;
         }
