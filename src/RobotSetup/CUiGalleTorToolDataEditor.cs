@@ -132,7 +132,7 @@ namespace TxEuGalleTor.RobotSetup
 
       try
       {
-        m_cbxStorageType.SelectedItem =  EnumGalleTorDataDeclarationRange.PERS;
+        m_cbxStorageType.SelectedItem =  COlpUtilMisc.GetDescription(EnumGalleTorDataDeclarationRange.PERS);
       }
       catch { } //if not set we want to leave the combo box blank
       DisabledUi();

@@ -248,7 +248,7 @@ namespace TxEuGalleTor.RobotSetup
 			//init default type
 			try
 			{
-				m_cbxStorageType.SelectedItem = EnumGalleTorDataDeclarationRange.PERS;
+				m_cbxStorageType.SelectedItem = COlpUtilMisc.GetDescription(EnumGalleTorDataDeclarationRange.PERS);
 			}
 			catch
 			{

@@ -95,7 +95,7 @@ namespace TxEuGalleTor.RobotSetup
 			// set "CONST" as default
 			try
 			{
-				m_cbxStorageType.SelectedItem = EnumGalleTorDataDeclarationRange.CONST;
+				m_cbxStorageType.SelectedItem = COlpUtilMisc.GetDescription(EnumGalleTorDataDeclarationRange.CONST);
 			}
 			catch
 			{

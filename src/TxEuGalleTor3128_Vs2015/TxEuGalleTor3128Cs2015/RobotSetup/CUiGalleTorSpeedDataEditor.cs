@@ -108,7 +108,7 @@ namespace TxEuGalleTor.RobotSetup
             }
             try
             {
-                m_cbxStorageType.SelectedItem = EnumGalleTorDataDeclarationRange.CONST;
+                m_cbxStorageType.SelectedItem = TxEuOlpUtil.COlpUtilMisc.GetDescription(EnumGalleTorDataDeclarationRange.CONST);
             }
             catch { }
 

@@ -162,7 +162,7 @@ namespace TxEuGalleTor.RobotSetup
             }
             try
             {
-                m_cbxStorageType.SelectedItem = EnumGalleTorDataDeclarationRange.PERS;
+                m_cbxStorageType.SelectedItem = TxEuOlpUtil.COlpUtilMisc.GetDescription(EnumGalleTorDataDeclarationRange.PERS);
             }
             catch { }
         }

@@ -155,7 +155,7 @@ namespace TxEuGalleTor.RobotSetup
             }
             try
             {
-                m_cbxStorageType.SelectedItem = EnumGalleTorDataDeclarationRange.PERS;
+                m_cbxStorageType.SelectedItem = COlpUtilMisc.GetDescription(EnumGalleTorDataDeclarationRange.PERS);
             }
             catch { }
         }
