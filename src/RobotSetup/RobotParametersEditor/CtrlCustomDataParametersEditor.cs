@@ -316,7 +316,7 @@ namespace TxEuGalleTor.RobotSetup
             {
                 m_robot.AddLocalData(m_customData);
             }
-            return null;
+            return m_customData;
         }
         #region private methods
         internal void ClearAllParametersValues()
