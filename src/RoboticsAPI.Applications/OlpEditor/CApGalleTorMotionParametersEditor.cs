@@ -187,7 +187,7 @@ namespace TxEuGalleTor.OlpEditor
         private string GetPayloadsInWristCoordsRepresentation()
         {
             #region Safety
-            if (((int)Robot.ControllerVersion < 604))
+            if (null == MotionObj || ((int)Robot.ControllerVersion < 604))
             {
                 return C_STR_NOT_APPLICABLE;
             }
@@ -1149,7 +1149,7 @@ namespace TxEuGalleTor.OlpEditor
                 case "Tool Data":
                     {
                         comboItems = Robot.GetAllAvailableToolDataNames();
-                        if (null != MotionObj.WobjDataName)
+                        if (null != MotionObj && null != MotionObj.WobjDataName)
                         {
                             CApGalleTorWobjData oWobjData = Robot.GetWobjDataByName(MotionObj.WobjDataName);
                             if (null != oWobjData)
@@ -1163,7 +1163,7 @@ namespace TxEuGalleTor.OlpEditor
                 case "Wobj Data":
                     {
                         comboItems = Robot.GetAllAvailableWobjDataNames();
-                        if (null != MotionObj.ToolDataName)
+                        if (null != MotionObj && null != MotionObj.ToolDataName)
                         {
                             CApGalleTorToolData oToolData = Robot.GetToolDataByName(MotionObj.ToolDataName);
                             if (null != oToolData)
