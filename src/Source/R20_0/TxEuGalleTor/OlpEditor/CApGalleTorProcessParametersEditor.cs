@@ -546,7 +546,7 @@ namespace TxEuGalleTor.OlpEditor
         }
         public override string GetGunStateRepresentation()
         {
-            if (this.MotionObj.IsWeld == true)
+            if (this.MotionObj != null && this.MotionObj.IsWeld == true)
             {
                 return "             "; // placeholder for our column
             }
