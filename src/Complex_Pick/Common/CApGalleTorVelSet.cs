@@ -38,7 +38,7 @@ namespace TxEuGalleTor.Common
 
         public override int GetHashCode()
         {
-            return ToString().GetHashCode();
+            return (ToString() ?? string.Empty).GetHashCode();
         }
 
         public double OverSpeed

@@ -73,7 +73,7 @@ namespace TxEuGalleTor.Common
         /// </summary>
         public override int GetHashCode()
         {
-            return this.ToString().GetHashCode();
+            return (this.ToString() ?? string.Empty).GetHashCode();
         }
 
         public double OverAcc
