@@ -102,11 +102,18 @@ namespace TxEuGalleTor.Common
             if (refArray == null)
                 return false;
 
+            CApGalleTorScalarData[] oldElt = m_elt;
             m_elt = new CApGalleTorScalarData[refArray.m_elt.Length];
 
             for (int i = 0; i < m_elt.Length; i++)
             {
-                m_elt[i].CopyFields(refArray.m_elt[i]);
+                if (oldElt != null && i < oldElt.Length && oldElt[i] != null)
+                {
+                    m_elt[i] = oldElt[i];
+                    m_elt[i].CopyFields(refArray.m_elt[i]);
+                }
+                else
+                    m_elt[i] = refArray.m_elt[i];
             }
 
             return true;
