@@ -179,6 +179,10 @@ namespace TxEuGalleTor.Tests
 				});
 				// each joint driven by the controller axis of the logical axis it was mapped to (TRACK 7 -> 7, STN1 8, 9 -> 8, 9)
 				Assert.Contains(SimulateP1(s), t => t.EndsWith("RRS externals mapping 7,8,9 (Track.j1, Positioner.j2, Positioner.j1)"));
+				// MOP has no RRS mapping to update: the units are activated and the program runs to its end
+				List<string> mop = new List<string>();
+				Program.Simulate(s, "P1", "mop", 60, mop.Add);
+				Assert.Contains(mop, t => t.EndsWith("end of simulation"));
 			}
 		}
 

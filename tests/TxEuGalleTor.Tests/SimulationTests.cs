@@ -124,14 +124,17 @@ namespace TxEuGalleTor.Tests
 					+ Command("TEST n") + Command("CASE 1:") + Command("SetDO doTest, 1") + Command("CASE 2,3:") + Command("SetDO doTest, 2") + Command("DEFAULT:") + Command("SetDO doTest, 3") + Command("ENDTEST")
 					+ Command("WaitDI di1, 1 \\MaxTime:=2")
 					+ Command("WaitTime 1.5")
+					+ Command("UIMsgBox \"Again?\" \\Buttons:=btnRetryCancel \\Result:=nAus")
+					+ Command("IF nAus = 5 THEN") + Command("SetDO doCancel, 1") + Command("ENDIF")
 					+ Loc("L2", "linear", 1000, 100, 1200, "v200", "fine");
-				List<string> trace = Simulate(study, program, "rrs");
+				List<string> trace = Simulate(study, program, "rrs", "answer 2\n");
 				int loop = After(trace, After(trace, 0, "WHILE n < 2: iteration 2"), "n := 2");
 				Assert.DoesNotContain("WHILE n < 2: iteration 3", trace);
 				int branch = After(trace, loop, "signal doIf = 2");
 				int test = After(trace, branch, "signal doTest = 2");
 				int timeout = After(trace, test, "wait until di1 = 1: timed out after 2 s");
-				After(trace, timeout, "reached L2");
+				// Cancel (the second button) answers 5, and a name ending like AUS stays a name
+				After(trace, After(trace, timeout, "signal doCancel = 1"), "reached L2");
 				Assert.DoesNotContain(trace, l => l.StartsWith("signal doIf = 1") || l.StartsWith("signal doTest = 3"));
 			}
 		}
@@ -144,12 +147,14 @@ namespace TxEuGalleTor.Tests
 				string program = Loc("L1", "joint", 1000, 0, 1200, "vMissing", "fine")
 					+ Command("Grip \\Open")
 					+ Command("Foo bar, baz")
+					+ Command("ActUnit NOPE") + Command("ActUnit EMPTY") // a unit the RCS doesn't know, one whose frames give it no axis
 					+ Command("AccSet 50, 50")
 					+ Loc("L2", "linear", 1000, 100, 1200, "v200", "z10");
 				List<string> keys = new List<string>();
-				List<string> trace = Simulate(study, program, "rrs", "", keys);
+				List<string> trace = Simulate(study, program, "rrs", "mechunit EMPTY\n", keys);
 				Assert.Equal(new[] { "S4_SPEEDDATA_NOT_FOUND", "ABB_ROBOT_MODULE_PROC_CALL_PARAMETERS_CHECK_FAILED_UNEXPECTED_SWITCH",
-					"SIM_FAILED_TO_SIMULATE_SYNTAX_ERROR", "ZONE_FORCED_TO_FINE_ON_LAST_LOCATION" },
+					"SIM_FAILED_TO_SIMULATE_SYNTAX_ERROR", "ABB_NO_DEVICE_FOUND_FOR_MECH_UNIT", "ABB_SIM_FAILED_TO_ACTIVATE_MECHANICAL_UNIT_JOINTS_NOT_FOUND",
+					"ZONE_FORCED_TO_FINE_ON_LAST_LOCATION" },
 					keys.Where(k => k != "LICENSE_NOT_AVAILABLE").Distinct().ToArray());
 				int l1 = After(trace, 0, "reached L1");
 				int acc = After(trace, l1, "RRS joint acceleration 50 %");

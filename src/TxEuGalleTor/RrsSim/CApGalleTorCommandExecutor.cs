@@ -314,7 +314,7 @@ namespace TxEuGalleTor.RrsSim
 
 		protected override EnumOlpUtilCommandSimulationMode GetCommandSimulationMode(COlpUtilRoboticCommand cmd)
 		{
-			string sCleanCommand = cmd.Text;
+			string sCleanCommand = CleanCommand(cmd.Text);
 			foreach(Regex regex in C_REGEX_AT_LOCATION_COMMANDS)
 			{
 				if(regex.IsMatch(sCleanCommand))
@@ -455,7 +455,8 @@ namespace TxEuGalleTor.RrsSim
 				return EnumOlpUtilSimulationStatus.FAILED;
 			}
 
-			RrsSim.AddRobotExternalJoints(joints);
+			if(RrsSim != null)
+				RrsSim.AddRobotExternalJoints(joints);
 			return SimulateWaitTime(loc, C_DBL_UPDATE_EXTERNALS_DELAY,
 				true, SimulateActDeActUnitStep2, null);
 		}
@@ -477,7 +478,8 @@ namespace TxEuGalleTor.RrsSim
 				return EnumOlpUtilSimulationStatus.FAILED;
 			}
 
-			RrsSim.RemoveRobotExternalJoints(dev.TxDevice);
+			if(RrsSim != null)
+				RrsSim.RemoveRobotExternalJoints(dev.TxDevice);
 			return SimulateWaitTime(loc, C_DBL_UPDATE_EXTERNALS_DELAY,
 				true, SimulateActDeActUnitStep2, null);
 
@@ -1749,8 +1751,11 @@ namespace TxEuGalleTor.RrsSim
 		{
 			// NOTE: iterate through mechanical unit axis to get all joints and add them to list
 			ArrayList joints = new ArrayList();
+			CApGalleTorMechanicalUnit mechUnit = App.Robot.MechanicalUnitHandler.GetMechanicalUnitByName(unitName);
+			if(mechUnit == null || mechUnit.MechUnitAxis == null)
+				return null;
 			foreach(CApGalleTorMechanicalUnit.tApGalleTorMechUnitAxis mechUnitAxis in
-				App.Robot.MechanicalUnitHandler.GetMechanicalUnitByName(unitName).MechUnitAxis)
+				mechUnit.MechUnitAxis)
 			{
 				TxJoint jnt = App.Robot.MechanicalUnitHandler.GetMechanicalUnitDeviceJoint(unitName,
 					mechUnitAxis.LogicalAxisNumber);
@@ -1899,9 +1904,9 @@ namespace TxEuGalleTor.RrsSim
 				RegexOptions.IgnoreCase);
 			sExpression = System.Text.RegularExpressions.Regex.Replace(sExpression, @"\bAND\b", "AND",
 				RegexOptions.IgnoreCase);
-			sExpression = System.Text.RegularExpressions.Regex.Replace(sExpression, @"\bTRUE|EIN\b", "TRUE",
+			sExpression = System.Text.RegularExpressions.Regex.Replace(sExpression, @"\b(?:TRUE|EIN)\b", "TRUE",
 				RegexOptions.IgnoreCase);
-			sExpression = System.Text.RegularExpressions.Regex.Replace(sExpression, @"\bFALSE|AUS\b", "FALSE",
+			sExpression = System.Text.RegularExpressions.Regex.Replace(sExpression, @"\b(?:FALSE|AUS)\b", "FALSE",
 				RegexOptions.IgnoreCase);
 			return sExpression;
 		}
@@ -2222,7 +2227,7 @@ namespace TxEuGalleTor.RrsSim
 		private EnumOlpUtilSimulationStatus SimulateUiMsgBox(string commandText)
 		{
 			string sMessageHeader = null;
-			string sParams = null;
+			string sParams = commandText;
 			Regex r_uiMsgWithHeader = new
 		Regex(@"^UIMSGBOX\s+\\Header\s*:=""(.+?)""\s*,\s*""(.+?)""(.*)", RegexOptions.IgnoreCase);
 
@@ -2392,7 +2397,7 @@ namespace TxEuGalleTor.RrsSim
 				retryOrCancelCommands.Add("# IF " + sResultVarName + " == 1 THEN ");//Retry
 				retryOrCancelCommands.Add("# SetVariable " + sResultVarName + " 3");
 				retryOrCancelCommands.Add("# ELSE ");
-				retryOrCancelCommands.Add("# SetVariable " + sResultVarName + " 4");//Cancel
+				retryOrCancelCommands.Add("# SetVariable " + sResultVarName + " 5");//Cancel
 				retryOrCancelCommands.Add("# ENDIF");
 
 				m_sim.PushCommandsTraverser(retryOrCancelCommands, false);
@@ -3074,7 +3079,7 @@ namespace TxEuGalleTor.RrsSim
 					string sValue = (data as CApGalleTorCustomData).GetParamValueAsString(sField);
 					if(sValue != null)
 					{
-						sExpr = C_REGEX_DATA_FIELD.Replace(sExpr, sValue, 1);
+						sExpr = C_REGEX_DATA_FIELD.Replace(sExpr, sValue, 1, match.Index);
 						bReplaced = true;
 					}
 				}
@@ -3083,7 +3088,7 @@ namespace TxEuGalleTor.RrsSim
 					// Restart search
 					match = C_REGEX_DATA_FIELD.Match(sExpr);
 				else
-					break;
+					match = match.NextMatch();
 			}
 
 			return sExpr;
