@@ -53,28 +53,29 @@ namespace TxEuGalleTor.Tests
 		}
 
 		[Fact]
-		public void DeletingMachineDataNeedsMocCfgAndRemovesBothFilesFromRobotWare604On()
+		public void DeletingMachineDataRemovesMocCfgAndFromRobotWare604OnSysCfg()
 		{
 			using (CTestStudy study = new CTestStudy())
 			{
 				string sysFile = study.Write("R1/SYS.CFG", "SYS:CFG_1.0:6:0::\n");
 				WithSetupForm(study, C_ROBOT, (setup, form) =>
 				{
-					WhileShown<CUiGalleTorLoadMachineData>(() => Click(form, "m_btnLoadMachineData"), dlg =>
+					Action delete = () => WhileShown<CUiGalleTorLoadMachineData>(() => Click(form, "m_btnLoadMachineData"), dlg =>
 					{
 						Click(dlg, "m_btnDeleteMachineData");
 						dlg.Close();
 					});
-					Assert.Contains("ABB_MACHINE_DATA_FILE_NOT_FOUND", CTestStudy.Keys(setup));
+					// SYS.CFG alone: before RobotWare 6.04 it stays, from 6.04 on it goes
+					delete();
+					Assert.DoesNotContain("ABB_MACHINE_DATA_FILE_NOT_FOUND", CTestStudy.Keys(setup));
 					Assert.True(File.Exists(sysFile));
+					setup.Robot.ControllerVersion = EnumGalleTorControllerVersion.RW604;
+					delete();
+					Assert.False(File.Exists(sysFile));
 
 					string mocFile = study.Write("R1/MOC.CFG", "MOC:CFG_1.0:6:0::\n");
-					setup.Robot.ControllerVersion = EnumGalleTorControllerVersion.RW604;
-					WhileShown<CUiGalleTorLoadMachineData>(() => Click(form, "m_btnLoadMachineData"), dlg =>
-					{
-						Click(dlg, "m_btnDeleteMachineData");
-						dlg.Close();
-					});
+					study.Write("R1/SYS.CFG", "SYS:CFG_1.0:6:0::\n");
+					delete();
 					Assert.False(File.Exists(mocFile));
 					Assert.False(File.Exists(sysFile));
 					Assert.True(setup.RobotSystem.Robot.RrsServicesProvider.IsRunning);

@@ -275,7 +275,7 @@ namespace TxEuGalleTor.RobotSetup
             string mocFile = Path.Combine(robotFolder, "MOC.CFG");
 
             // check if the file exist
-            if (!File.Exists(mocFile))
+            if (!File.Exists(mocFile) && !File.Exists(Path.Combine(robotFolder, "SYS.CFG")))
             {
                 m_app.ReportError("ABB_MACHINE_DATA_FILE_NOT_FOUND", "MOC.CFG");
                 return;
@@ -297,14 +297,17 @@ namespace TxEuGalleTor.RobotSetup
             }
 
             // delete MOC.CFG file
-            try
+            if (File.Exists(mocFile))
             {
-                m_app.Robot.DeleteFile(mocFile);
-                Thread.Sleep(700);
-            }
-            catch
-            {
-                m_app.ReportError("ABB_FAILED_TO_DELETE_FILE", "MOC.CFG");
+                try
+                {
+                    m_app.Robot.DeleteFile(mocFile);
+                    Thread.Sleep(700);
+                }
+                catch
+                {
+                    m_app.ReportError("ABB_FAILED_TO_DELETE_FILE", "MOC.CFG");
+                }
             }
 
             // delete SYS.CFG file is robotware version is greater than 6.04
