@@ -345,6 +345,7 @@ namespace TxEuGalleTor.Tests
 					+ "    <DataType Name=\"grp_pos\" UseBrackets=\"false\">\n"
 					+ "      <Param Name=\"side\" ValueType=\"string\" ComboDef=\"ignored\"><ComboDef>LEFT</ComboDef><ComboDef>RIGHT</ComboDef></Param>\n"
 					+ "      <Param Name=\"label\" ValueType=\"string\" Default=\"none\" />\n"
+					+ "      <Param Name=\"flag\" ValueType=\"bool\" />\n"
 					+ "      <Param Name=\"count\" ValueType=\"int64\" MaxVal=\"1000\" />\n"
 					+ "    </DataType>\n"
 					+ "  </DataTypes>\n"
@@ -365,6 +366,7 @@ namespace TxEuGalleTor.Tests
 					Assert.Null(robot.GetCustomDataTypeByName("weavedata"));
 
 					CApGalleTorCustomDataType group = robot.GetCustomDataTypeByName("grp_pos");
+					// flag, of a value type the package doesn't read, is left out
 					Assert.Equal(new[] { "side", "label", "count" }, group.AllParamNames);
 					Assert.False(group.UseBrackets);
 					Assert.Equal(new[] { "LEFT", "RIGHT" }, ((CApGalleTorCustomDataType.CGalleTorCustomDataParamCombo)group.GetCustomDataParam("side")).Values.Cast<string>());

@@ -68,7 +68,7 @@ namespace TxEuGalleTor.Common
 				return;
 			if (hdParam["ComboDef"] != null)
 				sValueType = "combo";
-			m_iParamIndex++;
+			m_iParamIndex = m_dicoParam.Contains(sName) ? (m_dicoParam[sName] as CGalleTorCustomDataParam).Index : m_dicoParam.Count;
 			switch (sValueType.ToLower())
 			{
 				case "int":
