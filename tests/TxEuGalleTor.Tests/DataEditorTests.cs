@@ -14,7 +14,7 @@ using static TxEuGalleTor.Tests.CSetupForms;
 namespace TxEuGalleTor.Tests
 {
 	/// <summary>
-	/// The robot's data editors (issue 11), opened from the data buttons of the setup form and driven as a user would;
+	/// The robot's data editors, opened from the data buttons of the setup form and driven as a user would;
 	/// what they write is the robot's local data, which the download declares.
 	/// </summary>
 	public class DataEditorTests

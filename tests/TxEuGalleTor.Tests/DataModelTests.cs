@@ -10,7 +10,7 @@ using Xunit;
 
 namespace TxEuGalleTor.Tests
 {
-	/// <summary>The RAPID data model, through the robot's data registry (issue 2).</summary>
+	/// <summary>The RAPID data model, through the robot's data registry.</summary>
 	public class DataModelTests
 	{
 		/// <summary>The package's app of robot R1, whose folder holds DATA.sys with these lines.</summary>

@@ -13,7 +13,7 @@ using static TxEuGalleTor.Tests.CSetupForms;
 namespace TxEuGalleTor.Tests
 {
 	/// <summary>
-	/// The OLP editor (issue 12): the Path Editor's grid of a program, its parameter cells filled by the package's OLP
+	/// The OLP editor: the Path Editor's grid of a program, its parameter cells filled by the package's OLP
 	/// editor as the host's olpedit verb creates it, edited through the grid's cells as a user would.
 	/// </summary>
 	public class OlpEditorTests

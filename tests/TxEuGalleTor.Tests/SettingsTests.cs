@@ -15,7 +15,7 @@ using static TxEuGalleTor.Tests.CSetupForms;
 namespace TxEuGalleTor.Tests
 {
 	/// <summary>
-	/// The setup's settings dialogs (issue 10), opened from the setup form and driven as a user would: each writes its
+	/// The setup's settings dialogs, opened from the setup form and driven as a user would: each writes its
 	/// robot settings, and the job that reads them (download, simulation) behaves accordingly.
 	/// </summary>
 	public class SettingsTests

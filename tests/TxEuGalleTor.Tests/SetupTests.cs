@@ -16,7 +16,7 @@ using static TxEuGalleTor.Tests.CSetupForms;
 namespace TxEuGalleTor.Tests
 {
 	/// <summary>
-	/// The robot setup (issue 7): its form, created through the concrete robot setup as the host's setup verb creates it,
+	/// The robot setup: its form, created through the concrete robot setup as the host's setup verb creates it,
 	/// and its dialogs, driven as a user would while they are shown.
 	/// </summary>
 	public class SetupTests

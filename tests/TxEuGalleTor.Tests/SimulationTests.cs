@@ -10,7 +10,7 @@ using static TxEuGalleTor.Tests.CTestStudy;
 namespace TxEuGalleTor.Tests
 {
 	/// <summary>
-	/// The simulation of robotic programs (issue 8) with the RRS and MOP engines, through the host's entry, on studies
+	/// The simulation of robotic programs with the RRS and MOP engines, through the host's entry, on studies
 	/// made here: the trace of the host's engine services tells what the package did.
 	/// </summary>
 	public class SimulationTests

@@ -14,7 +14,7 @@ using static TxEuGalleTor.Tests.CSetupForms;
 namespace TxEuGalleTor.Tests
 {
 	/// <summary>
-	/// The teach pendant (issue 13): its form on an operation, created through the concrete teach pendant as the host's
+	/// The teach pendant: its form on an operation, created through the concrete teach pendant as the host's
 	/// teachpendant verb creates it; OLP commands added and edited through the commands editor and the package's dialogs,
 	/// motion properties through their pane, as a user would.
 	/// </summary>

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace TxEuGalleTor.Tests
 {
-	/// <summary>The upload of a RAPID module into robotic operations (issue 4), through the host's entry, on modules made here.</summary>
+	/// <summary>The upload of a RAPID module into robotic operations, through the host's entry, on modules made here.</summary>
 	public class UploadTests
 	{
 		/// <summary>The robot's system module: its data are known to the robot.</summary>

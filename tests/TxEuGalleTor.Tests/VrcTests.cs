@@ -15,7 +15,7 @@ using static TxEuGalleTor.Tests.CTestStudy;
 namespace TxEuGalleTor.Tests
 {
 	/// <summary>
-	/// The simulation through the robot's virtual controller (issue 9): the controller's stand-in hosted here on
+	/// The simulation through the robot's virtual controller: the controller's stand-in hosted here on
 	/// 127.0.0.1, the program simulated through the host's entry; the VRC dialogs of the setup form.
 	/// </summary>
 	public class VrcTests
