@@ -13,8 +13,8 @@ namespace TxEuGalleTor.Common
     {
         #region Member field
 
-        private double m_overAcc = -999999.270471;
-        private double m_ramp = -999999.270471;
+        private double m_overAcc = TxEuOlpUtil.COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+        private double m_ramp = TxEuOlpUtil.COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
 
         #endregion Member field
 
@@ -48,8 +48,8 @@ namespace TxEuGalleTor.Common
         {
             if (obj == null || this.GetType() != obj.GetType())
                 return false;
-            CApGalleTorAccSet del = (CApGalleTorAccSet)obj;
-            return del.m_overAcc == this.m_overAcc && del.m_ramp == this.m_ramp;
+            CApGalleTorAccSet accSet = (CApGalleTorAccSet)obj;
+            return accSet.m_overAcc == this.m_overAcc && accSet.m_ramp == this.m_ramp;
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace TxEuGalleTor.Common
         public override string ToString()
         {
             string accset = null;
-            if (m_overAcc != -999999.270471 && m_ramp != -999999.270471)
+            if (m_overAcc != TxEuOlpUtil.COlpUtilMisc.C_DOUBLE_UNINITIALIZED && m_ramp != TxEuOlpUtil.COlpUtilMisc.C_DOUBLE_UNINITIALIZED)
             {
                 accset = string.Format("AccSet {0},{1}", TxEuOlpUtil.COlpUtilMisc.DoubleToString(m_overAcc), TxEuOlpUtil.COlpUtilMisc.DoubleToString(m_ramp));
             }

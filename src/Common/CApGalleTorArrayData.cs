@@ -165,7 +165,7 @@ namespace TxEuGalleTor.Common
             {
                 return COlpUtilMisc.StringToInt(m.Groups[5].Value);
             }
-            return -99999;
+            return COlpUtilMisc.C_INT_UNINITIALIZED;
         }
 
         // Returns number of second dimension of the array
@@ -176,7 +176,7 @@ namespace TxEuGalleTor.Common
             {
                 return COlpUtilMisc.StringToInt(m.Groups[6].Value);
             }
-            return -99999;
+            return COlpUtilMisc.C_INT_UNINITIALIZED;
         }
 
         #endregion Public static functions

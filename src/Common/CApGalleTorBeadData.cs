@@ -50,7 +50,7 @@ namespace TxEuGalleTor.Common
         {
             get
             {
-                if (GetIntParam(3) != -99999)
+                if (GetIntParam(3) != COlpUtilMisc.C_INT_UNINITIALIZED)
                     return (EnumGalleTorFlowType)GetIntParam(3);
                 return (EnumGalleTorFlowType)COlpUtilMisc.StringToInt(GetParam(3));
             }
@@ -60,7 +60,7 @@ namespace TxEuGalleTor.Common
         {
             get
             {
-                if (GetIntParam(4) != -99999)
+                if (GetIntParam(4) != COlpUtilMisc.C_INT_UNINITIALIZED)
                     return (EnumGalleTorFlowType)GetIntParam(4);
                 return (EnumGalleTorFlowType)COlpUtilMisc.StringToInt(GetParam(4));
             }
@@ -71,7 +71,7 @@ namespace TxEuGalleTor.Common
         {
             get
             {
-                if (GetIntParam(6) != -99999)
+                if (GetIntParam(6) != COlpUtilMisc.C_INT_UNINITIALIZED)
                     return (EnumGalleTorGunNo)GetIntParam(6);
                 return (EnumGalleTorGunNo)COlpUtilMisc.StringToInt(GetParam(6));
             }

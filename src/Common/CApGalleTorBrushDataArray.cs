@@ -55,7 +55,7 @@ namespace TxEuGalleTor.Common
                 // Fluid value corresponds to close gun => 0
                 for (int idx = 0; idx < Count; idx++)
                 {
-                    if (GetBrushDataAt(idx).Fluid == 0)
+                    if (GetBrushDataAt(idx).Fluid == (int)EnumGalleTorFluidType.FLUID_NONE)
                     {
                         return idx + 1;
                     }
@@ -77,7 +77,7 @@ namespace TxEuGalleTor.Common
                 // brush data are 1-based index table
                 for (int idx = 0; idx < Count; idx++)
                 {
-                    if (GetBrushDataAt(idx).Fluid != 0)
+                    if (GetBrushDataAt(idx).Fluid != (int)EnumGalleTorFluidType.FLUID_NONE)
                     {
                         return idx + 1;
                     }
@@ -119,7 +119,7 @@ namespace TxEuGalleTor.Common
 
                 foreach (CApGalleTorScalarData data in m_elt)
                 {
-                    if (((CApGalleTorBrushData)data).Fluid == 0) 
+                    if (((CApGalleTorBrushData)data).Fluid == (int)EnumGalleTorFluidType.FLUID_NONE) 
                     {
                         iCloseBrushCount ++;
                     }

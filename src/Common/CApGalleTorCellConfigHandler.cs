@@ -48,7 +48,7 @@ namespace TxEuGalleTor.Common
     public override bool CreateUpdateSystemFrames()
     {
       // store conveyor current external axis values, current poses of movable devices, and put all axes to their 0 pose, before updating the frames
-      TxRobotExternalAxisData[] tcpExternalAxesData = Robot.ExternalAxesData;
+      TxRobotExternalAxisData[] externalAxesData = Robot.ExternalAxesData;
       Robot.SetExternalsToZero();
 
       // update "World" frame
@@ -64,7 +64,7 @@ namespace TxEuGalleTor.Common
       }
 
       // restore conveyor external axis values and current poses of movable devices
-      Robot.ExternalAxesData = tcpExternalAxesData;
+      Robot.ExternalAxesData = externalAxesData;
 
       return true;
     }
@@ -392,10 +392,10 @@ namespace TxEuGalleTor.Common
     /// </summary>
     private CApGalleTorRobot Robot { get { return m_app.RobotSystem as CApGalleTorRobot; } }
 
-    private void CreateExpectedMadaBaseFrame(bool bRobotStatic, TxTransformation trRobotAbsLocExpected)
+    private void CreateExpectedMadaBaseFrame(bool bCreateErrorMada, TxTransformation trRobotAbsLocExpected)
     {
       TxFrame frMadaBase = Robot.GetMadaBaseFrame();
-      if (bRobotStatic)
+      if (bCreateErrorMada)
       {
         // if null, create and update it
         if (frMadaBase == null)

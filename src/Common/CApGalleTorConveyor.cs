@@ -24,8 +24,7 @@ namespace TxEuGalleTor.Common
         {
             get 
             { 
-                string sBaseName = ConveyorMechanicalUnitName;
-                return Robot.GetMechanicalUnitBaseFrame(sBaseName); 
+                return Robot.GetMechanicalUnitBaseFrame(ConveyorMechanicalUnitName); 
             }
         }
 
@@ -36,8 +35,7 @@ namespace TxEuGalleTor.Common
         {
             get 
             { 
-                string sBaseName = ConveyorMechanicalUnitName;
-                return Robot.GetMechanicalUnitObjectFrame(sBaseName); 
+                return Robot.GetMechanicalUnitObjectFrame(ConveyorMechanicalUnitName); 
             }
         }
 

@@ -231,7 +231,7 @@ namespace TxEuGalleTor.Common
 		{
 			private int m_iMinVal = Int32.MinValue;
 			private int m_iMaxVal = Int32.MaxValue;
-			private int m_iDefault = -99999;
+			private int m_iDefault = COlpUtilMisc.C_INT_UNINITIALIZED;
 			private string m_sUnit = "";
 
 
@@ -272,7 +272,7 @@ namespace TxEuGalleTor.Common
 		{
 			private long m_iMinVal = Int64.MinValue;
 			private long m_iMaxVal = Int64.MaxValue;
-			private long m_iDefault = -99999L;
+			private long m_iDefault = COlpUtilMisc.C_INT_UNINITIALIZED;
 			private string m_sUnit = "";
 
 
@@ -313,7 +313,7 @@ namespace TxEuGalleTor.Common
 		{
 			private double m_dMinVal = Double.MinValue;
 			private double m_dMaxVal = Double.MaxValue;
-			private double m_dDefault = -999999.270471;
+			private double m_dDefault = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
 			private string m_sUnit = "";
 
 

@@ -1577,7 +1577,7 @@ namespace TxEuGalleTor.Common
                 // creates a StringCollection with .Count = 6;
                 StringCollection externalArr = new StringCollection();
 
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < CGalleTorConst.C_INT_MAX_EXT_AXES_NUMBER; i++)
                 {
                     externalArr.Add("9E+09");
                 }
@@ -1608,7 +1608,7 @@ namespace TxEuGalleTor.Common
                     }
                     else
                     {
-                        this.m_app.ReportError("ABB_TOO_MANY_EXTERNALS_CONNECTED_TO_THE_ROBOT", 6);
+                        this.m_app.ReportError("ABB_TOO_MANY_EXTERNALS_CONNECTED_TO_THE_ROBOT", CGalleTorConst.C_INT_MAX_EXT_AXES_NUMBER);
                     }
                 }
 
@@ -1622,7 +1622,7 @@ namespace TxEuGalleTor.Common
                     }
                 }
 
-                for (int i = 0; i < 6; i++)
+                for (int i = 0; i < CGalleTorConst.C_INT_MAX_EXT_AXES_NUMBER; i++)
                 {
                     axeString += String.Format("{0}", externalArr[i]);
                     if (i != 5) axeString += ",";
@@ -1668,7 +1668,7 @@ namespace TxEuGalleTor.Common
 
                         for (int i = 0; i < arr.Length; i++)
                         {
-                            if (arr[i] < 8.9E9)
+                            if (arr[i] < CGalleTorConst.C_DBL_MAX_EXT_AXIS_VALUE)
                             {
                                 curridx++;
                             }
@@ -1683,7 +1683,7 @@ namespace TxEuGalleTor.Common
 
                     double eax = arr[axNum];
 
-                    if (eax > 8.9E9)
+                    if (eax > CGalleTorConst.C_DBL_MAX_EXT_AXIS_VALUE)
                     {
                         // values above 8.9E+09 mean undefined / disarmed
                         externals[idx] = COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE;

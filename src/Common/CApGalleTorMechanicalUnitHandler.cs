@@ -128,9 +128,8 @@ namespace TxEuGalleTor.Common
             // It's done in opposite side too.
             for (int i = 0; i < m_mechUnitList.Length; ++i)
             {
-                Match match = C_REGEX_CONVEYOR_MECH_UNIT_NAME.Match(m_mechUnitList[i].Name);
-                Match conveyorNameMatch = match;
-                if (match != null && conveyorNameMatch.Success)
+                Match conveyorNameMatch = C_REGEX_CONVEYOR_MECH_UNIT_NAME.Match(m_mechUnitList[i].Name);
+                if (conveyorNameMatch != null && conveyorNameMatch.Success)
                 {
                     // get the conveyor number
                     ushort convNum = (ushort)COlpUtilMisc.StringToInt(conveyorNameMatch.Groups[1].Value);

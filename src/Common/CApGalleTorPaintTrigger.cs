@@ -280,9 +280,7 @@ namespace TxEuGalleTor.Common
 
                 // change ref frame trigLoc => prevRelLoc and then to world
                 TxTransformation rel = COlpUtilMath.GetRelativeTransformation(prevRelLoc, trigLoc);
-                TxTransformation test = prevParentLoc.AbsoluteLocation * rel;
-
-                AbsoluteLocation = test;
+                AbsoluteLocation = prevParentLoc.AbsoluteLocation * rel;
             }
         }
 

@@ -148,15 +148,15 @@ namespace TxEuGalleTor.Common
         {
             get
             {
-                ArrayList m_listOfParams = new ArrayList();
+                ArrayList listOfParams = new ArrayList();
                 if (m_params != null)
                 {
                     foreach (object param in m_params)
                     {
-                        m_listOfParams.Add(param);
+                        listOfParams.Add(param);
                     }
                 }
-                return m_listOfParams;
+                return listOfParams;
             }
         }
 
@@ -367,7 +367,7 @@ namespace TxEuGalleTor.Common
         {
             if (idx >= m_flatParams.Count)
             {
-                return -99999;
+                return COlpUtilMisc.C_INT_UNINITIALIZED;
             }
 
             return COlpUtilMisc.StringToInt(m_flatParams[idx] as string);
@@ -382,7 +382,7 @@ namespace TxEuGalleTor.Common
         {
             if (idx >= m_flatParams.Count)
             {
-                return -99999L;
+                return COlpUtilMisc.C_INT_UNINITIALIZED;
             }
 
             return COlpUtilMisc.StringToInt64(m_flatParams[idx] as string);
@@ -397,7 +397,7 @@ namespace TxEuGalleTor.Common
         {
             if (idx >= m_flatParams.Count)
             {
-                return -999999.270471;
+                return COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
             }
             return COlpUtilMisc.StringToDouble(m_flatParams[idx] as string);
         }

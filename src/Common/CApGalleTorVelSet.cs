@@ -6,8 +6,8 @@ namespace TxEuGalleTor.Common
 {
     public class CApGalleTorVelSet
     {
-        double m_overSpeed = -999999.270471,
-               m_maxSpeed = -999999.270471;
+        double m_overSpeed = COlpUtilMisc.C_DOUBLE_UNINITIALIZED,
+               m_maxSpeed = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
 
         public CApGalleTorVelSet(double overSpeed, double maxSpeed)
         {
@@ -29,7 +29,7 @@ namespace TxEuGalleTor.Common
         {
             string text = null;
 
-            if (m_overSpeed != -999999.270471 && m_maxSpeed != -999999.270471)
+            if (m_overSpeed != COlpUtilMisc.C_DOUBLE_UNINITIALIZED && m_maxSpeed != COlpUtilMisc.C_DOUBLE_UNINITIALIZED)
                 text = string.Format("VelSet {0},{1}", COlpUtilMisc.DoubleToString(m_overSpeed),
                     COlpUtilMisc.DoubleToString(m_maxSpeed));
 

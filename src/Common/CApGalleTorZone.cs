@@ -8,7 +8,7 @@ namespace TxEuGalleTor.Common
     {
         string m_data;
 
-        double m_tcpAccuracy = -999999.270471;
+        double m_tcpAccuracy = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
 
         public CApGalleTorZone(string data)
         {
@@ -35,9 +35,9 @@ namespace TxEuGalleTor.Common
         {
             string text = null;
 
-            if (m_tcpAccuracy == -999999.270471)
+            if (m_tcpAccuracy == COlpUtilMisc.C_DOUBLE_UNINITIALIZED)
                 text = m_data;
-            else if (m_tcpAccuracy != -999999.270471)
+            else if (m_tcpAccuracy != COlpUtilMisc.C_DOUBLE_UNINITIALIZED)
                 text = string.Format("{0}\\Z:={1}", m_data, COlpUtilMisc.DoubleToString(m_tcpAccuracy));
 
             return text;
