@@ -26,12 +26,12 @@ namespace TxEuGalleTor.RobotSetup
         protected const int C_INT_PARAM_MAX = 4;
 
         protected string m_info = "";
-        protected double m_flowRate0 = -999999.270471;
-        protected double m_flowRate1 = -999999.270471;
-        protected int m_flowType0 = -99999;
-        protected int m_flowType1 = -99999;
-        protected int m_equipNo = -99999;
-        protected int m_gunNo = -99999;
+        protected double m_flowRate0 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+        protected double m_flowRate1 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+        protected int m_flowType0 = COlpUtilMisc.C_INT_UNINITIALIZED;
+        protected int m_flowType1 = COlpUtilMisc.C_INT_UNINITIALIZED;
+        protected int m_equipNo = COlpUtilMisc.C_INT_UNINITIALIZED;
+        protected int m_gunNo = COlpUtilMisc.C_INT_UNINITIALIZED;
 
         private CApGalleTorRobot m_robot;
 
@@ -124,7 +124,7 @@ namespace TxEuGalleTor.RobotSetup
                 return null;
             }
 
-            return new CApGalleTorBeadData(beadName, m_robot.App, storeType, m_info, (double)m_flowRate0, (double)m_flowRate1, m_flowType0, m_flowType1, (int)m_equipNo, m_gunNo);
+            return new CApGalleTorBeadData(beadName, m_robot.App, storeType, m_info, m_flowRate0, m_flowRate1, m_flowType0, m_flowType1, m_equipNo, m_gunNo);
         }
 
         //----------------
@@ -180,8 +180,8 @@ namespace TxEuGalleTor.RobotSetup
         protected virtual void DisplayCurrentValues()
         {
             SetStringValue(C_STR_BEAD_INFO, m_info);
-            SetDoubleValue(C_STR_BEAD_FLOW_RATE_0, (double)m_flowRate0);
-            SetDoubleValue(C_STR_BEAD_FLOW_RATE_1, (double)m_flowRate1);
+            SetDoubleValue(C_STR_BEAD_FLOW_RATE_0, m_flowRate0);
+            SetDoubleValue(C_STR_BEAD_FLOW_RATE_1, m_flowRate1);
             SetEnumValue(C_STR_BEAD_FLOW_TYPE_0, COlpUtilMisc.GetDescription((Enum)(EnumGalleTorFlowType)m_flowType0));
             SetEnumValue(C_STR_BEAD_FLOW_TYPE_1, COlpUtilMisc.GetDescription((Enum)(EnumGalleTorFlowType)m_flowType1));
             SetIntValue(C_STR_BEAD_EQUIP_NUM, m_equipNo);
@@ -196,12 +196,12 @@ namespace TxEuGalleTor.RobotSetup
         {
             bool allset = true;
             // check certain params
-            if ((m_flowRate0 == -999999.270471)
-            || (m_flowRate1 == -999999.270471)
-            || (m_flowType0 == -99999)
-            || (m_flowType1 == -99999)
-            || (m_equipNo == -99999)
-            || (m_gunNo == -99999))
+            if ((m_flowRate0 == COlpUtilMisc.C_DOUBLE_UNINITIALIZED)
+            || (m_flowRate1 == COlpUtilMisc.C_DOUBLE_UNINITIALIZED)
+            || (m_flowType0 == COlpUtilMisc.C_INT_UNINITIALIZED)
+            || (m_flowType1 == COlpUtilMisc.C_INT_UNINITIALIZED)
+            || (m_equipNo == COlpUtilMisc.C_INT_UNINITIALIZED)
+            || (m_gunNo == COlpUtilMisc.C_INT_UNINITIALIZED))
             {
                     allset = false;
             }
@@ -215,12 +215,12 @@ namespace TxEuGalleTor.RobotSetup
         private void SetLocalData(CApGalleTorBeadData beaddata)
         {
             
-            m_info = (String)beaddata.Info;
-            m_flowRate0 = (double)beaddata.FlowRate0;
-            m_flowRate1 = (double)beaddata.FlowRate1;
+            m_info = beaddata.Info;
+            m_flowRate0 = beaddata.FlowRate0;
+            m_flowRate1 = beaddata.FlowRate1;
             m_flowType0 = (int)beaddata.FlowType0;
             m_flowType1 = (int)beaddata.FlowType1;
-            m_equipNo = (int)beaddata.EquipNo;
+            m_equipNo = beaddata.EquipNo;
             m_gunNo = (int)beaddata.GunNo;
         }
 

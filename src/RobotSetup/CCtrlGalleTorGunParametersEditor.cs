@@ -36,23 +36,23 @@ namespace TxEuGalleTor.RobotSetup
 
 		private System.ComponentModel.IContainer components = null;
 
-		private int m_nbOfTips = -99999;
-		private int m_plevels = -99999;
+		private int m_nbOfTips = COlpUtilMisc.C_INT_UNINITIALIZED;
+		private int m_plevels = COlpUtilMisc.C_INT_UNINITIALIZED;
 		private bool m_closure;
 		private bool m_opening;
-		private double m_cntTip1 = -999999.270471;
-		private double m_cntTip2 = -999999.270471;
-		private double m_maxTip1 = -999999.270471;
-		private double m_maxTip2 = -999999.270471;
-		private double m_closeTime1 = -999999.270471;
-		private double m_closeTime2 = -999999.270471;
-		private double m_closeTime3 = -999999.270471;
-		private double m_closeTime4 = -999999.270471;
-		private double m_buildUpP1 = -999999.270471;
-		private double m_buildUpP2 = -999999.270471;
-		private double m_buildUpP3 = -999999.270471;
-		private double m_buildUpP4 = -999999.270471;
-		private double m_openTime2 = -999999.270471;
+		private double m_cntTip1 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_cntTip2 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_maxTip1 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_maxTip2 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_closeTime1 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_closeTime2 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_closeTime3 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_closeTime4 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_buildUpP1 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_buildUpP2 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_buildUpP3 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_buildUpP4 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
+		private double m_openTime2 = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
 
 		#endregion Members
 
@@ -171,10 +171,10 @@ namespace TxEuGalleTor.RobotSetup
 			Enabled = true;
 		}
 
-		public CApGalleTorGunData ReadFromUiAndCreateGunData(string m_gunName, EnumGalleTorDataDeclarationRange storeType)
+		public CApGalleTorGunData ReadFromUiAndCreateGunData(string gunName, EnumGalleTorDataDeclarationRange storeType)
 		{
 			CApGalleTorGunData gundata =
-				new CApGalleTorGunData(m_gunName, ((COlpUtilRobotSystem)m_robot).App,
+				new CApGalleTorGunData(gunName, ((COlpUtilRobotSystem)m_robot).App,
 				storeType,
 				m_nbOfTips,
 				m_plevels,

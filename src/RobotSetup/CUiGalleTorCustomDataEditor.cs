@@ -316,10 +316,10 @@ namespace TxEuGalleTor.RobotSetup
 			m = CGalleTorConst.C_REGEX_DATA_CHECK.Match(m_sCustomName);
 			if (m != null && m.Success)
 			{
-				CApGalleTorCustomData cloneCustom = Robot.GetDataByName(m_sCustomName) as CApGalleTorCustomData;
-				if (cloneCustom != null)
+				CApGalleTorCustomData customData = Robot.GetDataByName(m_sCustomName) as CApGalleTorCustomData;
+				if (customData != null)
 				{
-					bool bHasParameters = (cloneCustom.NbParams > 0);
+					bool bHasParameters = (customData.NbParams > 0);
 					
 					if( bHasParameters || bEnableParamChange )
 					{
@@ -329,7 +329,7 @@ namespace TxEuGalleTor.RobotSetup
 						}
 						else
 						{
-							m_ctrlCustomDataParametersEditor.DisplayParameters(cloneCustom);
+							m_ctrlCustomDataParametersEditor.DisplayParameters(customData);
 						}
 						bEnableParam = true;
 					}
@@ -338,11 +338,10 @@ namespace TxEuGalleTor.RobotSetup
 						bEnableParam = false;
 					}
 
-					string strEnum = COlpUtilMisc.GetDescription(cloneCustom.DeclRange);
-					m_cbxStorageType.SelectedItem = strEnum;
+					m_cbxStorageType.SelectedItem = COlpUtilMisc.GetDescription(customData.DeclRange);
 
 
-					if (!String.IsNullOrEmpty(cloneCustom.Module))
+					if (!String.IsNullOrEmpty(customData.Module))
 					{
 						//data is defined in a system module, no editing allowed
 						bModuleDataFound = true;

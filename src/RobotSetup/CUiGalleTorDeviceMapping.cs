@@ -259,7 +259,7 @@ namespace TxEuGalleTor.RobotSetup
     protected virtual void OnDataClickCb(Object sender, EventArgs e)  
     {
       string inst = (sender as MenuItem).Text;
-      string data = m_app.Robot.GetDataByName(CApGalleTorData.StripOffModuleName(inst)).DataType;
+      string dataType = m_app.Robot.GetDataByName(CApGalleTorData.StripOffModuleName(inst)).DataType;
       if ( m_selectedGuns.ContainsKey(inst) || m_selectedGrippers.ContainsKey(inst) )
       {
         for (int i = 1; i < m_ctrlDeviceMapping.Rows.Count; i++)
@@ -276,7 +276,7 @@ namespace TxEuGalleTor.RobotSetup
       m_ctrlDeviceMapping.Rows.Add();
       int row = m_ctrlDeviceMapping.Rows.Count - 1;
 
-      m_ctrlDeviceMapping.SetData(row, 1, data);
+      m_ctrlDeviceMapping.SetData(row, 1, dataType);
       m_ctrlDeviceMapping.SetData(row, 2, inst);
       m_ctrlDeviceMapping.Rows[row].StyleDisplay.TextAlign = TextAlignEnum.CenterCenter;
       m_ctrlDeviceMapping.Sort(SortFlags.Ascending, 1,2);

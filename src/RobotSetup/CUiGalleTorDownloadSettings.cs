@@ -77,18 +77,16 @@ namespace TxEuGalleTor.RobotSetup
 				this.m_rbnMerge.Checked = true;
 			}
 			global::System.Collections.Specialized.StringCollection allDescriptions = global::TxEuOlpUtil.COlpUtilMisc.GetAllDescriptions(typeof(global::TxEuGalleTor.Common.EnumGalleTorDataDeclarationRange));
-			foreach (string obj in allDescriptions)
+			foreach (string description in allDescriptions)
 			{
-				this.m_cbxDefStorageVia.Items.Add(obj);
+				this.m_cbxDefStorageVia.Items.Add(description);
 			}
-			string description = global::TxEuOlpUtil.COlpUtilMisc.GetDescription(this.m_app.Robot.DefStorageTypeForViaLoc);
-			this.m_cbxDefStorageVia.SelectedItem = description;
-			foreach (string obj2 in allDescriptions)
+			this.m_cbxDefStorageVia.SelectedItem = global::TxEuOlpUtil.COlpUtilMisc.GetDescription(this.m_app.Robot.DefStorageTypeForViaLoc);
+			foreach (string description in allDescriptions)
 			{
-				this.m_cbxDefStorageProc.Items.Add(obj2);
+				this.m_cbxDefStorageProc.Items.Add(description);
 			}
-			string description2 = global::TxEuOlpUtil.COlpUtilMisc.GetDescription(this.m_app.Robot.DefStorageTypeForProcessLoc);
-			this.m_cbxDefStorageProc.SelectedItem = description2;
+			this.m_cbxDefStorageProc.SelectedItem = global::TxEuOlpUtil.COlpUtilMisc.GetDescription(this.m_app.Robot.DefStorageTypeForProcessLoc);
 			this.m_chbSchedulerMainBlock.Checked = this.m_app.Robot.DownloadMainBlock;
 			if (this.m_app.Robot.SimCommandsDownloadType == global::TxEuOlpUtil.EnumOlpUtilSimCommandsDownloadType.Remove)
 			{

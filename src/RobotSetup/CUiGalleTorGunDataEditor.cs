@@ -138,8 +138,7 @@ namespace TxEuGalleTor.RobotSetup
             m_cbxGun.Items.Add("Default value");
             foreach (object itemObj in m_allGunData)
             {
-                CComboDataItem item = new CComboDataItem((Common.CApGalleTorGunData)itemObj);
-                m_cbxGun.Items.Add(item);
+                m_cbxGun.Items.Add(new CComboDataItem((Common.CApGalleTorGunData)itemObj));
             }
 
             m_cbxGun.EndUpdate();
@@ -170,17 +169,15 @@ namespace TxEuGalleTor.RobotSetup
             }
 
             System.Text.RegularExpressions.Match m = Common.CGalleTorConst.C_REGEX_DATA_CHECK.Match(m_gunName);
-            System.Text.RegularExpressions.Match m2 = m;
             if (m != null)
             {
-                if (m2.Success)
+                if (m.Success)
                 {
                     Common.CApGalleTorGunData gunData = Robot.GetGunDataByName(m_gunName);
                     if (gunData != null)
                     {
                         m_ctrlGunDataEditor.DisplayParameters(gunData);
-                        string desc = TxEuOlpUtil.COlpUtilMisc.GetDescription(gunData.DeclRange);
-                        m_cbxStorageType.SelectedItem = desc;
+                        m_cbxStorageType.SelectedItem = TxEuOlpUtil.COlpUtilMisc.GetDescription(gunData.DeclRange);
 
                         if (!string.IsNullOrEmpty(gunData.Module))
                         {

@@ -179,8 +179,7 @@ namespace TxEuGalleTor.RobotSetup
             // display all loads in combobox
             foreach (CApGalleTorLoadData loadData in m_allLoadData)
             {
-                CComboDataItem cdi = new CComboDataItem(loadData);
-                m_cbxSelectedLoad.Items.Add(cdi);
+                m_cbxSelectedLoad.Items.Add(new CComboDataItem(loadData));
 
                 // fill list with all local loadDatas
                 if (string.IsNullOrEmpty(loadData.Module))
@@ -230,8 +229,7 @@ namespace TxEuGalleTor.RobotSetup
                 {
                     // assure the correct storagetype is selected
                     m_ctrlLoadDataEditor.DisplayLoadStructData(loadData);
-                    string decRange = COlpUtilMisc.GetDescription(loadData.DeclRange);
-                    m_cbxStorageType.SelectedItem = decRange; 
+                    m_cbxStorageType.SelectedItem = COlpUtilMisc.GetDescription(loadData.DeclRange);
 
                     // remote loaddatas can not be edited or deleted. 
                     if (!string.IsNullOrEmpty(loadData.Module))

@@ -311,7 +311,7 @@ namespace TxEuGalleTor.RobotSetup
 
             StringCollection ignorePaths = new StringCollection();
             ignorePaths.Add(m_sPrefix + "syspar\\moc.cfg");
-            if ((int)App.Robot.ControllerVersion >= 604)
+            if (App.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW604)
                ignorePaths.Add(m_sPrefix + "syspar\\sys.cfg");
 
             m_ctrlZipTreeViewer.BuildTreeView(

@@ -445,15 +445,15 @@ namespace TxEuGalleTor.RobotSetup
         {
             m_btnOK.Enabled = true;
 
-            EnumOlpUtilBool skipInWrist = m_app.Robot.ReadSysCfgFile();
+            EnumOlpUtilBool payloadInWristFromFile = m_app.Robot.ReadSysCfgFile();
 
-            if (skipInWrist == EnumOlpUtilBool.UNDEFINED)
+            if (payloadInWristFromFile == EnumOlpUtilBool.UNDEFINED)
             {
                 // sys.cfg not found. Nothing to verify.
                 return;
             }
 
-            bool fWristCoords = skipInWrist == EnumOlpUtilBool.TRUE;
+            bool fWristCoords = payloadInWristFromFile == EnumOlpUtilBool.TRUE;
 
             if (m_chkLoadInWrist.Checked != fWristCoords)
             {

@@ -123,9 +123,8 @@ namespace TxEuGalleTor.RobotSetup
       m_cbxRobotHold.Text = "True";
 
       m_ctrlLoadDataEditor.DisplayLoadStructData(new CApGalleTorLoadData("PERS loaddata Default:=[0.001,[0,0,0.001],[1,0,0,0],0,0,0];", "", m_app));
-      const EnumGalleTorDataDeclarationRange InlineRange =  EnumGalleTorDataDeclarationRange.INLINE;
       StringCollection storageTypes = COlpUtilMisc.GetAllDescriptions(typeof(EnumGalleTorDataDeclarationRange));
-      storageTypes.Remove(COlpUtilMisc.GetDescription(InlineRange));
+      storageTypes.Remove(COlpUtilMisc.GetDescription(EnumGalleTorDataDeclarationRange.INLINE));
       m_cbxStorageType.Items.Clear();
       foreach (string s in  storageTypes)
         m_cbxStorageType.Items.Add(s);
@@ -147,7 +146,7 @@ namespace TxEuGalleTor.RobotSetup
       m_cbxTool.Text = string.Empty;
       m_toolName = string.Empty;
 
-      int nbOfAttachedTools = 0;
+      int nbOfLocalTools = 0;
       m_cbxTool.Items.Add("Default value");
       foreach (CApGalleTorToolData tooldata in m_allToolData)
       {
@@ -155,11 +154,11 @@ namespace TxEuGalleTor.RobotSetup
         m_cbxTool.Items.Add(newItem);
 
         if (string.IsNullOrEmpty(tooldata.Module))
-          nbOfAttachedTools++;
+          nbOfLocalTools++;
       }
       m_cbxTool.EndUpdate();
 
-      return nbOfAttachedTools;
+      return nbOfLocalTools;
     }
 
     private TxFrame GetReframe(bool isRobotHold)
@@ -172,7 +171,7 @@ namespace TxEuGalleTor.RobotSetup
 
     private void UpdateData()
     {
-      bool inlineToolData = false;
+      bool isModuleData = false;
 
       m_toolName = m_cbxTool.Text;
 
@@ -212,10 +211,9 @@ namespace TxEuGalleTor.RobotSetup
             
             m_ctrlToolFrame.DisplayFrame(tcp, reframe);
             m_ctrlLoadDataEditor.DisplayLoadStructData(tooldata.Load);
-            string val = COlpUtilMisc.GetDescription(tooldata.DeclRange);
-            m_cbxStorageType.SelectedItem = val;
+            m_cbxStorageType.SelectedItem = COlpUtilMisc.GetDescription(tooldata.DeclRange);
             if (!string.IsNullOrEmpty(tooldata.Module))
-              inlineToolData = true;
+              isModuleData = true;
         
 
           //the tooldata could also be registered as a workaround toolframe, show it to the User
@@ -239,7 +237,7 @@ namespace TxEuGalleTor.RobotSetup
             m_app.ActiveSelect(workTool);
           }
         }
-        if (!inlineToolData)
+        if (!isModuleData)
           EnabledUi();
       }
     }

@@ -90,11 +90,11 @@ namespace TxEuGalleTor.RobotSetup
         {
             if (this.m_app.Robot.GunCompensation == EnumOlpUtilOnOff.OFF)
             {
-                this.m_cbxGunCompensation.SelectedIndex = 1;
+                this.m_cbxGunCompensation.SelectedIndex = C_INDEX_GUN_COMPENSATION_OFF;
             }
             else if (this.m_app.Robot.GunCompensation == EnumOlpUtilOnOff.ON)
             {
-                this.m_cbxGunCompensation.SelectedIndex = 0;
+                this.m_cbxGunCompensation.SelectedIndex = C_INDEX_GUN_COMPENSATION_ON;
             }
             if (this.m_app.Robot.OffsetZ != -999999.270471)
             {
@@ -137,11 +137,11 @@ namespace TxEuGalleTor.RobotSetup
         private void GunCompensationValueChangedCb(object sender, EventArgs e)
         {
             this.m_btnOK.Enabled = true;
-            if (this.m_cbxGunCompensation.SelectedIndex == 1)
+            if (this.m_cbxGunCompensation.SelectedIndex == C_INDEX_GUN_COMPENSATION_OFF)
             {
                 this.m_numOffsetZ.Enabled = false;
             }
-            else if (this.m_cbxGunCompensation.SelectedIndex == 0)
+            else if (this.m_cbxGunCompensation.SelectedIndex == C_INDEX_GUN_COMPENSATION_ON)
             {
                 this.m_numOffsetZ.Enabled = true;
             }
@@ -149,11 +149,11 @@ namespace TxEuGalleTor.RobotSetup
 
         private void m_btnOK_Click(object sender, EventArgs e)
         {
-            if (this.m_cbxGunCompensation.SelectedIndex == 1)
+            if (this.m_cbxGunCompensation.SelectedIndex == C_INDEX_GUN_COMPENSATION_OFF)
             {
                 this.m_app.Robot.GunCompensation = EnumOlpUtilOnOff.OFF;
             }
-            else if (this.m_cbxGunCompensation.SelectedIndex == 0)
+            else if (this.m_cbxGunCompensation.SelectedIndex == C_INDEX_GUN_COMPENSATION_ON)
             {
                 this.m_app.Robot.GunCompensation = EnumOlpUtilOnOff.ON;
             }

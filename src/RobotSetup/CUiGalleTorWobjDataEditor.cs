@@ -203,21 +203,21 @@ namespace TxEuGalleTor.RobotSetup
             m_cbxWobj.BeginUpdate();
 
             m_allWobjData = Robot.GetAllAvailableWobjData();
-            int occupiedModules = 0;
+            int localWobjDataCount = 0;
 
             m_cbxWobj.Items.Add("Default value");
             foreach (Common.CApGalleTorWobjData data in m_allWobjData)
             {
                 CUiGalleTorDataEditor.CComboDataItem item = new CUiGalleTorDataEditor.CComboDataItem(data);
                 m_cbxWobj.Items.Add(item);
-                if (string.IsNullOrEmpty(data.Module)) occupiedModules++;
+                if (string.IsNullOrEmpty(data.Module)) localWobjDataCount++;
             }
             m_cbxWobj.EndUpdate();
             m_cbxWobj.Text = string.Empty;
             m_wobjName = string.Empty;
             m_cbxMechUnit.Enabled = false;
 
-            return occupiedModules;
+            return localWobjDataCount;
         }
 
         /// <summary>

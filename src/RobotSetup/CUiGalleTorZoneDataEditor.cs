@@ -126,7 +126,7 @@ namespace TxEuGalleTor.RobotSetup
 		{
 			System.Text.RegularExpressions.Match match;
 
-			bool local_data = false;
+			bool isModuleData = false;
 
 			m_zoneName = m_cbxZone.Text;
 
@@ -172,16 +172,15 @@ namespace TxEuGalleTor.RobotSetup
 						m_numOrientation.Value = (decimal) zoneData.ZoneOri;
 						m_numLinExt.Value = (decimal) zoneData.ZoneLinExt;
 						m_numRotExt.Value = (decimal) zoneData.ZoneRotExt;
-						string decl = COlpUtilMisc.GetDescription(zoneData.DeclRange);
-						m_cbxStorageType.SelectedItem = decl;
+						m_cbxStorageType.SelectedItem = COlpUtilMisc.GetDescription(zoneData.DeclRange);
 						m_cbxFinePoint.SelectedIndex = zoneData.FinePoint ? 1 : 0;
 
 						if (!String.IsNullOrEmpty(zoneData.Module))
 						{
-							local_data = true;
+							isModuleData = true;
 						}
 					}
-					if (local_data == false)
+					if (isModuleData == false)
 					{
 						m_numTcpPath.Enabled = true;
 						m_numOrientationMov.Enabled = true;

@@ -326,7 +326,7 @@ namespace TxEuGalleTor.RobotSetup
                 String sParamName = m_aDataParam[i].Name;
                 if (m_aDataParam[i] is CApGalleTorCustomDataType.CGalleTorCustomDataParamInt)
                 {
-                    m_dicoValues[sParamName] = -99999;
+                    m_dicoValues[sParamName] = COlpUtilMisc.C_INT_UNINITIALIZED;
                 }
                 else if (m_aDataParam[i] is CApGalleTorCustomDataType.CGalleTorCustomDataParamInt64)
                 {
@@ -334,7 +334,7 @@ namespace TxEuGalleTor.RobotSetup
                 }
                 else if (m_aDataParam[i] is CApGalleTorCustomDataType.CGalleTorCustomDataParamDouble)
                 {
-                    m_dicoValues[sParamName] = -999999.270471;
+                    m_dicoValues[sParamName] = COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE;
                 }
                 else if (m_aDataParam[i] is CApGalleTorCustomDataType.CGalleTorCustomDataParamString)
                 {
@@ -439,7 +439,7 @@ namespace TxEuGalleTor.RobotSetup
             CApGalleTorCustomDataType.CGalleTorCustomDataParamInt paramInt
                 = GetParamByName(param) as CApGalleTorCustomDataType.CGalleTorCustomDataParamInt;
             // Key to void value : use default value
-            if (paramInt != null && val == -99999)
+            if (paramInt != null && val == COlpUtilMisc.C_INT_UNINITIALIZED)
             {
                 m_dicoValues[param] = paramInt.Default;
             }
@@ -455,7 +455,7 @@ namespace TxEuGalleTor.RobotSetup
             CApGalleTorCustomDataType.CGalleTorCustomDataParamInt64 paramInt
                 = GetParamByName(param) as CApGalleTorCustomDataType.CGalleTorCustomDataParamInt64;
             // Key to void value : use default value
-            if (paramInt != null && val == -99999L)
+            if (paramInt != null && val == COlpUtilMisc.C_INT_UNINITIALIZED)
             {
                 m_dicoValues[param] = paramInt.Default;
             }
@@ -472,7 +472,7 @@ namespace TxEuGalleTor.RobotSetup
             CApGalleTorCustomDataType.CGalleTorCustomDataParamDouble paramDouble
                 = GetParamByName(param) as CApGalleTorCustomDataType.CGalleTorCustomDataParamDouble;
             // Key to void value : use default value
-            if (paramDouble != null && val == -999999.270471)
+            if (paramDouble != null && val == COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE)
             {
                 m_dicoValues[param] = paramDouble.Default;
             }
