@@ -22,7 +22,7 @@ namespace TxEuGalleTor.Upload
             COlpUtilStringReader reader = new COlpUtilStringReader(sBody);
 
             string line;
-            bool bSkipLineAppending = false;
+            bool bIsMultiLineIf = false;
             while ((line = reader.NextCleanLine) != null)
             {
                 Tecnomatix.Engineering.Olp.TxOlpUploadCustomizedOlpCommandData commandData;
@@ -34,7 +34,7 @@ namespace TxEuGalleTor.Upload
                     continue;
                 }
 
-                line = m_app.GetFullCommand(line, reader, ref bSkipLineAppending);
+                line = m_app.GetFullCommand(line, reader, ref bIsMultiLineIf);
 
                 m_app.CheckDefaultControllerCommand(ref line);
 

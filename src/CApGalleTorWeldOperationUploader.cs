@@ -33,7 +33,7 @@ namespace TxEuGalleTor.Upload
 
             COlpUtilStringReader reader = new COlpUtilStringReader(sBody);
             string line;
-            bool bSkipLineAppending = false;
+            bool bIsMultiLineIf = false;
             while ((line = reader.NextCleanLine) != null)
             {
                 line = line.Trim();
@@ -129,7 +129,7 @@ namespace TxEuGalleTor.Upload
                 //
 
                 // get full command (command may extend to following lines)
-                line = m_app.GetFullCommand(line, reader, ref bSkipLineAppending);
+                line = m_app.GetFullCommand(line, reader, ref bIsMultiLineIf);
 
                 m_app.CheckDefaultControllerCommand(ref line);
 

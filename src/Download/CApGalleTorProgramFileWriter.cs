@@ -899,8 +899,8 @@ namespace TxEuGalleTor.Download
         }
         else
         {
-          CApGalleTorJointTargetData prevRobtarget = m_jointTargets[jointTarget.Name.ToLower()] as CApGalleTorJointTargetData;
-          if (!jointTarget.Equals(prevRobtarget))
+          CApGalleTorJointTargetData prevJointTarget = m_jointTargets[jointTarget.Name.ToLower()] as CApGalleTorJointTargetData;
+          if (!jointTarget.Equals(prevJointTarget))
           {
             App.ReportFatalError("ABB_DOWN_DUPLICATED_JOINTTARGET_WITH_DIFFERENT_COORDINATES", jointTarget.Name);
           }
@@ -1129,7 +1129,7 @@ namespace TxEuGalleTor.Download
 
       string sGunNumber = "";
 
-      if (m_currLoc.GunNumber != -99999)
+      if (m_currLoc.GunNumber != CGalleTorConst.C_INT_ABB_UNDEFINED)
       {
         sGunNumber = m_currLoc.GunNumber.ToString();
       }
@@ -1693,7 +1693,7 @@ namespace TxEuGalleTor.Download
           break;
         case EnumOlpUtilProcess.DISPENSE_ICON:
           {
-            if (m_currLoc.WeldProgramNumber == -99999)
+            if (m_currLoc.WeldProgramNumber == CGalleTorConst.C_INT_ABB_UNDEFINED)
             {
               m_app.ReportWarning("ABB_WELD_PROGRAM_NUMBER_NOT_SET");
               isMissing = true;
@@ -1715,7 +1715,7 @@ namespace TxEuGalleTor.Download
             }
             else
             {
-              if (m_currLoc.BeadDistance != -999999.270471)
+              if (m_currLoc.BeadDistance != CGalleTorConst.C_DBL_ABB_UNDEFINED)
               {
                 ret = string.Format(@"{0}\{1}{2}{3}", m_currLoc.BeadDataName, "D", C_STR_EQUAL, m_currLoc.BeadDistance);
               }

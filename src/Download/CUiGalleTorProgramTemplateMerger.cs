@@ -187,15 +187,15 @@ namespace TxEuGalleTor.Download
 							"<" + sActDataType + ">");
 						arrDataTags.Remove(sActDataType);
 					}
-					string sToto = Regex.Replace(sLine, "(.+:=)(.+)", "$1");
-					iStart = sContents.IndexOf(sToto);
+					string sDeclarationStart = Regex.Replace(sLine, "(.+:=)(.+)", "$1");
+					iStart = sContents.IndexOf(sDeclarationStart);
 					sActDataType = data.DataType;
 					iStop = sContents.IndexOf(";", iStart) + 1;
 				} 
 				else 
 				{
-					string sToto = Regex.Replace(sLine, "(.+:=)(.+)", "$1");
-					iStop = sContents.IndexOf(";", sContents.IndexOf(sToto)) + 1;
+					string sDeclarationStart = Regex.Replace(sLine, "(.+:=)(.+)", "$1");
+					iStop = sContents.IndexOf(";", sContents.IndexOf(sDeclarationStart)) + 1;
 				}
 			}
 			if(iStop > 0)

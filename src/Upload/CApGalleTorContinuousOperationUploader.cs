@@ -135,7 +135,7 @@ namespace TxEuGalleTor.Upload
         processBeforeSeam = EnumOlpUtilProcess.COUNT,
         stdOpProcess = EnumOlpUtilProcess.COUNT;
       bool
-        bDontShowRequiredCommandsMsg = false;
+        bIsMultiLineIf = false;
 
       while ((sLine = reader.NextCleanLine) != null)
       {
@@ -415,7 +415,7 @@ namespace TxEuGalleTor.Upload
           {
 // Usual non-location command.
 
-            sLine = m_app.GetFullCommand(sLine, reader, ref bDontShowRequiredCommandsMsg);
+            sLine = m_app.GetFullCommand(sLine, reader, ref bIsMultiLineIf);
 
 // Check if there is a seam operation under construction.
 

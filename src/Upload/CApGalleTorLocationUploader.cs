@@ -91,7 +91,7 @@ namespace TxEuGalleTor.Upload
             this.m_sWobjDataName = null;
             this.m_sLoadDataName = null;
             m_eGunState = EnumOlpUtilSwGunState.UNDEFINED;
-            m_dGunPosition = -999999.270471;
+            m_dGunPosition = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
             m_scCustomTypeDataNames.Clear();
         }
 
@@ -132,7 +132,7 @@ namespace TxEuGalleTor.Upload
                 loc.SwGunState = m_eGunState;
             }
 
-            if (m_dGunPosition != -999999.270471)
+            if (m_dGunPosition != COlpUtilMisc.C_DOUBLE_UNINITIALIZED)
             {
                 loc.SwGunPosition = m_dGunPosition;
             }
@@ -603,7 +603,7 @@ namespace TxEuGalleTor.Upload
             String sDataName = asTokens[0];
 
             EnumGalleTorSpeedAdditionalParamType eAdditionalParamType = EnumGalleTorSpeedAdditionalParamType.UNDEFINED;
-            double dAdditionalParamValue = -999999.270471;
+            double dAdditionalParamValue = COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
 
             for (int i = 1; i < asTokens.Length; i++)
             {
@@ -1064,7 +1064,7 @@ namespace TxEuGalleTor.Upload
 
             pti.EventAxisAndPosition = eAxisAndPos;
 
-            if (iDefaultApplicator != -99999)
+            if (iDefaultApplicator != COlpUtilMisc.C_INT_UNINITIALIZED)
             {
                 pti.Applicator = iDefaultApplicator;
             }

@@ -97,7 +97,7 @@ namespace TxEuGalleTor.Upload
       string
         sLine;
       bool
-        bDontShowRequiredCommandsMsg = false;
+        bIsMultiLineIf = false;
 
       while ((sLine = reader.NextCleanLine) != null)
       {
@@ -200,7 +200,7 @@ namespace TxEuGalleTor.Upload
           }
           else
           {
-            sLine = m_app.GetFullCommand(sLine, reader, ref bDontShowRequiredCommandsMsg);
+            sLine = m_app.GetFullCommand(sLine, reader, ref bIsMultiLineIf);
             m_app.CheckDefaultControllerCommand(
               ref sLine);
 

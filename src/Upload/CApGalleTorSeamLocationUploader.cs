@@ -371,7 +371,7 @@ namespace TxEuGalleTor.Upload
             base.ResetParameters();
 
             m_sBeadDataName         =   null;
-            m_dBeadDistance         =  -999999.270471;
+            m_dBeadDistance         =   COlpUtilMisc.C_DOUBLE_UNINITIALIZED;
 
             m_sTriggDataName        =   null;
 

@@ -49,7 +49,7 @@ namespace TxEuGalleTor.Upload
             COlpUtilStringReader    reader  =   new COlpUtilStringReader(sBody);
 
             string                  sLine;
-            bool                    bIsLeftChannel              =   false;
+            bool                    bIsMultiLineIf              =   false;
 
             while((sLine = reader.NextCleanLine) != null)
             {
@@ -130,7 +130,7 @@ namespace TxEuGalleTor.Upload
                 }
                 else
                 {
-                    sLine                       =   m_app.GetFullCommand(sLine, reader, ref bIsLeftChannel);
+                    sLine                       =   m_app.GetFullCommand(sLine, reader, ref bIsMultiLineIf);
 
                     m_app.CheckDefaultControllerCommand(ref sLine);
                     m_app.CheckOlpCommandData(ref sLine);
