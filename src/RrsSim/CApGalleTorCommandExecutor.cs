@@ -1822,12 +1822,10 @@ namespace TxEuGalleTor.RrsSim
 
 			if(dValue == CGalleTorConst.C_DEC_ABB_UNDEFINED_VALUE)
 			{
-				// Bugfix RWTS00085742
 				// skip assignment
 				return EnumOlpUtilSimulationStatus.SUCCESS;
 			}
 
-			// Bugfix RWTS00091361
 			// skip assignment if null speed would be assigned to v_tcp
 			if(dValue == decimal.Zero && sField == "v_tcp")
 			{
@@ -2683,7 +2681,7 @@ namespace TxEuGalleTor.RrsSim
 
 			// Conveyor is usually defining direction of AL1->AX1 of the mechunit
 			double ufDistToStart = ufRelativePositionOnConveyorBase * dir;
-			double dtTime = dRelDist - ufDistToStart;
+			double dDeltaDist = dRelDist - ufDistToStart;
 
 			CApGalleTorLocation rapidLoc = loc as CApGalleTorLocation;
 
@@ -2695,7 +2693,7 @@ namespace TxEuGalleTor.RrsSim
 				// Not tracking external axis
 				// just move to position
 				if(m_sim.RegisterToConveyorReachedValueNotification(conveyor,
-					conveyor.CurrentPosition + dtTime) != CGalleTorConst.C_INT_ABB_UNDEFINED)
+					conveyor.CurrentPosition + dDeltaDist) != CGalleTorConst.C_INT_ABB_UNDEFINED)
 				{
 					// Waiting for conveyor movement
 					return EnumOlpUtilSimulationStatus.FAILED_BLOCKING;
@@ -2713,7 +2711,7 @@ namespace TxEuGalleTor.RrsSim
 				return EnumOlpUtilSimulationStatus.SUCCESS;
 			}
 
-			if(dtTime * speed <= 0)
+			if(dDeltaDist * speed <= 0)
 			{
 				// no time needed (the pos is in the past)
 				m_sim.ReportNote("ABB_SIM_WAIT_WOBJ_ALREADY_REACHED", sWobjName);
@@ -2721,7 +2719,7 @@ namespace TxEuGalleTor.RrsSim
 
 			}
 
-			double waitTimeOfRefFrame = Math.Abs(dtTime / speed);
+			double waitTimeOfRefFrame = Math.Abs(dDeltaDist / speed);
 
 			// now calculate a waiting time to the conveyor
 			// end we might get the "speed assumption" since the command is
@@ -2938,7 +2936,6 @@ namespace TxEuGalleTor.RrsSim
 			// Move to close position and back
 			m_sim.ReportDebugNote("Simulate pneum gun (weld)");
 
-			// Bugfix RWTS00118956
 			double dRetractDist = GetReleaseDist(loc, EnumGalleTorSimulationWeldPoint.RETRACT);
 			COlpUtilRoboticCommand[] cmds;
 			if(dRetractDist != CGalleTorConst.C_DBL_ABB_UNDEFINED)

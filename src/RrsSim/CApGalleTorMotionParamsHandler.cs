@@ -203,7 +203,7 @@ namespace TxEuGalleTor.RrsSim {
     }
     public void SetAccSet(double dOverrideAcc, double dAccelRamp,
                           bool isNodalValues) {
-      if (dOverrideAcc != -999999.270471) {
+      if (dOverrideAcc != COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
 
         if (!isNodalValues) {
           m_currentRrsParams.OverrideAcc = dOverrideAcc;
@@ -215,7 +215,7 @@ namespace TxEuGalleTor.RrsSim {
             TxRRSAccelerationType.TxRRSAccelerationTypeBoth);
       }
 
-      if (dAccelRamp != -999999.270471) {
+      if (dAccelRamp != COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
 
         if (!isNodalValues) {
           m_currentRrsParams.AccelRamp = dAccelRamp;
@@ -232,14 +232,14 @@ namespace TxEuGalleTor.RrsSim {
       int[] mapping = new int[m_app.Robot.NumExtAxes];
 
       for (int ax = 0; ax < m_app.Robot.NumExtAxes; ax++) {
-        int astronaxis = m_app.Robot.MechanicalUnitHandler.GetPhysicalAxisIndexFromRobotExternalAxisIndex(ax);
-        if (astronaxis == -99999) {
+        int physicalIndex = m_app.Robot.MechanicalUnitHandler.GetPhysicalAxisIndexFromRobotExternalAxisIndex(ax);
+        if (physicalIndex == COlpUtilMisc.C_INT_UNINITIALIZED) {
           m_app.ReportError("ABB_SIM_FAILED_TO_SET_EXTERNAL_AXES_MAPPING_NO_PHYSICAL_AXIS_MATCHES_EXTERNAL",
                             ax + 1);
           return;
         }
-        mapping[ax] = astronaxis + 1;
-        m_app.ReportDebugNote("SetRrsExternalAxesMapping {0} -> {1}", ax, astronaxis);
+        mapping[ax] = physicalIndex + 1;
+        m_app.ReportDebugNote("SetRrsExternalAxesMapping {0} -> {1}", ax, physicalIndex);
       }
 
       try {
@@ -372,12 +372,12 @@ namespace TxEuGalleTor.RrsSim {
     }
 
     internal void SetVelSet(double dOverrideSpeed, double dMaxSpeed) {
-      if (dOverrideSpeed != -999999.270471) {
+      if (dOverrideSpeed != COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
         m_app.ReportDebugNote("Store OverrideSpeed {0}%", dOverrideSpeed);
         m_currentRrsParams.OverrideSpeed = dOverrideSpeed;
       }
 
-      if (dMaxSpeed != -999999.270471) {
+      if (dMaxSpeed != COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
         m_app.ReportDebugNote("Store MaxSpeed {0}mm/s", dMaxSpeed);
         m_currentRrsParams.MaxSpeed = dMaxSpeed;
       }
@@ -388,7 +388,7 @@ namespace TxEuGalleTor.RrsSim {
       switch (worldAccLim.Active) {
         case EnumOlpUtilOnOff.On:
           double accLim = COlpUtilMath.MToMm(worldAccLim.AccLim);
-          if (accLim != -999999.270471) {
+          if (accLim != COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
             SetCartesianPositionAcceleration(
                 EnumGalleTorCartesianPositionAccelerationType.C_RRS_CART_POS_ACC_WORLD_ACCELERATION,
                 accLim);
@@ -415,7 +415,7 @@ namespace TxEuGalleTor.RrsSim {
           break;
         case EnumOlpUtilBool.True:
           double accMax = pathAccLim.AccMax;
-          if (accMax != -999999.270471) {
+          if (accMax != COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
             SetCartesianPositionAcceleration(
                 EnumGalleTorCartesianPositionAccelerationType.C_RRS_CART_POS_ACC_PATH_ACCELERATION,
                 COlpUtilMath.MToMm(accMax));
@@ -433,7 +433,7 @@ namespace TxEuGalleTor.RrsSim {
           break;
         case EnumOlpUtilBool.True:
           double decelMax = pathAccLim.DecelMax;
-          if (decelMax != -999999.270471) {
+          if (decelMax != COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
             SetCartesianPositionAcceleration(
                 EnumGalleTorCartesianPositionAccelerationType.C_RRS_CART_POS_ACC_PATH_DECELERATION,
                 COlpUtilMath.MToMm(decelMax));
@@ -532,7 +532,7 @@ namespace TxEuGalleTor.RrsSim {
 
       double tcpSpeed = speed.TcpSpeed;
 
-      if (tcpSpeed == -999999.270471) {
+      if (tcpSpeed == COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
         tcpSpeed = speedData.VTcp;
       } else {
         m_app.ReportDebugNote("TcpSpeed {0} mm overwrites VTcp form SpeedData {1}",
@@ -635,7 +635,7 @@ namespace TxEuGalleTor.RrsSim {
 
       if (toolData != null) {
         // TIP WEAR CODE START
-        if ((int)m_app.Robot.ControllerVersion >= 515 && m_app.Robot.RcsVersionString != null && m_app.Robot.TipWearOffset > 0 && !m_toolDataChanged) {
+        if (m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW515 && m_app.Robot.RcsVersionString != null && m_app.Robot.TipWearOffset > 0 && !m_toolDataChanged) {
             tmpTool = toolData.Tcp;
             TxTransformation wearOff = new TxTransformation(new TxVector(0, 0, 0 - m_app.Robot.TipWearOffset), new TxVector(0, 0, 0), TxTransformation.TxRotationType.TxRotationTypeQuaternion);
             toolData.Tcp = new TxTransformation(toolData.Tcp * wearOff);
@@ -673,7 +673,7 @@ namespace TxEuGalleTor.RrsSim {
       COlpUtilWorkToolOrFrame remoteTcpFrame;
       if (toolData != null) {
           // TIP WEAR CODE START
-          if ((int)m_app.Robot.ControllerVersion >= 515 && m_app.Robot.RcsVersionString != null && m_app.Robot.TipWearOffset > 0) {
+          if (m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW515 && m_app.Robot.RcsVersionString != null && m_app.Robot.TipWearOffset > 0) {
             tmpTool = toolData.Tcp;
             TxTransformation rel = COlpUtilMath.GetRelativeTransformation(m_app.Robot.RrsWorldFrame.AbsoluteLocation, toolData.Tcp);
             TxTransformation wearOff = new TxTransformation(new TxVector(0, 0, 0 - m_app.Robot.TipWearOffset), new TxVector(0, 0, 0), TxTransformation.TxRotationType.TxRotationTypeQuaternion);
@@ -782,7 +782,7 @@ namespace TxEuGalleTor.RrsSim {
       if (toolData == null) {
         string toolDataName = m_currentSimulatedLoc.ToolDataName;
         if (toolDataName == null) {
-          if ((int)m_app.Robot.ControllerVersion >= 515 &&
+          if (m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW515 &&
               m_app.Robot.SpotWareType == EnumGalleTorSpotWareType.SOFTEQ) {
             if (m_toolDataNotSetDisplayed == false) {
               m_app.ReportError("TOOLDATA_NOT_SET");
@@ -810,7 +810,7 @@ namespace TxEuGalleTor.RrsSim {
       HandleMotionParameterConf();
       HandleMotionParameterSingarea();
 
-      if ((int)m_app.Robot.ControllerVersion >= 600) {
+      if (m_app.Robot.ControllerVersion >= EnumGalleTorControllerVersion.RW60) {
 
         if (m_currentSimulatedLoc.PathAccLim != null) {
           SetPathAccLim(m_currentSimulatedLoc.PathAccLim);
@@ -879,7 +879,7 @@ namespace TxEuGalleTor.RrsSim {
         return;
       }
 
-      if (speed.MotionTime != -999999.270471) {
+      if (speed.MotionTime != COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
         SetMotionTime(speed.MotionTime);
         return;
       }
@@ -954,7 +954,7 @@ namespace TxEuGalleTor.RrsSim {
           bFlyby = true;
 
           double tcpZone = zone.TcpAccuracy;
-          if (tcpZone == -999999.270471) {
+          if (tcpZone == COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
             tcpZone = zoneData.PathZoneTcp;
           } else {
             m_app.ReportDebugNote(
@@ -966,7 +966,7 @@ namespace TxEuGalleTor.RrsSim {
           SetFlybyZoneData(zoneData);
         } else {
           double tcpZone = zone.TcpAccuracy;
-          if (tcpZone != -999999.270471) {
+          if (tcpZone != COlpUtilMisc.C_DOUBLE_UNINITIALIZED) {
             bFlyby = true;
             SetTcpZone(tcpZone);
           } else {
@@ -1111,7 +1111,7 @@ namespace TxEuGalleTor.RrsSim {
       var paramSpeed =
           weldCustomDataType.GetCustomDataParam("WeldSpeed");
 
-      if (paramSpeed == null || paramSpeed.Index == -99999) {
+      if (paramSpeed == null || paramSpeed.Index == COlpUtilMisc.C_INT_UNINITIALIZED) {
         return weldSpeed;
       }
 

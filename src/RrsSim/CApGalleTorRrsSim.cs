@@ -157,7 +157,7 @@ namespace TxEuGalleTor.RrsSim
                 {
                     if (CurrentSimulatedLoc.Process == EnumOlpUtilProcess.FIRST_TOUCH || CurrentSimulatedLoc.Process == EnumOlpUtilProcess.VERIFY_POINT)
                     {
-                        if (CommandExecutor.GetReleaseDist(CurrentSimulatedLoc, EnumGalleTorSimulationWeldPoint.APPROACH) != -999999.270471)
+                        if (CommandExecutor.GetReleaseDist(CurrentSimulatedLoc, EnumGalleTorSimulationWeldPoint.APPROACH) != CGalleTorConst.C_DBL_ABB_UNDEFINED)
                         {
                             return CommandExecutor.SimulateMovePneumGunToApproach(CurrentSimulatedLoc);
                         }
@@ -185,10 +185,8 @@ namespace TxEuGalleTor.RrsSim
                 DefineTriggerEvents();
                 m_motionParamsHandler.SetRrsMotionParams();
                 m_currentSimulatedLocForcedToFullArrival = false;
-                CApGalleTorLocation iCurrSimLoc;
-                iCurrSimLoc = m_currentSimulatedLoc as CApGalleTorLocation;
                 COlpUtilConveyor trkConveyor;
-                trkConveyor = iCurrSimLoc.TrackingConveyor;
+                trkConveyor = CurrentSimulatedLoc.TrackingConveyor;
                 if (trkConveyor != null)
                 {
                     BitVector32 selectedTrackingConveyors = new BitVector32(1<<(trkConveyor.RobotConveyorNumber-1));

@@ -212,7 +212,7 @@ namespace TxEuGalleTor.VrcSim
             {
                 // If next pose contains a number that isn't omitted pose double value, then set it, otherwise set the robot's last valid VRC pose
                 nextPose[i] =   ( i             < nextPoseLength && 
-                                  oResult.NextPose[i] != -999999.270471 ) ?
+                                  oResult.NextPose[i] != CGalleTorConst.C_DBL_ABB_UNDEFINED ) ?
                                 oResult.NextPose[i] : 
                                 lastValidPose[i];
             }
