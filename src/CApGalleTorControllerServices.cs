@@ -68,9 +68,8 @@ namespace TxEuGalleTor.ControllerServices
 				return new string[0];
 			}
 			// extract the controller configuration file name
-			Match matchPrivate = Regex.Match( sPath, @"\.(\w+)$" );
-			Match match = matchPrivate;
-			if ( matchPrivate != null && match.Success )
+			Match match = Regex.Match( sPath, @"\.(\w+)$" );
+			if ( match != null && match.Success )
 			{
 				string sCtrlName	= match.Groups[1].Value;
 				string sfCfg		= Path.Combine( sPath, sCtrlName + ".cfg" );
@@ -148,9 +147,8 @@ namespace TxEuGalleTor.ControllerServices
 			string sLine;
 			while ( (sLine = re.NextCleanLine) != null )
 			{
-				Match matchPrivate = C_REGEX_MANIPULATOR_TYPE_DEF.Match( sLine );
-				Match match = matchPrivate;
-				if ( matchPrivate != null && match.Success )
+				Match match = C_REGEX_MANIPULATOR_TYPE_DEF.Match( sLine );
+				if ( match != null && match.Success )
 				{
 					listType.Add( match.Groups[1].Value );
 				}

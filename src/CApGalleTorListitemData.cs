@@ -56,9 +56,8 @@ namespace TxEuGalleTor.Common
 		{
 			get
 			{
-				Match matchPrivate = C_REGEX_ITEM_FORMAT.Match( m_sVal );
-				Match match = matchPrivate;
-				if ( matchPrivate != null && match.Success )
+				Match match = C_REGEX_ITEM_FORMAT.Match( m_sVal );
+				if ( match != null && match.Success )
 				{
 					return match.Groups[1].Value;
 				}
@@ -72,9 +71,8 @@ namespace TxEuGalleTor.Common
 		{
 			get
 			{
-				Match matchPrivate = C_REGEX_ITEM_FORMAT.Match( m_sVal );
-				Match match = matchPrivate;
-				if ( matchPrivate != null && match.Success )
+				Match match = C_REGEX_ITEM_FORMAT.Match( m_sVal );
+				if ( match != null && match.Success )
 				{
 					return match.Groups[2].Value;
 				}

@@ -187,7 +187,7 @@ namespace TxEuGalleTor.OlpEditor
         private string GetPayloadsInWristCoordsRepresentation()
         {
             #region Safety
-            if (null == MotionObj || ((int)Robot.ControllerVersion < 604))
+            if (null == MotionObj || (Robot.ControllerVersion < EnumGalleTorControllerVersion.RW604))
             {
                 return C_STR_NOT_APPLICABLE;
             }
@@ -265,7 +265,7 @@ namespace TxEuGalleTor.OlpEditor
                             comboItems.Add("MoveL"); // Move Linear
                             comboItems.Add("MoveC"); // Move Circular
                             comboItems.Add("ArcL"); //Arc Linear
-                            if ((int)Robot.ControllerVersion < 50)
+                            if (Robot.ControllerVersion < EnumGalleTorControllerVersion.RW50)
                             {
                                 comboItems.Add("ArcL\\On"); // Arc Linear On
                                 comboItems.Add("ArcL\\Off"); // Arc Linear Off
@@ -513,7 +513,7 @@ namespace TxEuGalleTor.OlpEditor
                 return C_STR_NOT_APPLICABLE;
             }
             if (!MotionObj.IsCustomized &&
-                ((int)Robot.ControllerVersion < 515 ||
+                (Robot.ControllerVersion < EnumGalleTorControllerVersion.RW515 ||
                  (!MotionObj.IsVia && EnumOlpUtilProcess.HANDLE_ADV != MotionObj.Process &&
                   EnumOlpUtilProcess.SPOT_WELDING != MotionObj.Process &&
                   EnumOlpUtilProcess.STUD_WELDING != MotionObj.Process &&
@@ -1048,11 +1048,9 @@ namespace TxEuGalleTor.OlpEditor
                         }
                         if (MotionObj.IsVia)
                         {
-                            string sItem = "";
                             if (EnumOlpUtilBool.TRUE == MotionObj.ConcFlag)
                             {
-                                sItem = "\\Conc (clear)";
-                                comboItems.Add(sItem);
+                                comboItems.Add("\\Conc (clear)");
                             }
                             else
                             {
@@ -1061,34 +1059,27 @@ namespace TxEuGalleTor.OlpEditor
                         }
                         else if (MotionObj.IsWeld)
                         {
-                            string sItem4 = "";
-                            string sItem3 = "";
-                            string sItem2 = "";
-                            string sItem1 = "";
-                            if ((int)MotionObj.InPosFlag == (int)EnumOlpUtilBool.UNDEFINED)
+                            if (MotionObj.InPosFlag == EnumOlpUtilBool.UNDEFINED)
                             {
                                 comboItems.Add("\\InPos");
                             }
                             else
                             {
-                                sItem2 = "\\InPos (clear)";
-                                comboItems.Add(sItem2);
+                                comboItems.Add("\\InPos (clear)");
                             }
                             if (!MotionObj.IsActiveGunAServoGun)
                             {
-                                if ((int)MotionObj.NoConcFlag == (int)EnumOlpUtilBool.UNDEFINED)
+                                if (MotionObj.NoConcFlag == EnumOlpUtilBool.UNDEFINED)
                                 {
                                     comboItems.Add("\\NoConc");
                                 }
                                 else
                                 {
-                                    sItem3 = "\\NoConc (clear)";
-                                    comboItems.Add(sItem3);
+                                    comboItems.Add("\\NoConc (clear)");
                                 }
                                 if (EnumOlpUtilSwGunState.OPEN == MotionObj.SwGunState)
                                 {
-                                    sItem4 = "\\Retract (clear)";
-                                    comboItems.Add(sItem4);
+                                    comboItems.Add("\\Retract (clear)");
                                 }
                                 else
                                 {
@@ -1097,25 +1088,22 @@ namespace TxEuGalleTor.OlpEditor
                             }
                             else
                             {
-                                if ((int)MotionObj.ConcFlag == (int)EnumOlpUtilBool.UNDEFINED)
+                                if (MotionObj.ConcFlag == EnumOlpUtilBool.UNDEFINED)
                                 {
                                     comboItems.Add("\\Conc");
                                 }
                                 else
                                 {
-                                    sItem1 = "\\Conc (clear)";
-                                    comboItems.Add(sItem1);
+                                    comboItems.Add("\\Conc (clear)");
                                 }
                             }
                         }
                         else if (MotionObj.IsSeam &&
                                  ((int)MotionObj.Process == 1002 || (int)MotionObj.Process == 1001)) // LaserWelding or ArcWelding
                         {
-                            string sItem5 = "";
                             if (EnumOlpUtilBool.TRUE == MotionObj.CorrFlag)
                             {
-                                sItem5 = "\\Corr (clear)";
-                                comboItems.Add(sItem5);
+                                comboItems.Add("\\Corr (clear)");
                             }
                             else
                             {

@@ -73,11 +73,11 @@ namespace TxEuGalleTor.OlpEditor
         public override string[] GetFullArrivalFlyByParametersValues()
         {
             // Go over zone data to see which one is fine, since there could be more than one name that is fine
-            foreach (CApGalleTorZoneData zof in Robot.GetAllAvailableZoneData())
+            foreach (CApGalleTorZoneData zoneData in Robot.GetAllAvailableZoneData())
             {
-                if (zof.FinePoint == true)
+                if (zoneData.FinePoint == true)
                 {
-                    string[] flybyParams = { zof.Name };
+                    string[] flybyParams = { zoneData.Name };
 
                     return flybyParams;
                 }

@@ -94,7 +94,7 @@ namespace TxEuGalleTor.OlpEditor
             }
 
             // check if this is not defined
-            if (this.MotionObj.GunNumber == -99999)
+            if (this.MotionObj.GunNumber == COlpUtilMisc.C_INT_UNINITIALIZED)
             {
                 return null;
             }
@@ -317,7 +317,7 @@ namespace TxEuGalleTor.OlpEditor
             }
 
             // check if this is not defined
-            else if (MotionObj.WeldProgramNumber == -99999)
+            else if (MotionObj.WeldProgramNumber == COlpUtilMisc.C_INT_UNINITIALIZED)
             {
                 return null;
             }
@@ -639,7 +639,7 @@ namespace TxEuGalleTor.OlpEditor
             {
                 return base.GetTriggerComplexComboItems(iTriggerNumber);
             }
-            if (trigger.Applicator == -99999)
+            if (trigger.Applicator == COlpUtilMisc.C_INT_UNINITIALIZED)
             {
                 string[] items = new string[3];
                 items[0] = "Edit...";
@@ -672,7 +672,7 @@ namespace TxEuGalleTor.OlpEditor
             switch (sComboItem)
             {
                 case C_STR_TRIGGER_CLEAR_APPLICATOR:
-                    commandTrigger.Applicator = -99999;
+                    commandTrigger.Applicator = COlpUtilMisc.C_INT_UNINITIALIZED;
                     if (this.MotionObj is COlpUtilLocation)
                     {
                         (this.MotionObj as COlpUtilLocation).RefreshPathEditor();
@@ -698,9 +698,9 @@ namespace TxEuGalleTor.OlpEditor
                     CUiOlpUtilDoubleValueSelector ofAxisDlg = new CUiOlpUtilDoubleValueSelector(C_STR_TRIGGER_EDIT_AXIS_COORDINATE, String.Format(C_STR_TRIGGER_AXIS, commandTrigger.EventAxisAndPosition.Axis), commandTrigger.EventAxisAndPosition.Position);
                     ofAxisDlg.DecimalPlaces = 3;
                     ofAxisDlg.ShowDialog();
-                    tOlpUtilEventAxisAndPosition oof = commandTrigger.EventAxisAndPosition;
-                    oof.Position = ofAxisDlg.Value;
-                    commandTrigger.EventAxisAndPosition = oof;
+                    tOlpUtilEventAxisAndPosition eventAxisAndPosition = commandTrigger.EventAxisAndPosition;
+                    eventAxisAndPosition.Position = ofAxisDlg.Value;
+                    commandTrigger.EventAxisAndPosition = eventAxisAndPosition;
                     TxApplication.RefreshDisplay();
                     break;
 

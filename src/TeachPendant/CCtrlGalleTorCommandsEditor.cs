@@ -324,7 +324,7 @@ namespace TxEuGalleTor.TeachPendant
 
         private bool EditSetBrushCommand(int idx, string commandStr)
         {
-            int brushIdx = -99999;
+            int brushIdx = COlpUtilMisc.C_INT_UNINITIALIZED;
             Match m = CGalleTorConst.C_REGEX_SET_BRUSH_CMD.Match(commandStr);
             if ((null != m) && m.Success)
             {
