@@ -14,7 +14,7 @@ namespace TxEuGalleTor.Common
 		#endregion
 
 		#region Member variables
-		private decimal				m_dVal			= -999999.270471m;
+		private decimal				m_dVal			= CGalleTorConst.C_DEC_ABB_UNDEFINED_VALUE;
 		#endregion
 
 		#region Constructors and destructors

@@ -202,13 +202,13 @@ namespace TxEuGalleTor.TeachPendant
         {
             if (propertyName.StartsWith("VelSet"))
             {
-                CurrEditedObj.RrsOverrideSpeed = -999999.270471;
-                CurrEditedObj.MaxSpeed = -999999.270471;
+                CurrEditedObj.RrsOverrideSpeed = CGalleTorConst.C_DBL_ABB_UNDEFINED;
+                CurrEditedObj.MaxSpeed = CGalleTorConst.C_DBL_ABB_UNDEFINED;
             }
             else if (propertyName.StartsWith("AccSet"))
             {
-                CurrEditedObj.RrsOverrideAcceleration = -999999.270471;
-                CurrEditedObj.AccelerationRamp = -999999.270471;
+                CurrEditedObj.RrsOverrideAcceleration = CGalleTorConst.C_DBL_ABB_UNDEFINED;
+                CurrEditedObj.AccelerationRamp = CGalleTorConst.C_DBL_ABB_UNDEFINED;
             }
             else if (propertyName.StartsWith("SingArea"))
             {

@@ -96,7 +96,7 @@ namespace TxEuGalleTor.RobotSetup
             {
                 this.m_cbxGunCompensation.SelectedIndex = C_INDEX_GUN_COMPENSATION_ON;
             }
-            if (this.m_app.Robot.OffsetZ != -999999.270471)
+            if (this.m_app.Robot.OffsetZ != COlpUtilMisc.C_UNDEFINED_DOUBLE_VALUE)
             {
                 this.m_numOffsetZ.Value = (decimal) this.m_app.Robot.OffsetZ;
             }
