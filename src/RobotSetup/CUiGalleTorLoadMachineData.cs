@@ -273,15 +273,14 @@ namespace TxEuGalleTor.RobotSetup
         {
             string robotFolder = m_app.RobotPathName;
             string mocFile = Path.Combine(robotFolder, "MOC.CFG");
+            string sysFile = Path.Combine(robotFolder, "SYS.CFG");
 
             // check if the file exist
-            if (!File.Exists(mocFile) && !File.Exists(Path.Combine(robotFolder, "SYS.CFG")))
+            if (!File.Exists(mocFile) && !File.Exists(sysFile))
             {
                 m_app.ReportError("ABB_MACHINE_DATA_FILE_NOT_FOUND", "MOC.CFG");
                 return;
             }
-
-            string sysFile = Path.Combine(robotFolder, "SYS.CFG");
        
             // terminate RCS
             try

@@ -231,6 +231,13 @@ namespace TxEuGalleTor.Tests
 			return Application.OpenForms.OfType<CUiGalleTorDeviceMapping>().Single();
 		}
 
+		/// <summary>Add, then Process Data > Gun data > the gundata in the dialog's menu.</summary>
+		private static void AddGunData(CUiGalleTorDeviceMapping dlg, string sName)
+		{
+			ContextMenu menu = (ContextMenu)typeof(CUiGalleTorDeviceMapping).GetField("m_cmnPopUpDataTypes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dlg);
+			menu.MenuItems[1].MenuItems.Cast<MenuItem>().Single(m => m.Text == "Gun data").MenuItems.Cast<MenuItem>().Single(m => m.Text == sName).PerformClick();
+		}
+
 		[Fact]
 		public void ADeviceMappingRowWritesTheGunPickedForItsData()
 		{
@@ -239,9 +246,7 @@ namespace TxEuGalleTor.Tests
 				CStudy s = WithSetupForm(study, C_STUDY + "command \"TPWrite \\\"gun: ${Gun:gunA}\\\"\"\n", (setup, form) =>
 				{
 					CUiGalleTorDeviceMapping dlg = OpenDeviceMapping(form);
-					// Add, then Process Data > Gun data > gunA in its menu
-					ContextMenu menu = (ContextMenu)typeof(CUiGalleTorDeviceMapping).GetField("m_cmnPopUpDataTypes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dlg);
-					menu.MenuItems[1].MenuItems.Cast<MenuItem>().Single(m => m.Text == "Gun data").MenuItems.Cast<MenuItem>().Single(m => m.Text == "gunA").PerformClick();
+					AddGunData(dlg, "gunA");
 					DataGridView grid = Find<DataGridView>(dlg, "m_ctrlDeviceMapping");
 					Assert.Equal("gunA", grid.Rows[0].Cells[1].Value);
 					grid.CurrentCell = grid.Rows[0].Cells[2];
@@ -271,8 +276,7 @@ namespace TxEuGalleTor.Tests
 					grid.CurrentCell = grid.Rows[0].Cells[1];
 					typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new KeyEventArgs(Keys.Delete) });
 					// a deleted row's data can be added again
-					ContextMenu menu = (ContextMenu)typeof(CUiGalleTorDeviceMapping).GetField("m_cmnPopUpDataTypes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dlg);
-					menu.MenuItems[1].MenuItems.Cast<MenuItem>().Single(m => m.Text == "Gun data").MenuItems.Cast<MenuItem>().Single(m => m.Text == "gunA").PerformClick();
+					AddGunData(dlg, "gunA");
 					Assert.Equal(new[] { "gunA", "tGun" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[1].Value));
 					Click(dlg, "m_btnOK");
 					Assert.Null(setup.Robot.GetGunMappedToData(setup.Robot.GetDataByName("gunA")));
