@@ -42,6 +42,7 @@ namespace TxEuOlpUtil
 		{
 			if (v is decimal) return (decimal)v;
 			if (v is bool) return (bool)v ? 1 : 0;
+			if (v is int || v is double) return Convert.ToDecimal(v, CultureInfo.InvariantCulture); // the host's signal values
 			decimal d;
 			if (v is string && decimal.TryParse((string)v, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return d;
 			throw new COlpUtilSimExpressionException("a number is expected: " + ToText(v));
