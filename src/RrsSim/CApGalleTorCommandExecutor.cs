@@ -819,9 +819,9 @@ namespace TxEuGalleTor.RrsSim
 			{
 				string signal = ReplaceVariables(match.Groups[1].Value.Trim());
 				string sOper = match.Groups[2].Value.Trim();
-				int iValue = (int)EvaluateAbbRapidExpression(match.Groups[3].Value.Trim());
+				double dValue = (double)EvaluateAbbRapidExpression(match.Groups[3].Value.Trim());
 				string sOptions = match.Groups[4].Value.Trim();
-				return SimulateWaitAGI(loc, signal, sOper, iValue, sOptions);
+				return SimulateWaitAGI(loc, signal, sOper, dValue, sOptions);
 			}
 
 			// WaitUntil expr
@@ -1630,7 +1630,7 @@ namespace TxEuGalleTor.RrsSim
 		}
 
 		private EnumOlpUtilSimulationStatus SimulateWaitAGI(COlpUtilLocation loc, string signal,
-			string sAbbOperator, int val, string sOptions)
+			string sAbbOperator, double val, string sOptions)
 		{
 			double dMaxTime = CGalleTorConst.C_DBL_ABB_UNDEFINED;
 
@@ -1654,7 +1654,7 @@ namespace TxEuGalleTor.RrsSim
 				break;
 			}
 
-			string sWaitSignalExpression = string.Format("{0} {1} {2}", signal, sOlpOperator, val.ToString());
+			string sWaitSignalExpression = string.Format("{0} {1} {2}", signal, sOlpOperator, COlpUtilMisc.DoubleToString(val));
 
 			if(dMaxTime < 0)
 			{

@@ -123,16 +123,17 @@ namespace TxEuGalleTor.Tests
 					+ Command("IF n = 1 THEN") + Command("SetDO doIf, 1") + Command("ELSEIF n = 2 THEN") + Command("SetDO doIf, 2") + Command("ELSE") + Command("SetDO doIf, 3") + Command("ENDIF")
 					+ Command("TEST n") + Command("CASE 1:") + Command("SetDO doTest, 1") + Command("CASE 2,3:") + Command("SetDO doTest, 2") + Command("DEFAULT:") + Command("SetDO doTest, 3") + Command("ENDTEST")
 					+ Command("WaitDI di1, 1 \\MaxTime:=2")
+					+ Command("WaitAI ai1, \\GT, 2.5 \\MaxTime:=1")
 					+ Command("WaitTime 1.5")
 					+ Command("UIMsgBox \"Again?\" \\Buttons:=btnRetryCancel \\Result:=nAus")
 					+ Command("IF nAus = 5 THEN") + Command("SetDO doCancel, 1") + Command("ENDIF")
 					+ Loc("L2", "linear", 1000, 100, 1200, "v200", "fine");
-				List<string> trace = Simulate(study, program, "rrs", "answer 2\n");
+				List<string> trace = Simulate(study, program, "rrs", "answer 2\nsignal ai1 2.3\n");
 				int loop = After(trace, After(trace, 0, "WHILE n < 2: iteration 2"), "n := 2");
 				Assert.DoesNotContain("WHILE n < 2: iteration 3", trace);
 				int branch = After(trace, loop, "signal doIf = 2");
 				int test = After(trace, branch, "signal doTest = 2");
-				int timeout = After(trace, test, "wait until di1 = 1: timed out after 2 s");
+				int timeout = After(trace, After(trace, test, "wait until di1 = 1: timed out after 2 s"), "wait until ai1 > 2.5: timed out after 1 s");
 				// Cancel (the second button) answers 5, and a name ending like AUS stays a name
 				After(trace, After(trace, timeout, "signal doCancel = 1"), "reached L2");
 				Assert.DoesNotContain(trace, l => l.StartsWith("signal doIf = 1") || l.StartsWith("signal doTest = 3"));
