@@ -293,8 +293,6 @@ namespace TxEuGalleTor.Upload
         {
 // Found a seam motion line.
 
-          opProcess = processBeforeSeam;
-
           if ((seamBuffer != null) && (bReadingInNestedSeamInTransition ||
             bReadingInNestedSeamAfterTransition))
           {
@@ -314,6 +312,8 @@ namespace TxEuGalleTor.Upload
             bReadingInNestedSeamInTransition = false;
             bReadingInNestedSeamAfterTransition = false;
           }
+
+          opProcess = processBeforeSeam;
         }
 
         if (m_app.UploadCustomizedOlpCommand(

@@ -79,13 +79,14 @@ namespace TxEuGalleTor.Tests
 		{
 			using (CTestStudy study = new CTestStudy())
 			{
-				CResult r = Upload(study, "", "MODULE Cell\n" + C_PROCESS_DATA
+				CResult r = Upload(study, "", "MODULE Cell\n" + C_PROCESS_DATA + "  PERS beaddata bd1:=[\"Bead\",1.5,2,0,1,-1,1];\n"
 					+ Target("w1", "1000,0,800") + Target("w2", "1000,100,800") + Target("s1", "1000,0,800") + Target("s2", "1100,0,800") + Target("s3", "1200,0,800")
 					+ "  PROC main()\n    Path;\n    Spots;\n    Seams;\n  ENDPROC\n"
 					+ "  LOCAL PROC Path()\n    MoveJ w1,v200,z10,gun1;\n    MoveL w2,v200,z10,gun1;\n  ENDPROC\n"
 					+ "  PROC Spots()\n    SpotL w1,v200,gunA,spA,gun1;\n    SpotJ w2,v200,gunA,spA\\Retract,gun1;\n  ENDPROC\n"
 					+ "  LOCAL PROC Seams()\n    MoveL s1,v200,z10,gun1;\n    ArcLStart s1,v200,smA,wdA,fine,gun1;\n"
-					+ "    ArcL s2,v200,smA,wdA,z10,gun1;\n    ArcLEnd s3,v200,smA,wdA,fine,gun1;\n    MoveL s3,v200,z10,gun1;\n  ENDPROC\nENDMODULE\n");
+					+ "    ArcL s2,v200,smA,wdA,z10,gun1;\n    ArcLEnd s3,v200,smA,wdA,fine,gun1;\n"
+					+ "    DispL \\On, s1,v200,bd1,z10,gun1;\n    DispL \\Off, s2,v200,bd1,fine,gun1;\n    MoveL s3,v200,z10,gun1;\n  ENDPROC\nENDMODULE\n");
 
 				Assert.Equal(new[] { "main", "Path", "Spots", "Seams" }, r.Study.Programs["Cell"].Children.Select(o => ((TxObject)o).Name));
 				Assert.Same(r.Study.Robots["R1"], r.Study.Programs["Cell"].Robot);
@@ -117,10 +118,13 @@ namespace TxEuGalleTor.Tests
 				Assert.Equal(new[] { (int)EnumOlpUtilSwGunState.SemiOpen, (int)EnumOlpUtilSwGunState.Open }, w.Select(l => Convert.ToInt32(l.GetParameter("OLP_SW_GUN_STATE"))));
 
 				// seam motions: a continuous operation, the via motions around the seam its own locations, the seam run a
-				// seam sub-operation {op}Seam1 whose locations carry the seam and weld data
+				// seam sub-operation {op}Seam1 whose locations carry the seam and weld data; a seam that starts where the
+				// last one ends is the next sub-operation, each of its own process
 				TxRoboticOperation seams = r.Op("Seams");
 				Assert.Equal(TxRoboticOperationKind.Continuous, seams.Kind);
-				Assert.Equal(new[] { "s1", "SeamsSeam1", "s3" }, seams.Children.Select(o => ((TxObject)o).Name));
+				Assert.Equal(new[] { "s1", "SeamsSeam1", "SeamsSeam2", "s3" }, seams.Children.Select(o => ((TxObject)o).Name));
+				Assert.Equal(new[] { EnumOlpUtilProcess.ArcWeld, EnumOlpUtilProcess.Dispensing }.Select(p => ((int)p).ToString()),
+					new[] { "SeamsSeam1", "SeamsSeam2" }.Select(n => Attr(r.Op(n), "OLP_PROCESS")));
 				Assert.All(Locs(seams), l => Assert.Equal(TxRoboticLocationKind.Via, l.LocationKind));
 				TxRoboticOperation seam1 = r.Op("SeamsSeam1");
 				Assert.Equal(TxRoboticOperationKind.Seam, seam1.Kind);
