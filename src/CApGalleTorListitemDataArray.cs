@@ -55,14 +55,14 @@ namespace TxEuGalleTor.Common
 		/// Get item at index
 		/// </summary>
 		/// <param name="idx">item index</param>
-		/// <returns>String data if sucessful, otherwise null.</returns>
-		public CApGalleTorStringData GetStringDataAt( int idx )
+		/// <returns>Listitem data if sucessful, otherwise null.</returns>
+		public CApGalleTorListitemData GetStringDataAt( int idx )
 		{
 			if ( idx < 0 || idx >= Count )
 			{
 				return null;
 			}
-			return m_elt[idx] as CApGalleTorStringData;
+			return m_elt[idx] as CApGalleTorListitemData;
 		}
 		#endregion
 	}
